@@ -1,0 +1,12 @@
+using FMB.Portation;
+using FunctionalExtensions;
+using Jalterex.FmbConfigurator.DeviceTools.Obsolete;
+
+namespace FMB.Configurator.Events
+{
+    /// <summary>
+    /// Signature for handlers receiving the offline configuration selection in
+    /// OfflineConfigurationSelectorEventArgs.
+    /// </summary>
+    public delegate void OfflineConfigurationSelectorEventHandler(object sender, OfflineConfigurationSelectorEventArgs args);
+}

@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+
+namespace FMB.Configurator.FloatingComponents.Components.Settings;
+
+public partial class CarrierSettingsView : UserControl
+{
+    /// <summary>
+    /// Only loads the XAML and holds no view logic.
+    /// </summary>
+    public CarrierSettingsView()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,27 @@
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace FMB.Configurator
+{
+    /// <summary>
+    /// Interaction logic for MainWindow.xaml
+    /// </summary>
+    public partial class MainWindow : Window
+    {
+        public MainWindow(MainWindowViewModel mainWindowViewModel)
+        {
+            // Set before InitializeComponent so bindings first resolve against the view model.
+            DataContext = mainWindowViewModel;
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Cancels every close request, so the close button and Alt+F4 leave the window open.
+        /// </summary>
+        private void Window_Closing(object sender, CancelEventArgs e)
+        {
+            e.Cancel = true;
+        }
+    }
+}

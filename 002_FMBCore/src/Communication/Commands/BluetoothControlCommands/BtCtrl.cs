@@ -1,0 +1,12 @@
+namespace FMB.Core.Communication.Commands.BluetoothControlCommands;
+
+/// <summary>
+/// Bluetooth list commands.
+/// </summary>
+public enum BtCtrl
+{
+    GetDiscovered,
+    GetPaired,
+    ClearAllPaired,
+    ClearPairedByAddress
+}

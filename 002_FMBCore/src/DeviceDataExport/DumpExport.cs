@@ -1,0 +1,15 @@
+namespace FMB.Core.DeviceDataExport;
+
+/// <summary>
+/// The log file is placed inside the output directory, next to the .cfg file.
+/// </summary>
+public sealed class DumpExport : DeviceDataExportBase
+{
+	public DumpExport(string fmType, string imei, string directory) : base(fmType, imei, directory)
+	{
+	}
+
+	public override string DataName => "Dump";
+
+	public override string LogPath => Path.Combine(OutputDirectory, FormatedName + ".log");
+}

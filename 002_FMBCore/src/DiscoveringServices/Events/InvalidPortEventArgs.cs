@@ -1,0 +1,20 @@
+using System;
+using SerialPortWrapper;
+
+namespace FMB.Core.DiscoveringServices.Events
+{
+    /// <summary>
+    /// Reports that a checked port is not a usable device, ending that port's check.
+    /// </summary>
+    public class InvalidPortEventArgs : EventArgs
+    {
+        public InvalidPortEventArgs(string portName, ConnectionType connectionType)
+        {
+            this.PortName = portName;
+            this.ConnectionType = connectionType;
+        }
+
+        public string PortName { get; private set; }
+        public ConnectionType ConnectionType { get; private set; }
+    }
+}

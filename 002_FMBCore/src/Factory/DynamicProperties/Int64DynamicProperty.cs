@@ -1,0 +1,22 @@
+using Configuration.Generator.Shared.XmlModels;
+using FMB.Core.Converters.ConfigurationConverters;
+using FMB.Core.Helpers;
+
+namespace FMB.Core.Factory.DynamicProperties
+{
+    /// <summary>
+    /// 64-bit signed setting whose label falls back to the group name when the control has none.
+    /// </summary>
+    public class Int64DynamicProperty : NumericDynamicPropertyBase<long>
+    {
+        public Int64DynamicProperty(UiControl uiControl, string parameterGroupName)
+            : base(uiControl.Label.IfEmpty(parameterGroupName), 
+                uiControl.Default, 
+                uiControl.Increment, 
+                uiControl.Min, 
+                uiControl.Max,
+                uiControl.FontSize)
+        {
+        }
+    }
+}
