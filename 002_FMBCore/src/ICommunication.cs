@@ -6,7 +6,7 @@ using Configuration.Generator.Shared.XmlModels;
 using Configurator.Shared.Functional;
 using FMB.Core.Communication;
 using FMB.Core.Communication.Models;
-using FMB.Core.Helpers.Enums;
+using AdvancedCommand = FMB.Core.Helpers.Enums.AdvancedCommand;
 using SerialPortWrapper;
 using Jalterex.Firmware;
 

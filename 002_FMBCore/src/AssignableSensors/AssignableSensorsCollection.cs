@@ -47,11 +47,11 @@ public class AssignableSensorsCollection : ViewModel
         _assignableSensors.Clear();
         // The placeholder gets no item handler, and it is added before the collection handler is
         // reattached, so its checks raise nothing.
-        AssignableSensors.Add(new AssignableSensor("Select ID", "-1", isChecked: false, isSelectable: true));
+        AssignableSensors.Add(new AssignableSensor("Select ID", "-1", isSelectable: false, isVisible: true));
 
         // Id "0" is the fixed entry that UpdateSensorsModel and the Remove handler both skip, so
         // it lasts until the next reset.
-        var oneWireTemperature = new AssignableSensor("0", "0", isChecked: true, isSelectable: true);
+        var oneWireTemperature = new AssignableSensor("0", "0", isSelectable: true, isVisible: true);
         oneWireTemperature.PropertyChanged += AssignableSensor_PropertyChanged;
         AssignableSensors.Add(oneWireTemperature);
         // Reattached last, so the two default entries do not raise a change while the list is

@@ -33,8 +33,8 @@ public class ConnectedDevice : DeviceBase
             ConfigurationVersion = deviceInfo.ConfigurationVersion,
             Imei = deviceInfo.Imei,
             ActiveSim = deviceInfo.ActiveSim,
-            Sim1Status = (SimStatus)deviceInfo.Sim1Status,
-            Sim2Status = (SimStatus)deviceInfo.Sim2Status,
+            Sim1Status = deviceInfo.Sim1Status.ToSimStatus(),
+            Sim2Status = deviceInfo.Sim2Status.ToSimStatus(),
             ActiveSimPinRetryLeft = deviceInfo.ActiveSimPinRetryLeft,
             ActiveSimPukRetryLeft = deviceInfo.ActiveSimPukRetryLeft,
             InfoAvailable = deviceInfo.InfoAvailable,
@@ -73,8 +73,8 @@ public class ConnectedDevice : DeviceBase
         FirmwareVersion = newDeviceInfo.FirmwareVersion;
         FirmwareRevision = newDeviceInfo.FirmwareRevision;
         ActiveSim = newDeviceInfo.ActiveSim;
-        Sim1Status = (SimStatus)newDeviceInfo.Sim1Status;
-        Sim2Status = (SimStatus)newDeviceInfo.Sim2Status;
+        Sim1Status = newDeviceInfo.Sim1Status.ToSimStatus();
+        Sim2Status = newDeviceInfo.Sim2Status.ToSimStatus();
         ActiveSimPinRetryLeft = newDeviceInfo.ActiveSimPinRetryLeft;
         ActiveSimPukRetryLeft = newDeviceInfo.ActiveSimPukRetryLeft;
         KeywordSupported = newDeviceInfo.KeywordSupported;

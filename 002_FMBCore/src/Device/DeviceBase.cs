@@ -49,8 +49,8 @@ public abstract class DeviceBase : Model
     private bool _lvCanIsPresent;
     private string _port;
     private bool _readRecordsEnabled;
-    private SimStatus _sim1Status;
-    private SimStatus _sim2Status;
+    private SimStatus? _sim1Status;
+    private SimStatus? _sim2Status;
     private int _specId;
     private bool _statusesReceived;
     private bool _supported;
@@ -140,13 +140,13 @@ public abstract class DeviceBase : Model
         set => SetProperty(ref _activeSim, value);
     }
 
-    public SimStatus Sim1Status
+    public SimStatus? Sim1Status
     {
         get => _sim1Status;
         set => SetProperty(ref _sim1Status, value);
     }
 
-    public SimStatus Sim2Status
+    public SimStatus? Sim2Status
     {
         get => _sim2Status;
         set => SetProperty(ref _sim2Status, value);

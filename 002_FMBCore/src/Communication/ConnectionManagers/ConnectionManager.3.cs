@@ -7,11 +7,6 @@ using System.Threading.Tasks;
 using Configurator.Shared.Functional;
 using FMB.Core.Communication.Commands;
 using FMB.Core.Communication.Commands.AdvancedCommands;
-using FMB.Core.Communication.Commands.AdvancedCommands.CommandsParser.Parsers;
-using FMB.Core.Communication.Commands.AdvancedCommands.CommandsParser.Values;
-using FMB.Core.Communication.Commands.AdvancedCommands.CommandsParser.Values.Enums;
-using FMB.Core.Communication.CommandsExecutionMethods.Interfaces;
-using FMB.Core.Communication.Events.CaptureDump;
 using FMB.Core.Communication.Events.CertificateUpload;
 using FMB.Core.Communication.Events.FileDownload;
 using FMB.Core.Communication.Interfaces;
@@ -19,9 +14,6 @@ using FMB.Core.Communication.Models;
 using FMB.Core.Communication.Models.FileManagement;
 using FMB.Core.Communication.Responses.AdvancedResponses;
 using FMB.Core.Communication.Responses.AdvancedResponses.Parsers;
-using FMB.Core.Communication.ResponseTransformers.LogInList;
-using FMB.Core.Communication.ResponseTransformers.WriteParameters.Interfaces;
-using FMB.Core.Communication.ResponseTransformers.WriteParameters.Models;
 using FMB.Core.Conventions;
 using FMB.Core.EventMessenger;
 using FMB.Core.Helpers;
@@ -43,7 +35,7 @@ public sealed partial class ConnectionManager : IConnectionManager
             // used in every method here that waits on it.
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
             // Parameter byte 3 chooses the clear operation of the DTC command.
-            var commandCreateResult = _commandFactory.CreateCommand(AdvancedCommand.CommandId.DtcCommand, [3]);
+            var commandCreateResult = _commandFactory.CreateCommand(CommandId.DtcCommand, [3]);
 
             if (commandCreateResult.HasNoValue)
             {
@@ -79,7 +71,7 @@ public sealed partial class ConnectionManager : IConnectionManager
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
-            var commandCreateResult = _commandFactory.CreateCommand(AdvancedCommand.CommandId.ScanCommand);
+            var commandCreateResult = _commandFactory.CreateCommand(CommandId.ScanCommand);
 
             if (commandCreateResult.HasNoValue)
             {
@@ -107,7 +99,7 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
     }
 
-    public async Task<Result> ExecuteLockCommand(TstLock tstLock, AdvancedCommand.CommandId commandId,
+    public async Task<Result> ExecuteLockCommand(TstLock tstLock, CommandId commandId,
         CancellationToken cancellationToken)
     {
         try
@@ -117,7 +109,7 @@ public sealed partial class ConnectionManager : IConnectionManager
 
             // Each command id builds its own payload. Any other id leaves the payload null and
             // creates the command with no parameters.
-            if (commandId == AdvancedCommand.CommandId.ConnectToLock)
+            if (commandId == CommandId.ConnectToLock)
             {
                 // Lock number and type are each cut to one byte, so values above 255 wrap.
                 var part1 = new byte[] { (byte)tstLock.Number };
@@ -129,13 +121,13 @@ public sealed partial class ConnectionManager : IConnectionManager
                 concatenatedBytes = [.. part1, .. part2, .. part3];
             }
 
-            if (commandId == AdvancedCommand.CommandId.UpdateLockStatus ||
-                commandId == AdvancedCommand.CommandId.UnlockLock)
+            if (commandId == CommandId.UpdateLockStatus ||
+                commandId == CommandId.UnlockLock)
             {
                 concatenatedBytes = [(byte)tstLock.Number];
             }
 
-            if (commandId == AdvancedCommand.CommandId.LockPasswordChange)
+            if (commandId == CommandId.LockPasswordChange)
             {
                 var part1 = new byte[] { (byte)tstLock.Number };
                 // The current and new passwords are joined with no delimiter, so the device has to
@@ -200,7 +192,7 @@ public sealed partial class ConnectionManager : IConnectionManager
 
             Messenger.Instance.Send(new CertificateUploadingChunkEventArgs(
                 currentChunk: packetNumber,
-                certificateChunks: (int)uploadInfo.ExpectedDataPackets));
+                totalChunks: (int)uploadInfo.ExpectedDataPackets));
 
             // The final packet always takes the ACK path, even when it is not a multiple of
             // packetsBeforeAck.
@@ -258,7 +250,7 @@ public sealed partial class ConnectionManager : IConnectionManager
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
 
             var commandResult = _commandFactory
-                .CreateCommand(AdvancedCommand.CommandId.FileManagement, parameters.ToBytes(), 240000)
+                .CreateCommand(CommandId.FileManagement, parameters.ToBytes(), 240000)
                 .ToResult("Invalid command");
 
             if (commandResult.IsFailure)
@@ -293,13 +285,13 @@ public sealed partial class ConnectionManager : IConnectionManager
 
                 Messenger.Instance.Send(new CaptureChunkEventArgs(
                     currentChunk: count + 1,
-                    captureChunks: (int)downloadItem.ExpectedChunkCount));
+                    totalChunks: (int)downloadItem.ExpectedChunkCount));
 
                 _log.Debug($"Reading chunk: {count}");
 
                 var chunkResponse = await AdvancedReadInternal(
                         downloadCommand,
-                        AdvancedCommand.ResponseId.FileDownloadChunk, cancellationToken)
+                        ResponseId.FileDownloadChunk, cancellationToken)
                     .OnSuccess(response => new FileDownloadChunkParser(response).GetValue())
                     .ConfigureAwait(false);
 
@@ -329,7 +321,7 @@ public sealed partial class ConnectionManager : IConnectionManager
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
             var completedCommandResult = _commandFactory
-                .CreateCommand(AdvancedCommand.CommandId.FileDownloadAck, [isSuccess ? (byte)0 : (byte)3])
+                .CreateCommand(CommandId.FileDownloadAck, [isSuccess ? (byte)0 : (byte)3])
                 .ToTaskResult("Invalid command");
 
             return await completedCommandResult
@@ -359,14 +351,14 @@ public sealed partial class ConnectionManager : IConnectionManager
                     FileManagementParameterValue<string>.Create(path)) });
 
             var deleteCommand = _commandFactory
-                .CreateCommand(AdvancedCommand.CommandId.FileManagement, deleteParameters.ToBytes())
+                .CreateCommand(CommandId.FileManagement, deleteParameters.ToBytes())
                 .ToResult("InvalidCommand");
 
             _log.Info("Parsing ACK to delete request");
             // deleteCommand.Value is used without checking for failure first. The parsed ACK value
             // is discarded, so success means only that the response parsed.
             var parsedResponse = await Link.WriteAsync(deleteCommand.Value, cancellationToken)
-                .OnSuccess(() => AdvancedReadInternal(deleteCommand.Value, AdvancedCommand.ResponseId.FileDelete,
+                .OnSuccess(() => AdvancedReadInternal(deleteCommand.Value, ResponseId.FileDelete,
                     cancellationToken))
                 .OnSuccess(response => { new FileDeleteAckParser(response).GetValue(); })
                 .ConfigureAwait(false);
@@ -405,10 +397,10 @@ public sealed partial class ConnectionManager : IConnectionManager
             Buffer.BlockCopy(EndianBitConverter.GetBytes(missingChunk), 0, parameters, 1, 4);
 
             return await _commandFactory
-                .CreateCommand(AdvancedCommand.CommandId.FileDownloadAck, parameters, _serialPortReadRecordsTimeout)
+                .CreateCommand(CommandId.FileDownloadAck, parameters, _serialPortReadRecordsTimeout)
                 .ToTaskResult("Invalid command")
                 .OnSuccess(command => Link.WriteAsync(command, cancellationToken)
-                    .OnSuccess(() => AdvancedReadInternal(command, AdvancedCommand.ResponseId.FileDownloadChunk, cancellationToken)
+                    .OnSuccess(() => AdvancedReadInternal(command, ResponseId.FileDownloadChunk, cancellationToken)
                         .OnSuccess(response => new FileDownloadChunkParser(response).GetValue())))
                 .ConfigureAwait(false);
         }
@@ -457,7 +449,7 @@ public sealed partial class ConnectionManager : IConnectionManager
     /// </summary>
     public async Task<Result<ICollection<ulong>>> GetLogInIds(CancellationToken cancellationToken)
     {
-        var commandRes = _commandFactory.CreateCommand(AdvancedCommand.CommandId.LoginListIDs);
+        var commandRes = _commandFactory.CreateCommand(CommandId.LoginListIDs);
         if (commandRes.HasNoValue)
         {
             return Result.Fail<ICollection<ulong>>("Error creating RequestLoginListIds command.");
@@ -469,7 +461,7 @@ public sealed partial class ConnectionManager : IConnectionManager
         await Link.WriteAsync(command, cancellationToken);
 
         var readResult =
-            await AdvancedReadInternal(command, AdvancedCommand.ResponseId.LoginListIDs, cancellationToken)
+            await AdvancedReadInternal(command, ResponseId.LoginListIDs, cancellationToken)
                 .ConfigureAwait(false);
 
         if (readResult.IsFailure)
@@ -536,7 +528,7 @@ public sealed partial class ConnectionManager : IConnectionManager
         {
             await Link.WriteAsync(advancedCommand, token);
             var readResult =
-                await AdvancedReadInternal(advancedCommand, AdvancedCommand.ResponseId.GetLVCANProgramNumbers, token)
+                await AdvancedReadInternal(advancedCommand, ResponseId.GetLVCANProgramNumbers, token)
                     .ConfigureAwait(false);
 
             if (readResult.IsFailure)
@@ -572,7 +564,7 @@ public sealed partial class ConnectionManager : IConnectionManager
         // The write result is ignored; any failure shows up through the read.
         await Link.WriteAsync(advancedCommand, cancellationToken);
         var readResult =
-            await AdvancedReadInternal(advancedCommand, AdvancedCommand.ResponseId.DtcResponse, cancellationToken)
+            await AdvancedReadInternal(advancedCommand, ResponseId.DtcResponse, cancellationToken)
                 .ConfigureAwait(false);
 
         if (readResult.IsFailure)

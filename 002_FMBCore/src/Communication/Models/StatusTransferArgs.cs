@@ -1,4 +1,4 @@
-using FMB.Core.Helpers.Enums;
+using AdvancedCommand = FMB.Core.Helpers.Enums.AdvancedCommand;
 
 namespace FMB.Core.Communication.Models
 {

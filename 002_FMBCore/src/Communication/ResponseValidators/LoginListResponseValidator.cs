@@ -1,4 +1,4 @@
-using FMB.Core.Helpers.Enums;
+using AdvancedCommand = FMB.Core.Helpers.Enums.AdvancedCommand;
 using FMB.Core.Communication.Responses.AdvancedResponses;
 
 namespace FMB.Core.Communication.ResponseValidators

@@ -1,4 +1,4 @@
-using FMB.Core.Helpers.Enums;
+using AdvancedCommand = FMB.Core.Helpers.Enums.AdvancedCommand;
 using SerialPortWrapper;
 
 namespace FMB.Core.Communication.Responses.AdvancedResponses;

@@ -1,5 +1,5 @@
 using System;
-using FMB.Core.Helpers.Enums;
+using AdvancedCommand = FMB.Core.Helpers.Enums.AdvancedCommand;
 using SerialPortWrapper;
 using System.Linq;
 

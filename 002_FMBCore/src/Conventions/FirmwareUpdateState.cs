@@ -1,0 +1,7 @@
+namespace FMB.Core.Conventions;
+
+public enum FirmwareUpdateState
+{
+    Transmiting,
+    Error
+}

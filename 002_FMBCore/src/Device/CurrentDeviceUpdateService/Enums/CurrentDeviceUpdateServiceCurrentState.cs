@@ -1,0 +1,7 @@
+namespace FMB.Core.Device.CurrentDeviceUpdateService.Enums;
+
+public enum CurrentDeviceUpdateServiceCurrentState
+{
+    Running,
+    Stopped
+}

@@ -1,0 +1,7 @@
+namespace FMB.Core.DiscoveringServices.Events;
+
+public enum DiscoveringState
+{
+    Running,
+    Stopped
+}

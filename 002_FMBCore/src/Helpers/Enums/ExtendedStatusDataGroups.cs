@@ -1,0 +1,6 @@
+namespace FMB.Core.Helpers.Enums;
+
+public enum ExtendedStatusDataGroups : byte
+{
+    Data = 1
+}

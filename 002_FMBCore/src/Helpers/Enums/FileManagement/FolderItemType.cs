@@ -1,0 +1,7 @@
+namespace FMB.Core.Helpers.Enums.FileManagement;
+
+public enum FolderItemType : byte
+{
+    File,
+    Folder
+}

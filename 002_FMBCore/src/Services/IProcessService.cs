@@ -1,0 +1,7 @@
+namespace FMB.Core.Services
+{
+    public interface IProcessService
+    {
+        void OpenLocation(string path);
+    }
+}

@@ -1,0 +1,6 @@
+namespace Configuration.Generator.Factories;
+
+public interface IHardwareFactory
+{
+    HardwareVersion Create(string hardwareVersion);
+}

@@ -1,0 +1,6 @@
+namespace Configuration.Generator.Families;
+
+public interface IConfigurationFamilyCreator
+{
+    IEnumerable<ConfigurationFamily> Create();
+}

@@ -1,0 +1,6 @@
+namespace Configuration.Generator.Models.Fota;
+
+public class VehicleList
+{
+    public List<Vehicle> Vehicles { get; set; } = new();
+}

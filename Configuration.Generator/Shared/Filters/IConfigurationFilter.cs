@@ -1,0 +1,6 @@
+namespace Configuration.Generator.Shared.Filters;
+
+public interface IConfigurationFilter
+{
+    IEnumerable<ExistingConfigurationVersion> Filter(IEnumerable<ExistingConfigurationVersion> versions);
+}

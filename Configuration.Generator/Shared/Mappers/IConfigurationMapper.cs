@@ -1,0 +1,8 @@
+using Configurator.Shared.Functional;
+
+namespace Configuration.Generator.Shared.Mappers;
+
+public interface IConfigurationMapper
+{
+    Result<ExistingConfigurationVersion> Map(string familyName, XmlModels.Configuration configuration);
+}

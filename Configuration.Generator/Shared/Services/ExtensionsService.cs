@@ -1,0 +1,5 @@
+namespace Configuration.Generator.Shared.Services;
+
+public class ExtensionsService : IExtensionsService
+{
+}

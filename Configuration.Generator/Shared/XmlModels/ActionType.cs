@@ -1,0 +1,9 @@
+namespace Configuration.Generator.Shared.XmlModels;
+
+public enum ActionType
+{
+    Reset,
+    Property,
+    ExternalUpdate,
+    ExternalReset
+}

@@ -1,0 +1,8 @@
+namespace SerialPortWrapper
+{
+    public enum ConnectionType
+    {
+        Serial,
+        BluetoothSpp
+    }
+}

@@ -1,0 +1,19 @@
+using System.Windows;
+
+namespace WPF.Base.Providers
+{
+    /// <summary>
+    /// Tells the user why a paste was refused.
+    /// </summary>
+    public static class PasteExceptionProvider
+    {
+        /// <summary>
+        /// Shows the message in a warning message box; the paste itself has already been
+        /// abandoned by the caller.
+        /// </summary>
+        public static void SendPasteException(string message)
+        {
+            MessageBox.Show(message, "Paste", MessageBoxButton.OK, MessageBoxImage.Warning);
+        }
+    }
+}
