@@ -213,7 +213,7 @@ public sealed class PropertyVault
         _dependencies.Clear();
     }
 
-    public DynamicPropertyBase? GenerateProperty(UiControl uiControl, string parameterGroupName)
+    public DynamicPropertyBase? GenerateProperty(UiControl uiControl, string parameterGroupName = "")
     {
         // An already-built property is returned as is, so each id is built once and its
         // registrations are made once.
@@ -296,7 +296,7 @@ public sealed class PropertyVault
         }
     }
 
-    public DynamicPropertyBase? GenerateProperty(int parameterId, UiControl uiControl, object? defaultValue, string groupName)
+    public DynamicPropertyBase? GenerateProperty(int parameterId, UiControl uiControl, object? defaultValue, string groupName = "")
     {
         uiControl.ParameterId = parameterId;
         DynamicPropertyBase? prop = GenerateProperty(uiControl, groupName);

@@ -18,7 +18,7 @@ using FMB.Core.Helpers.Extensions;
 using FMB.WpfCore.InternalStatuses;
 using NLog;
 using ResourcesLibrary;
-using Teltonika.WPF.Base;
+using WPF.Base;
 using FMB.Core.EventMessenger;
 using Configuration.Generator.Conventions;
 using Configuration.Generator.ServiceClients;

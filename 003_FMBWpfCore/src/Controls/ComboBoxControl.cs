@@ -226,11 +226,11 @@ public class ComboBoxControl : CollectionControlBase<int>, ILocalizable
         {
             // Unlike the other overloads, list items are passed through
             // ComboBoxItemsSourceConverter before they reach the collection.
-            Messenger.Instance.Subscribe(control:  control, 
-                member: x => x.Collection,
-                startId: uiControl.ListConfiguration.StartId,
-                converter: new ComboBoxItemsSourceConverter(),
-                parameter: null);
+            Messenger.Instance.Subscribe(targetProperty:  control, 
+                propertyName: x => x.Collection,
+                lookupKey: uiControl.ListConfiguration.StartId,
+                valueConverter: new ComboBoxItemsSourceConverter(),
+                valueConverterParameter: null);
         }
 
         return control;

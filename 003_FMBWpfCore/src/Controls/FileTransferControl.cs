@@ -1,8 +1,6 @@
 using System.IO;
 using Configuration.Generator.Conventions;
-using Configuration.Generator.Interfaces;
 using Configuration.Generator.Shared.XmlModels.Enums;
-using Configuration.Generator.Support;
 using FMB.Core;
 using FMB.Core.Communication;
 using FMB.Core.Conventions;
@@ -10,7 +8,6 @@ using FMB.Core.Device;
 using FMB.Core.EventMessenger;
 using FMB.Core.Factory;
 using FMB.Core.Localization;
-using FMB.WpfCore.Helpers.Keyboard;
 using Microsoft.Win32;
 using ResourcesLibrary;
 using WPF.Base;

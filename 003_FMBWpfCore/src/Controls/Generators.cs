@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using Configuration.Generator;
 using Configuration.Generator.Conventions;
-using Configuration.Generator.Support;
 using FMB.Core;
 using FMB.Core.Device;
 using FMB.Core.EventMessenger;

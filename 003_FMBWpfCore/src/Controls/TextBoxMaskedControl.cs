@@ -3,7 +3,6 @@ using Configuration.Generator.Shared.XmlModels;
 using FMB.Core.Factory;
 using System.Windows;
 using System.Windows.Controls;
-using FMB.WpfCore.Controls.ViewModels;
 using FMB.WpfCore.Interfaces;
 
 namespace FMB.WpfCore.Controls

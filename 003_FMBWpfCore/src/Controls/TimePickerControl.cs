@@ -1,7 +1,6 @@
 using Configuration.Generator.Conventions;
 using Configuration.Generator.Shared.XmlModels;
 using FMB.Core.Factory;
-using FMB.WpfCore.Controls.ViewModels;
 using FMB.WpfCore.Interfaces;
 
 namespace FMB.WpfCore.Controls

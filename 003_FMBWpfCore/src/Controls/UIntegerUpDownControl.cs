@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using Configuration.Generator.Conventions;
 using Configuration.Generator.Shared.XmlModels;
 using FMB.Core.Factory;
-using FMB.WpfCore.Controls.ViewModels;
 using FMB.WpfCore.Interfaces;
 
 namespace FMB.WpfCore.Controls

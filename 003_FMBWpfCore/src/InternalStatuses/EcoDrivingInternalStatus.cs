@@ -1,5 +1,5 @@
 using System;
-using Jalterex.WPF.Base;
+using WPF.Base;
 
 // ReSharper disable once NullableWarningSuppressionIsUsed
 #pragma warning disable 8618

@@ -229,7 +229,7 @@ public class SimPinModel(int sim) : Model, IDataErrorInfo
         }
 
         // While a PUK is required, PIN fields skip the retry and status checks.
-        if (SimStatus is SimStatus.PukNeed && !puk)
+        if (SimStatus is Core.Helpers.SimStatus.PukNeed && !puk)
         {
             return string.Empty;
         }
@@ -246,7 +246,7 @@ public class SimPinModel(int sim) : Model, IDataErrorInfo
 
         // Entering a PIN or PUK is allowed in any status; enable, disable and change need
         // SimStatus.Working.
-        if (columnName is nameof(EnterPin) or nameof(EnterPuk) || SimStatus is SimStatus.Working)
+        if (columnName is nameof(EnterPin) or nameof(EnterPuk) || SimStatus is Core.Helpers.SimStatus.Working)
         {
             return Error = string.Empty;
         }

@@ -7,7 +7,7 @@ namespace FMB.Core.Helpers.Extensions
 {
     public static class OemStateExtensions
     {
-        public static bool TryParseFromInternalStatus(object internalStatusValue, out OemState oemState)
+        public static bool TryParseFromInternalStatus(this object internalStatusValue, out OemState oemState)
         {
             oemState = OemState.None;
 
@@ -28,7 +28,7 @@ namespace FMB.Core.Helpers.Extensions
             return Enum.TryParse($"{convertedValue}", out oemState);
         }
 
-        public static bool TryParseFromInternalStatusValue(uint value, out byte[] bytes, out OemState oemState)
+        public static bool TryParseFromInternalStatusValue(this uint value, out byte[] bytes, out OemState oemState)
         {
             try
             {

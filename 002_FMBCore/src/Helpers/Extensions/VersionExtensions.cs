@@ -5,7 +5,7 @@ namespace FMB.Core.Helpers.Extensions
 {
     public static class VersionExtensions
     {
-        public static bool IsEqual(string sourceVersion, string targetVersion)
+        public static bool IsEqual(this string sourceVersion, string targetVersion)
         {
             if (!Version.TryParse(sourceVersion, out Version? _sourceVersion))
                 return false;

@@ -1,6 +1,4 @@
 using Configuration.Generator.Shared.XmlModels;
-using FMB.Core.Controls;
-using FMB.Core.Controls.Dependencies;
 using FMB.Core.Converters;
 using FMB.Core.EventMessenger;
 using FMB.Core.Factory.DynamicProperties;

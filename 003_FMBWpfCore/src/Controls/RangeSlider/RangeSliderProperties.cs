@@ -1,5 +1,4 @@
 using Configuration.Generator.Conventions;
-using FMB.WpfCore.Controls.ViewModels;
 
 namespace FMB.WpfCore.Controls.RangeSlider
 {
