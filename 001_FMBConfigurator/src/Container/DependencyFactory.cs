@@ -28,7 +28,6 @@ using FMB.Core.AssignableSensors;
 using FMB.Configurator.IO;
 using FMB.Configurator.Menu;
 using FMB.WpfCore.Utils;
-using FMB.Configurator.Extensions;
 using FMB.Core;
 using System.Collections.Generic;
 using FMB.Configurator.Startup;

@@ -3,7 +3,7 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
 
-using FMB.Configurator.RS232;
+using FMB.Core.Helpers;
 
 namespace FMB.Configurator.Converters
 {

@@ -8,7 +8,6 @@ using Configuration.Generator;
 
 using FMB.Configurator.Events;
 using FMB.Configurator.FloatingComponents.Components.Help;
-using FMB.Configurator.FloatingComponents.Components.Info;
 using FMB.Configurator.FloatingComponents.Components.Language;
 using FMB.Configurator.FloatingComponents.Components.Settings;
 using FMB.Core;
@@ -131,6 +130,7 @@ public class FloatingComponentViewModel : ViewModel
                 _configurationProvider.Provide()
                     .OnSuccess(_ =>
                     {
+                        SettingsViewModel.OnChangedInit();
                         FloatingComponentModel.CurrentComponentType = args.ComponentType;
                         FloatingComponentModel.CurrentFloatingComponentName = StaticLoc.Settings;
                     });

@@ -79,7 +79,7 @@ public class GeneratedViewModel
 
     public Result CreateControls(ViewConfiguration viewConfiguration, IEnumerable<IoInfo> ioInfos)
     {
-        Orientation = viewConfiguration.Orientation;
+        Orientation = (Orientation)viewConfiguration.Orientation;
 
         Model.Controls = Generators.GenerateControls(viewConfiguration.UiControls, ioInfos);
 

@@ -1,5 +1,6 @@
 using System;
 using FMB.Configurator.Properties;
+using FMB.Core.SettingsService;
 
 namespace FMB.Configurator.LoadSettings
 {

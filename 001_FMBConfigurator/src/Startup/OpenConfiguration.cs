@@ -7,10 +7,10 @@ using Configurator.Shared.Functional;
 using FMB.Core;
 using FMB.Core.Device;
 using FMB.Core.Factory;
-using FMB.Core.Helpers.CopyDevice;
 using FMB.Core.Helpers.Extensions;
 using FMB.Portation;
 using NLog;
+using EventMessenger = FMB.Core.EventMessenger;
 
 namespace FMB.Configurator.Startup
 {

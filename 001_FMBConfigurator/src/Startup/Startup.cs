@@ -4,8 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows;
-using Configurator.Brand;
-using Configurator.Core.Startup.Commands;
 using FMB.Configurator.Branding;
 using FMB.Configurator.Container;
 using FMB.Configurator.Startup.Commands;

@@ -3,7 +3,8 @@ namespace FMB.Core.SettingsService
     public enum LoadType
     {
         LoadFromDevice,
-        LoadFromReload
+        LoadFromReload,
+        NotSet
     }
 
     /// <summary>

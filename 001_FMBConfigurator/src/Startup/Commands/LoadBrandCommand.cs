@@ -1,4 +1,3 @@
-using Configurator.Brand;
 using FMB.Configurator.Branding;
 using ManyConsole;
 

@@ -1,10 +1,9 @@
 using System.Collections.ObjectModel;
 using FMB.Configurator.Properties;
 using ResourcesLibrary;
-using UI.Core.EventMessenger;
+using FMB.Core.EventMessenger;
 using WPF.Base;
 using WPFLocalizeExtension.Engine;
-using WPFLocalizeExtension.Extensions;
 using FMB.Configurator.Events;
 
 namespace FMB.Configurator.FloatingComponents.Components.Language

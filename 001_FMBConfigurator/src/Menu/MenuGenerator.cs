@@ -1,0 +1,54 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using FMB.Configurator.Generated;
+using FMB.Core;
+using FMB.Core.EventMessenger;
+using FMB.Core.Factory;
+using FMB.WpfCore.Controls;
+using FMB.WpfCore.Controls.Dependencies;
+using ConfigurationDescription = Configuration.Generator.Shared.XmlModels.Configuration;
+
+namespace FMB.Configurator.Menu
+{
+    /// <summary>
+    /// Builds the configuration menu: one generated screen per menu entry of the configuration. The
+    /// parameters are built anew with the screens, then the configuration's rules are tied to them.
+    /// </summary>
+    public class MenuGenerator
+    {
+        private readonly IVisibilityDependence _visibilityDependence;
+
+        public MenuGenerator(IVisibilityDependence visibilityDependence)
+        {
+            _visibilityDependence = visibilityDependence;
+        }
+
+        public List<MenuItem> Generate(ConfigurationDescription configuration)
+        {
+            Messenger.Instance.UnRegisterAll();
+            PropertyVault.Default.Clear();
+            PropertyVault.Default.ClearDependenciesList();
+
+            var ioInfos = configuration.IoConfigurations
+                .SelectMany(x => x.IoItems)
+                .Select(x => new IoInfo { Label = x.Name, ParameterId = x.IoId })
+                .ToList();
+
+            var menuItems = new List<MenuItem>();
+            foreach (var entry in configuration.Menu)
+            {
+                var viewModel = ResourceLocator.GetInstance<GeneratedViewModel>();
+                viewModel.CreateControls(entry.ViewConfiguration, ioInfos);
+
+                var menuItem = new MenuItem(entry.Name, viewModel, Visibility.Visible, DependOn.None);
+                _visibilityDependence.OnMenuItem(entry, menuItem);
+                menuItems.Add(menuItem);
+            }
+
+            PropertyVault.Default.AssignRules(configuration.PropertyRules);
+            PropertyVault.Default.SetDinRules(configuration.DinSets);
+            return menuItems;
+        }
+    }
+}
