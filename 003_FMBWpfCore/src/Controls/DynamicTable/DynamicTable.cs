@@ -40,6 +40,17 @@ namespace FMB.WpfCore.Controls.DynamicTable
         }
 
         /// <summary>
+        /// The cell templates named in _templatesDictionary come with the control, merged into its
+        /// own Resources, where DataGridElement_AutoGeneratingColumn looks them up.
+        /// </summary>
+        public DynamicTable() {
+            Resources.MergedDictionaries.Add(new ResourceDictionary { Source = CellTemplatesUri });
+        }
+
+        private static readonly Uri CellTemplatesUri =
+            new("pack://application:,,,/FMB.WpfCore;component/src/Controls/DynamicTable/DynamicTableCellTemplates.xaml");
+
+        /// <summary>
         /// Maps each cell control type to the resource key of its cell template; columns of other
         /// types get no template.
         /// </summary>
