@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using FMB.Configurator.Generated;
+using FMB.Configurator.IO;
 using FMB.Core;
 using FMB.Core.EventMessenger;
 using FMB.Core.Factory;
@@ -44,6 +45,11 @@ namespace FMB.Configurator.Menu
                 var menuItem = new MenuItem(entry.Name, viewModel, Visibility.Visible, DependOn.None);
                 _visibilityDependence.OnMenuItem(entry, menuItem);
                 menuItems.Add(menuItem);
+            }
+
+            if (configuration.IoConfigurations.Any(x => x.IoItems.Count > 0))
+            {
+                menuItems.Add(new MenuItem("I/O", ResourceLocator.GetInstance<IoViewModel>(), Visibility.Visible, DependOn.None));
             }
 
             PropertyVault.Default.AssignRules(configuration.PropertyRules);
