@@ -25,9 +25,11 @@ using FMB.Core.DiscoveringServices.Events;
 using FMB.Core.DiscoveringServices.Serial;
 using FMB.Core.EventMessenger;
 using FMB.Core.Factory;
+using FMB.Core.Helpers;
 using FMB.Core.Helpers.Extensions;
 using FMB.Core.SettingsService;
 using FMB.WpfCore.Controls;
+using FMB.WpfCore.Controls.DynamicTable.Presets;
 using Microsoft.Win32;
 using NLog;
 using ResourcesLibrary;
@@ -61,8 +63,9 @@ namespace FMB.Configurator
             MenuGenerator menuGenerator, IOpenConfiguration openConfiguration, IApplyBrand applyBrand,
             ConnectedDeviceStatus.ConnectedDeviceStatusViewModel connectedDeviceStatusViewModel,
             SerialPortDiscoveringServiceBase serialPortDiscoveringService, BluetoothDiscoveringServiceBase bluetoothDiscoveringService,
-            CurrentDeviceUpdateService currentDeviceUpdateService)
+            CurrentDeviceUpdateService currentDeviceUpdateService, PresetsViewModel presetsViewModel)
         {
+            PresetsViewModel = presetsViewModel;
             _currentDevice = currentDevice;
             _commandExecutor = commandExecutor;
             _configurationProvider = configurationProvider;
@@ -94,6 +97,11 @@ namespace FMB.Configurator
         }
 
         public CurrentDevice CurrentDevice => _currentDevice;
+
+        /// <summary>
+        /// The presets panel that the tables of the generated screens open.
+        /// </summary>
+        public PresetsViewModel PresetsViewModel { get; }
 
         /// <summary>
         /// Devices found on the ports, with their info.
@@ -247,6 +255,7 @@ namespace FMB.Configurator
             }
 
             _currentDevice.Connected = true;
+            await EnterSimPin(cancellationToken);
             _currentDevice.SetConfigurationTypeOnline();
             await OnReadConfiguration(cancellationToken);
             Messenger.Instance.Send(CurrentDeviceUpdateServiceHandlingStateChangedEventArgs.Run);
@@ -292,6 +301,35 @@ namespace FMB.Configurator
             }
 
             return status.IsSuccess || !_currentDevice.KeywordSupported ? Result.Ok() : Result.Fail(status.Error);
+        }
+
+        /// <summary>
+        /// A SIM that waits for its PIN asks for it until it works, the user gives up or no tries
+        /// are left.
+        /// </summary>
+        private async Task EnterSimPin(CancellationToken cancellationToken)
+        {
+            var message = StaticLoc.NeedPin;
+            while (_currentDevice.Sim1Status == SimStatus.PinNeed)
+            {
+                var pin = await AskForText((ok, cancel) => CallbackNotificationEventArgs.Pin(message, ok, cancel));
+                if (pin == null)
+                {
+                    return;
+                }
+
+                var entered = await _commandExecutor.OnSimPinOperationAsyncCommand(SimPinOperationCode.EnterPin, pin, string.Empty, cancellationToken);
+                var info = await _commandExecutor.OnGetDeviceInfo(cancellationToken);
+                if (entered.IsFailure || info.IsFailure)
+                {
+                    DialogPublisher.ShowError(entered.IsFailure ? entered.Error : info.Error);
+                    return;
+                }
+
+                _currentDevice.Sim1Status = info.Value.Sim1Status.ToSimStatus();
+                _currentDevice.ActiveSimPinRetryLeft = info.Value.ActiveSimPinRetryLeft;
+                message = $"{entered.Value.Result}. {StaticLoc.NeedPin}";
+            }
         }
 
         /// <summary>
