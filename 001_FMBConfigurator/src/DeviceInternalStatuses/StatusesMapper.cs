@@ -6,7 +6,6 @@ using FMB.Configurator.DeviceInternalStatuses.Sockets.Model;
 using FMB.WpfCore.Converters.DeviceStatusConverters;
 using FMB.WpfCore.InternalStatuses;
 using Configurator.Shared.Functional;
-using DryIoc.ImTools;
 using NLog;
 
 namespace FMB.Configurator.DeviceInternalStatuses
@@ -88,7 +87,7 @@ namespace FMB.Configurator.DeviceInternalStatuses
             {
                 // Any exception, including one thrown lazily while enumerating converted statuses,
                 // becomes a failed Result instead of propagating.
-                return Result.Ok(StatusesModel.Map(ConvertStatusValues().Append(_ioItemStatuses).Append(_obdLvcanStatuses), _sockets));
+                return Result.Ok(StatusesModel.Map(ConvertStatusValues().Concat(_ioItemStatuses).Concat(_obdLvcanStatuses), _sockets));
             }
             catch (Exception e)
             {

@@ -21,6 +21,7 @@ using FMB.Core.Helpers;
 using FMB.Core.Helpers.Writers;
 using FMB.Core.EventMessenger;
 using FMB.Core.Services;
+using SettingsService = FMB.Core.SettingsService;
 using FMB.Portation;
 using FMB.WpfCore.InternalStatuses;
 using FMB.WpfCore.Interfaces;
@@ -337,14 +338,14 @@ namespace FMB.Configurator.DeviceInternalStatuses.TabControl.Maintenance
                     Log.Error(e, "Acc capture canceled");
                 }
 
-                var stopResult = await _commandExecutor.StopCaptureAcc();
+                var stopResult = await _commandExecutor.StopCaptureAcc(CancellationToken.None);
                 if (stopResult.IsFailure)
                 {
                     DialogPublisher.ShowError(stopResult.Error);
                     return;
                 }
 
-                Result<List<AccResult>> uploadResults = await _commandExecutor.UploadAccData(Model.AccCaptureDir);
+                Result<List<AccResult>> uploadResults = await _commandExecutor.UploadAccData(Model.AccCaptureDir, cancellationToken);
                 if (uploadResults.IsFailure)
                 {
                     DialogPublisher.ShowError(StaticLoc.SaveAccDataFail);
