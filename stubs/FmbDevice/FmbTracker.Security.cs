@@ -136,6 +136,7 @@ public partial class FmbTracker
             1 => EnterPuk(arguments[1], arguments[2]),
             2 => SetPinEnabled(true, arguments[1]),
             3 => SetPinEnabled(false, arguments[1]),
+            4 => ChangePin(arguments[1], arguments[2]),
             _ => false
         };
         Send($"<SIMPIN_OP_RESULT>:{operation},{(result ? success : operationError)}\r");
@@ -170,6 +171,17 @@ public partial class FmbTracker
         _pinRetries = PinRetries;
         _pukRetries = PukRetries;
         SimEntered = true;
+        return true;
+    }
+
+    private bool ChangePin(string pin, string newPin)
+    {
+        if (!PinEnabled || !SimEntered || pin != Pin)
+        {
+            return false;
+        }
+
+        Pin = newPin;
         return true;
     }
 

@@ -12,6 +12,7 @@ using FMB.Configurator.Generated.CustomWrapPanel;
 using FMB.Core;
 using FMB.Core.Device;
 using FMB.Core.EventMessenger;
+using FMB.Core.Helpers.Enums;
 using FMB.WpfCore.Controls;
 using FMB.WpfCore.Interfaces;
 

@@ -2,8 +2,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using FMB.Configurator.Generated;
+using FMB.Configurator.DeviceInternalStatuses;
 using FMB.Configurator.IO;
+using FMB.Configurator.Security;
 using FMB.Core;
+using FMB.Core.Conventions;
+using FMB.Core.Device;
 using FMB.Core.EventMessenger;
 using FMB.Core.Factory;
 using FMB.WpfCore.Controls;
@@ -13,16 +17,19 @@ using ConfigurationDescription = Configuration.Generator.Shared.XmlModels.Config
 namespace FMB.Configurator.Menu
 {
     /// <summary>
-    /// Builds the configuration menu: one generated screen per menu entry of the configuration. The
-    /// parameters are built anew with the screens, then the configuration's rules are tied to them.
+    /// Builds the configuration menu: one generated screen per menu entry of the configuration, and
+    /// for a connected device its status and security screens first. The parameters are built anew
+    /// with the screens, then the configuration's rules are tied to them.
     /// </summary>
     public class MenuGenerator
     {
+        private readonly CurrentDevice _currentDevice;
         private readonly IVisibilityDependence _visibilityDependence;
 
-        public MenuGenerator(IVisibilityDependence visibilityDependence)
+        public MenuGenerator(IVisibilityDependence visibilityDependence, CurrentDevice currentDevice)
         {
             _visibilityDependence = visibilityDependence;
+            _currentDevice = currentDevice;
         }
 
         public List<MenuItem> Generate(ConfigurationDescription configuration)
@@ -37,6 +44,12 @@ namespace FMB.Configurator.Menu
                 .ToList();
 
             var menuItems = new List<MenuItem>();
+            if (_currentDevice.ConfigurationType == ConfigurationType.Online)
+            {
+                menuItems.Add(new MenuItem("Status", ResourceLocator.GetInstance<DeviceInternalStatusesViewModel>(), Visibility.Visible, DependOn.OnlineDevice));
+                menuItems.Add(new MenuItem("Security", ResourceLocator.GetInstance<SecurityViewModel>(), Visibility.Visible, DependOn.OnlineDevice));
+            }
+
             foreach (var entry in configuration.Menu)
             {
                 var viewModel = ResourceLocator.GetInstance<GeneratedViewModel>();

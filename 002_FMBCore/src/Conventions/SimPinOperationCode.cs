@@ -8,5 +8,6 @@ public enum SimPinOperationCode
     EnterPin = 0,
     EnterPuk = 1,
     EnablePin = 2,
-    DisablePin = 3
+    DisablePin = 3,
+    ChangePin = 4
 }

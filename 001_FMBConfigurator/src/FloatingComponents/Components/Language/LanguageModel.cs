@@ -48,9 +48,9 @@ namespace FMB.Configurator.FloatingComponents.Components.Language
                 OnPropertyChanging(nameof(SelectedCulture));
                 // The locale name is saved at once, so the choice survives a restart even if the
                 // culture switch below fails.
-                Settings.Default.Locale = language.Name;
+                Properties.Settings.Default.Locale = language.Name;
 #pragma warning disable CA1416 // This call site is reachable on all platforms. 'System.Configuration.SettingsBase' is unsupported on: 'ios', 'maccatalyst', 'tvos'
-                Settings.Default.Save();
+                Properties.Settings.Default.Save();
 #pragma warning restore CA1416 // This call site is reachable on all platforms. 'System.Configuration.SettingsBase' is unsupported on: 'ios', 'maccatalyst', 'tvos'
                 //Sets the culture for extension localization
                 LocalizeDictionary.Instance.Culture = language.Culture;

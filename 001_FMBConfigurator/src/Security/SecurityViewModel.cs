@@ -1,0 +1,110 @@
+using System.Threading;
+using System.Threading.Tasks;
+using Configurator.Shared.Functional;
+using FMB.Core;
+using FMB.Core.Communication;
+using FMB.Core.Conventions;
+using FMB.Core.Device;
+using FMB.Core.Helpers;
+using FMB.WpfCore.InternalStatuses;
+using ResourcesLibrary;
+using WPF.Base;
+
+namespace FMB.Configurator.Security
+{
+    /// <summary>
+    /// The security screen of a connected device: its keyword (set, change, remove) and the PIN of
+    /// its active SIM (enter PIN or PUK, enable, disable, change).
+    /// </summary>
+    public class SecurityViewModel : ViewModel
+    {
+        private readonly CommandExecutor _commandExecutor;
+        private readonly CurrentDevice _currentDevice;
+
+        public SecurityViewModel(CommandExecutor commandExecutor, CurrentDevice currentDevice)
+        {
+            _commandExecutor = commandExecutor;
+            _currentDevice = currentDevice;
+            SetKeywordAsyncCommand = new AsyncCommand(token => Keyword(_commandExecutor.SetKeyword(KeywordModel.SetKeywordText, KeywordModel.SetKeywordTextRepeat, token)));
+            ChangeKeywordAsyncCommand = new AsyncCommand(token => Keyword(_commandExecutor.ChangeKeyword(KeywordModel.ChangeOldKeyword, KeywordModel.ChangeNewKeyword, token)));
+            RemoveKeywordAsyncCommand = new AsyncCommand(token => Keyword(_commandExecutor.EnterKeyword(KeywordModel.RemoveKeyword, token)
+                .OnSuccess(info => info.IsAuthorized ? _commandExecutor.RemoveKeyword(token) : Task.FromResult(Result.Ok(info)))));
+            EnterPinAsyncCommand = new AsyncCommand(token => SimPin(SimPinOperationCode.EnterPin, SimPinModel.EnterPin, string.Empty, token));
+            EnterPukAsyncCommand = new AsyncCommand(token => SimPin(SimPinOperationCode.EnterPuk, SimPinModel.EnterPuk, SimPinModel.EnterPin, token));
+            EnablePinAsyncCommand = new AsyncCommand(token => SimPin(SimPinOperationCode.EnablePin, SimPinModel.EnablePin, string.Empty, token));
+            DisablePinAsyncCommand = new AsyncCommand(token => SimPin(SimPinOperationCode.DisablePin, SimPinModel.DisablePin, string.Empty, token));
+            ChangePinAsyncCommand = new AsyncCommand(token => SimPin(SimPinOperationCode.ChangePin, SimPinModel.ChangePin1, SimPinModel.ChangePin2, token));
+        }
+
+        public KeywordModel KeywordModel { get; } = new();
+
+        public SimPinModel SimPinModel { get; } = new(1);
+
+        public AsyncCommand SetKeywordAsyncCommand { get; }
+        public AsyncCommand ChangeKeywordAsyncCommand { get; }
+        public AsyncCommand RemoveKeywordAsyncCommand { get; }
+        public AsyncCommand EnterPinAsyncCommand { get; }
+        public AsyncCommand EnterPukAsyncCommand { get; }
+        public AsyncCommand EnablePinAsyncCommand { get; }
+        public AsyncCommand DisablePinAsyncCommand { get; }
+        public AsyncCommand ChangePinAsyncCommand { get; }
+
+        /// <summary>
+        /// Shows the device's keyword and SIM state as it is now.
+        /// </summary>
+        public override async void OnChangedInit()
+        {
+            KeywordModel.Reset();
+            SimPinModel.Reset();
+            KeywordModel.KeywordSupported = _currentDevice.KeywordSupported;
+            ShowKeyword(await _commandExecutor.GetKeywordStatus(CancellationToken.None), false);
+            await RefreshSim(CancellationToken.None);
+        }
+
+        private async Task Keyword(Task<Result<KeywordInfo>> command) => ShowKeyword(await command, true);
+
+        private void ShowKeyword(Result<KeywordInfo> result, bool showOutcome)
+        {
+            KeywordModel.ShowError = result.IsFailure || showOutcome && !result.Value.ResultSuccess;
+            KeywordModel.ShowSuccess = showOutcome && result.IsSuccess && result.Value.ResultSuccess;
+            KeywordModel.Message = result.IsFailure ? result.Error : KeywordModel.ShowSuccess ? StaticLoc.SuccessfullySaved : null;
+            if (result.IsFailure)
+            {
+                return;
+            }
+
+            KeywordModel.IsSecured = result.Value.IsSecured;
+            KeywordModel.IsAuthorized = result.Value.IsAuthorized;
+            KeywordModel.IsLocked = result.Value.IsLocked;
+            KeywordModel.RetryLeft = result.Value.RetryLeft;
+        }
+
+        private async Task SimPin(SimPinOperationCode operation, string currentPin, string newPin, CancellationToken token)
+        {
+            var result = await _commandExecutor.OnSimPinOperationAsyncCommand(operation, currentPin, newPin, token);
+            SimPinModel.ShowSuccess = result.IsSuccess && result.Value.Success;
+            SimPinModel.ShowError = !SimPinModel.ShowSuccess;
+            SimPinModel.Message = result.IsFailure ? result.Error : result.Value.Result;
+            await RefreshSim(token);
+        }
+
+        /// <summary>
+        /// The SIM's state and tries left come with the device info.
+        /// </summary>
+        private async Task RefreshSim(CancellationToken token)
+        {
+            var info = await _commandExecutor.OnGetDeviceInfo(token);
+            if (info.IsFailure)
+            {
+                return;
+            }
+
+            _currentDevice.Sim1Status = info.Value.Sim1Status.ToSimStatus();
+            SimPinModel.SimStatus = _currentDevice.Sim1Status;
+            SimPinModel.SimLockEnabled = info.Value.ActiveSimLockEnabled;
+            SimPinModel.RetryPinLeft = info.Value.ActiveSimPinRetryLeft;
+            SimPinModel.RetryPukLeft = info.Value.ActiveSimPukRetryLeft;
+            SimPinModel.Active = info.Value.ActiveSim == SimPinModel.Sim;
+        }
+    }
+}
