@@ -20,4 +20,36 @@ public class AdvancedFrameTests
         Assert.Equal(new[] { (byte)(crc >> 8), (byte)crc }, bytes[14..]);
         Assert.Equal(ResponseId.StatusData, command.ExpectedResponseId);
     }
+
+    private static byte[] Reply(ResponseId responseId, byte[] payload, bool corruptCrc = false)
+    {
+        byte[] body = [0, 0, 0, 7, .. SerialPortWrapper.EndianBitConverter.GetBytes((ushort)responseId),
+            .. SerialPortWrapper.EndianBitConverter.GetBytes((ushort)payload.Length), .. payload];
+        var crc = (ushort)(Crc16.ComputeChecksum(body) ^ (corruptCrc ? 1 : 0));
+        return [.. "FMBX"u8.ToArray(), .. body, .. SerialPortWrapper.EndianBitConverter.GetBytes(crc)];
+    }
+
+    [Fact]
+    public void AnAcknowledgementCountsTheFramesThatFollow()
+    {
+        var oneByte = new AdvancedResponse(Reply(ResponseId.Ack, [3]));
+        var fourBytes = new AdvancedResponse(Reply(ResponseId.Ack, [0, 1, 0, 0]));
+
+        Assert.True(oneByte.IsValid && AckResponse.TryParse(oneByte, out var few) && few == 3);
+        Assert.True(AckResponse.TryParse(fourBytes, out var many) && many == 65536);
+        Assert.Equal(3, oneByte.ToAdditionalResponsesCount(ResponseId.Ack).Value);
+    }
+
+    [Fact]
+    public void ABadCrcOrAnotherReplyIdIsRefused()
+    {
+        var corrupted = new AdvancedResponse(Reply(ResponseId.Ack, [3], corruptCrc: true));
+        var other = new AdvancedResponse(Reply(ResponseId.StatusData, [3]));
+        var truncated = new AdvancedResponse(Reply(ResponseId.Ack, [3])[..13]);
+
+        Assert.False(corrupted.IsValid);
+        Assert.False(AckResponse.TryParse(other, out _));
+        Assert.True(other.ToAdditionalResponsesCount(ResponseId.Ack).IsFailure);
+        Assert.False(truncated.IsValid);
+    }
 }
