@@ -1,4 +1,4 @@
-using SerialPortWrapper.Response;
+using SerialPortWrapper;
 
 namespace FMB.Configurator.Events
 {

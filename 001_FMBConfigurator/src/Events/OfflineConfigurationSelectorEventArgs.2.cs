@@ -1,6 +1,5 @@
 using FMB.Portation;
-using FunctionalExtensions;
-using Jalterex.FmbConfigurator.DeviceTools.Obsolete;
+using Configurator.Shared.Functional;
 
 namespace FMB.Configurator.Events
 {

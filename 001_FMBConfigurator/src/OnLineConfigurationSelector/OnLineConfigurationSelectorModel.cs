@@ -1,6 +1,6 @@
 using System.Collections.ObjectModel;
 using FMB.Configurator.RS232;
-using Teltonika.WPF.Base;
+using WPF.Base;
 
 namespace FMB.Configurator.OnLineConfigurationSelector
 {

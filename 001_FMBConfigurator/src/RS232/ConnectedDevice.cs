@@ -1,4 +1,4 @@
-using Teltonika.WPF.Base;
+using WPF.Base;
 
 namespace FMB.Configurator.RS232
 {
