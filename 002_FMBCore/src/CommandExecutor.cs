@@ -395,17 +395,17 @@ public class CommandExecutor : ICommunication
         Connected(manager => manager.GetLvCanProgramNumbers(cancellationToken));
 
     public async Task<Result> OnFormatMicroSd(CancellationToken cancellationToken) =>
-        await Connected(manager => manager.ExecuteAdvancedRequest(CommandId.FormatFileSystem, [],
+        (await Connected(manager => manager.ExecuteAdvancedRequest(CommandId.FormatFileSystem, [],
             _currentDevice.DeviceFeatures?.FormatSdCardTimeouts().GetValueOrDefault(LinkType.Usb) ?? 0, null, cancellationToken))
-            .OnSuccess(DeviceStatus)
-            .ConfigureAwait(false);
+            .ConfigureAwait(false))
+            .OnSuccess(DeviceStatus);
 
     public Task<Result<byte[]>> GetSenorsIds(SensorType sensorType, CancellationToken cancellationToken) =>
         Advanced(sensorType == SensorType.Dallas ? CommandId.GetDallasTemperatureIds : CommandId.LLSRequestFuelIdsAndValues, [], cancellationToken)
             .OnSuccess(response => response.Payload);
 
     public async Task<Result> OnCheckTsmConnection(CancellationToken cancellationToken) =>
-        await Advanced(CommandId.CheckTsmConnection, [], cancellationToken).OnSuccess(DeviceStatus).ConfigureAwait(false);
+        (await Advanced(CommandId.CheckTsmConnection, [], cancellationToken).ConfigureAwait(false)).OnSuccess(DeviceStatus);
 
     public Task<Result<AdvancedResponse>> GetSingleParameterDataAsync(DeviceStatusParameterId parameterId, CancellationToken cancellationToken) =>
         Advanced(CommandId.GetSingleParameterData, EndianBitConverter.GetBytes((ushort)parameterId), cancellationToken);

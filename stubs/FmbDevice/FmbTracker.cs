@@ -198,6 +198,9 @@ public partial class FmbTracker : ILink
             case ".log":
                 _logging = argument == "1";
                 break;
+            case ":cfg_btcmd":
+                AnswerBluetooth(argument);
+                break;
             default:
                 AnswerSecurity(name, argument);
                 break;
@@ -235,6 +238,7 @@ public partial class FmbTracker : ILink
     private void Reboot()
     {
         Reboots++;
+        _startedAt = DateTime.UtcNow;
         Parameters = new Dictionary<int, string>(StoredParameters);
         InConfigurationMode = false;
         _authorized = false;

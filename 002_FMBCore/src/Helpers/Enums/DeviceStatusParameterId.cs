@@ -5,7 +5,7 @@ namespace FMB.Core.Helpers.Enums;
 /// </summary>
 public enum DeviceStatusParameterId : ushort
 {
-    DIN9 = 0x0309,
+    DIN9 = 0x030C,
     StatusProtocolVersion = 0x030F,
     StatusProtocolFeatures = 0x0310,
     DtcStatus = 0x0320,

@@ -85,6 +85,8 @@ internal sealed class ProtocolCommands
 
             { Helpers.Enums.AdvancedCommand.CommandId.FileData, new Command(Helpers.Enums.AdvancedCommand.ResponseId.FileDataAckNack, extendedVersion, StatusProtocolFeatures.Maintenance | StatusProtocolFeatures.Mqtt) },
 
+            { Helpers.Enums.AdvancedCommand.CommandId.FileDownloadAck, new Command(Helpers.Enums.AdvancedCommand.ResponseId.FileDownloadChunk, extendedVersion, StatusProtocolFeatures.Maintenance | StatusProtocolFeatures.Mqtt) },
+
             #endregion
 
             #region StatusProtocolFeature.DallasTemperatureSensors

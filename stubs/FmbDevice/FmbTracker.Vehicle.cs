@@ -1,0 +1,179 @@
+// Stand-in for an FMB GPS tracker: the vehicle behind it (OBD, LV-CAN and FMS buses), its trouble
+// codes and the LV-CAN program number scan.
+using FMB.Core.Helpers.Enums;
+using FMB.Core.Helpers.Enums.AdvancedCommand;
+
+namespace FmbDevice;
+
+public partial class FmbTracker
+{
+    private const byte DtcRead = 1;
+    private const byte DtcClear = 3;
+    private const int ProgramNumberSlots = 4;
+    private DateTime? _programNumberScanStarted;
+
+    /// <summary>
+    /// Which buses reach the vehicle: an OBD adapter (also how trouble codes are read), an LV-CAN
+    /// adapter and a truck's FMS interface with its tachograph.
+    /// </summary>
+    public bool ObdConnected { get; set; } = true;
+
+    public bool LvCanConnected { get; set; }
+
+    public bool FmsConnected { get; set; }
+
+    public string Vin { get; set; } = "WVWZZZ1JZXW000001";
+
+    public ushort EngineRpm { get; set; } = 850;
+
+    /// <summary>
+    /// Fuel level in percent.
+    /// </summary>
+    public byte FuelLevel { get; set; } = 62;
+
+    public sbyte CoolantTemperature { get; set; } = 88;
+
+    public byte AcceleratorPedal { get; set; } = 12;
+
+    /// <summary>
+    /// Distance driven in m, fuel used in 0.1 l and engine hours.
+    /// </summary>
+    public uint Mileage { get; set; } = 123_456_000;
+
+    public uint FuelUsed { get; set; } = 84_500;
+
+    public uint EngineHours { get; set; } = 3120;
+
+    public string DriverCard { get; set; } = "LT12345678901234";
+
+    /// <summary>
+    /// "make/model/first year/last year" of the vehicle the loaded CAN file is for; empty while
+    /// the tracker has not read one (the reply then says it is still reading).
+    /// </summary>
+    public string CanFileVehicle { get; set; } = "";
+
+    /// <summary>
+    /// Program number the LV-CAN adapter runs, and those an auto scan finds for the vehicle.
+    /// </summary>
+    public ushort LvCanProgram { get; set; } = 246;
+
+    public List<ushort> VehicleProgramNumbers { get; } = [246, 1127];
+
+    /// <summary>
+    /// How long an LV-CAN program number scan takes; until then requests hear that it runs.
+    /// </summary>
+    public TimeSpan ProgramNumberScanTime { get; set; }
+
+    /// <summary>
+    /// Trouble codes the vehicle's control units report, by unit.
+    /// </summary>
+    public Dictionary<string, List<string>> VehicleDtcs { get; } = new()
+    {
+        { "7E8", ["P0301", "P0420"] }, { "7E9", ["U0100"] }
+    };
+
+    /// <summary>
+    /// Trouble codes read last, and how that read ended.
+    /// </summary>
+    public Dictionary<string, List<string>> Dtcs { get; } = new();
+
+    public FmcanDtcLastAttemptStatus DtcStatus { get; private set; }
+
+    private IEnumerable<byte[]> VehicleStatuses() =>
+    [
+        Text(StatusId.ObdVin, ObdConnected ? Vin : ""),
+        U8(StatusId.ObdProtocol, Bit(ObdConnected)),
+        U16(StatusId.LvCanProgram, LvCanConnected ? LvCanProgram : (ushort)0),
+        U8(StatusId.ObdConnected, Bit(ObdConnected)),
+        U8(StatusId.LvCanConnected, Bit(LvCanConnected))
+    ];
+
+    private IEnumerable<byte[]> ObdStatuses() => !ObdConnected ? [] :
+    [
+        U8(StatusId.ObdDtcCount, (byte)Dtcs.Sum(x => x.Value.Count)),
+        I8(StatusId.ObdCoolantTemperature, CoolantTemperature),
+        U16(StatusId.ObdRpm, EngineRpm),
+        U8(StatusId.ObdSpeed, (byte)Speed),
+        U8(StatusId.ObdThrottle, AcceleratorPedal),
+        U8(StatusId.ObdFuelLevel, FuelLevel)
+    ];
+
+    private IEnumerable<byte[]> LvCanStatuses() => !LvCanConnected ? [] :
+    [
+        U16(StatusId.LvCanSpeed, Speed),
+        U32(StatusId.LvCanFuelUsed, FuelUsed),
+        U16(StatusId.LvCanRpm, EngineRpm),
+        U32(StatusId.LvCanMileage, Mileage),
+        U8(StatusId.LvCanFuelLevel, FuelLevel)
+    ];
+
+    private IEnumerable<byte[]> FmsStatuses() => !FmsConnected ? [] :
+    [
+        U16(StatusId.FmsSpeed, Speed),
+        U8(StatusId.FmsFuelLevel, FuelLevel),
+        U16(StatusId.FmsRpm, EngineRpm),
+        U32(StatusId.FmsDistance, Mileage),
+        I8(StatusId.FmsCoolantTemperature, CoolantTemperature),
+        U32(StatusId.FmsEngineHours, EngineHours)
+    ];
+
+    private IEnumerable<byte[]> TachographStatuses() => !FmsConnected ? [] :
+    [
+        Text(StatusId.Driver1Card, DriverCard),
+        U8(StatusId.Driver1State, Bit(Speed > 0)),
+        U16(StatusId.TachographSpeed, Speed)
+    ];
+
+    /// <summary>
+    /// Reads the trouble codes from the vehicle, or clears them there; without the OBD adapter the
+    /// read finds no control unit.
+    /// </summary>
+    private Reply DtcCommand(byte operation)
+    {
+        if (!ObdConnected)
+        {
+            DtcStatus = FmcanDtcLastAttemptStatus.NoDataFromEcu;
+            return Answer(CommandId.DtcCommand, (byte)DtcStatus);
+        }
+
+        if (operation == DtcClear)
+        {
+            VehicleDtcs.Clear();
+        }
+
+        Dtcs.Clear();
+        if (operation == DtcRead)
+        {
+            foreach (var (unit, codes) in VehicleDtcs)
+            {
+                Dtcs[unit] = [.. codes];
+            }
+        }
+
+        DtcStatus = FmcanDtcLastAttemptStatus.Success;
+        return Answer(CommandId.DtcCommand, Ok);
+    }
+
+    /// <summary>
+    /// The first request starts the scan ([1]); while it runs requests hear [2]; then the numbers
+    /// found come in fixed slots, 0xFFFF for an empty one. Without LV-CAN the payload is empty.
+    /// </summary>
+    private Reply LvCanProgramNumbersReply()
+    {
+        if (!LvCanConnected)
+        {
+            return Answer(CommandId.GetLvCanProgramNumbers);
+        }
+
+        var started = _programNumberScanStarted is null;
+        _programNumberScanStarted ??= DateTime.UtcNow;
+        if (DateTime.UtcNow - _programNumberScanStarted < ProgramNumberScanTime)
+        {
+            return Answer(CommandId.GetLvCanProgramNumbers, (byte)(started ? 1 : 2));
+        }
+
+        _programNumberScanStarted = null;
+        return Answer(CommandId.GetLvCanProgramNumbers, [.. Enumerable.Range(0, ProgramNumberSlots)
+            .SelectMany(i => Be(i < VehicleProgramNumbers.Count ? VehicleProgramNumbers[i] : ushort.MaxValue, 2))]);
+    }
+}
