@@ -1,3 +1,6 @@
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Configurator.Shared.Functional;
@@ -5,7 +8,11 @@ using FMB.Core;
 using FMB.Core.Communication;
 using FMB.Core.Conventions;
 using FMB.Core.Device;
+using FMB.Core.DeviceDataExport;
+using FMB.Core.EventMessenger;
 using FMB.Core.Helpers;
+using FMB.Core.SettingsService;
+using Microsoft.Win32;
 using FMB.WpfCore.InternalStatuses;
 using ResourcesLibrary;
 using WPF.Base;
@@ -13,8 +20,9 @@ using WPF.Base;
 namespace FMB.Configurator.Security
 {
     /// <summary>
-    /// The security screen of a connected device: its keyword (set, change, remove) and the PIN of
-    /// its active SIM (enter PIN or PUK, enable, disable, change).
+    /// The security screen of a connected device: its keyword (set, change, remove), the PIN of its
+    /// active SIM (enter PIN or PUK, enable, disable, change) and its TLS certificate files (list,
+    /// upload, download, delete).
     /// </summary>
     public class SecurityViewModel : ViewModel
     {
@@ -34,6 +42,9 @@ namespace FMB.Configurator.Security
             EnablePinAsyncCommand = new AsyncCommand(token => SimPin(SimPinOperationCode.EnablePin, SimPinModel.EnablePin, string.Empty, token));
             DisablePinAsyncCommand = new AsyncCommand(token => SimPin(SimPinOperationCode.DisablePin, SimPinModel.DisablePin, string.Empty, token));
             ChangePinAsyncCommand = new AsyncCommand(token => SimPin(SimPinOperationCode.ChangePin, SimPinModel.ChangePin1, SimPinModel.ChangePin2, token));
+            UploadCertificatesAsyncCommand = new AsyncCommand(OnUploadCertificates);
+            DownloadCertificatesAsyncCommand = new AsyncCommand(OnDownloadCertificates);
+            DeleteCertificatesAsyncCommand = new AsyncCommand(OnDeleteCertificates);
         }
 
         public KeywordModel KeywordModel { get; } = new();
@@ -49,6 +60,12 @@ namespace FMB.Configurator.Security
         public AsyncCommand DisablePinAsyncCommand { get; }
         public AsyncCommand ChangePinAsyncCommand { get; }
 
+        public CertificateFilesModel CertificateFilesModel { get; } = new();
+
+        public AsyncCommand UploadCertificatesAsyncCommand { get; }
+        public AsyncCommand DownloadCertificatesAsyncCommand { get; }
+        public AsyncCommand DeleteCertificatesAsyncCommand { get; }
+
         /// <summary>
         /// Shows the device's keyword and SIM state as it is now.
         /// </summary>
@@ -59,6 +76,8 @@ namespace FMB.Configurator.Security
             KeywordModel.KeywordSupported = _currentDevice.KeywordSupported;
             ShowKeyword(await _commandExecutor.GetKeywordStatus(CancellationToken.None), false);
             await RefreshSim(CancellationToken.None);
+            CertificateFilesModel.DownloadedCertificateFilesSaveDir = SettingsVault.DownloadedCertificatesSaveDir;
+            await RefreshCertificates(CancellationToken.None);
         }
 
         private async Task Keyword(Task<Result<KeywordInfo>> command) => ShowKeyword(await command, true);
@@ -105,6 +124,59 @@ namespace FMB.Configurator.Security
             SimPinModel.RetryPinLeft = info.Value.ActiveSimPinRetryLeft;
             SimPinModel.RetryPukLeft = info.Value.ActiveSimPukRetryLeft;
             SimPinModel.Active = info.Value.ActiveSim == SimPinModel.Sim;
+        }
+
+        /// <summary>
+        /// Lists the certificate files the device holds; a device without them shows an empty list.
+        /// </summary>
+        private async Task RefreshCertificates(CancellationToken token)
+        {
+            var certificates = await _commandExecutor.ListExistingCertificateFiles(token);
+            CertificateFilesModel.CertificatesInDevice = new ObservableCollection<ExistingCertFileInDevice>(certificates.IsSuccess
+                ? certificates.Value.Select((x, i) => new ExistingCertFileInDevice(i, x.Type.ToString(), Path.GetFileName(x.Path), x.Path, x.Type))
+                : []);
+        }
+
+        private async Task OnUploadCertificates(CancellationToken token)
+        {
+            var dialog = new OpenFileDialog { Multiselect = true, Filter = "Certificate files (*.crt;*.pem;*.key)|*.crt;*.pem;*.key" };
+            if (dialog.ShowDialog() != true)
+            {
+                return;
+            }
+
+            ShowOutcome(await _commandExecutor.UploadCertificateFilesToDevice(dialog.FileNames, token), StaticLoc.FileUploaded);
+            await RefreshCertificates(token);
+        }
+
+        /// <summary>
+        /// The checked files are saved in a folder of their own, named after the device and the time,
+        /// under the download folder of the settings.
+        /// </summary>
+        private async Task OnDownloadCertificates(CancellationToken token)
+        {
+            var export = new CertificateFilesExport(_currentDevice.FmType, _currentDevice.Imei, CertificateFilesModel.DownloadedCertificateFilesSaveDir);
+            ShowOutcome(await _commandExecutor.DownloadCertificateFilesFromDevice(CheckedCertificates(), export.OutputDirectory, token), StaticLoc.FileDownloaded);
+        }
+
+        private async Task OnDeleteCertificates(CancellationToken token)
+        {
+            ShowOutcome(await _commandExecutor.DeleteFilesFromDevice(CheckedCertificates(), token), StaticLoc.FileDeleted);
+            await RefreshCertificates(token);
+        }
+
+        private List<string> CheckedCertificates() =>
+            CertificateFilesModel.CertificatesInDevice.Where(x => x.IsChecked).Select(x => x.FullPath).ToList();
+
+        private static void ShowOutcome(Result result, string success)
+        {
+            if (result.IsFailure)
+            {
+                DialogPublisher.ShowError(result.Error);
+                return;
+            }
+
+            DialogPublisher.ShowSuccess(success);
         }
     }
 }
