@@ -24,19 +24,6 @@ namespace Configurator.Shared.Functional
         public static Result<T> ToResult<T>(this T value) =>
             value == null ? Result.Fail<T>($"{typeof(T).Name} is missing") : Result.Ok(value);
 
-        public static Result OnSuccess(this Result result, Action action)
-        {
-            if (result.IsSuccess)
-            {
-                action();
-            }
-
-            return result;
-        }
-
-        public static Result OnSuccess(this Result result, Func<Result> func) =>
-            result.IsFailure ? result : func();
-
         public static Result<TK> OnSuccess<TK>(this Result result, Func<Result<TK>> func) =>
             result.IsFailure ? Result.Fail<TK>(result.Error) : func();
 

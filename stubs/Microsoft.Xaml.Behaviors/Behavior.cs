@@ -4,27 +4,15 @@ using System.Windows;
 namespace Microsoft.Xaml.Behaviors
 {
     /// <summary>
-    /// Behaviour added to one object of type T: Attach hands the object over and calls
-    /// OnAttached, Detach calls OnDetaching and lets it go.
+    /// Behaviour for one object of type T. The package attaches behaviours through
+    /// Interaction.Behaviors in XAML; the program attaches none, so that part is not here.
     /// </summary>
     public abstract class Behavior<T> where T : DependencyObject
     {
         /// <summary>
-        /// The object this behaviour is attached to; null while detached.
+        /// The object this behaviour is attached to; null while it is not attached.
         /// </summary>
-        protected T AssociatedObject { get; private set; }
-
-        public void Attach(T associatedObject)
-        {
-            AssociatedObject = associatedObject;
-            OnAttached();
-        }
-
-        public void Detach()
-        {
-            OnDetaching();
-            AssociatedObject = null;
-        }
+        protected T AssociatedObject { get; }
 
         protected virtual void OnAttached()
         {
