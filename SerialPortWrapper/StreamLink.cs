@@ -4,7 +4,7 @@ namespace SerialPortWrapper
 {
     /// <summary>
     /// Reading and writing shared by the links whose connection is a byte stream. Bytes that
-    /// arrive after a terminated read wait in a buffer for the next read.
+    /// arrive after a terminated read wait in a buffer for the next read; a write drops them.
     /// </summary>
     public abstract class StreamLink : ILink
     {

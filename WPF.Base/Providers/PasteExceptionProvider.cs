@@ -8,8 +8,7 @@ namespace WPF.Base.Providers
     public static class PasteExceptionProvider
     {
         /// <summary>
-        /// Shows the message in a warning message box; the paste itself has already been
-        /// abandoned by the caller.
+        /// Shows the message in a warning message box; the caller abandons the paste itself.
         /// </summary>
         public static void SendPasteException(string message)
         {
