@@ -1,18 +1,20 @@
-using System.Diagnostics;
 using Configuration.Generator.Families;
 using Configuration.Generator.Shared;
 using Configuration.Generator.Shared.Filters;
 using Configuration.Generator.Shared.Mappers;
 using Configurator.Shared.Functional;
+using NLog;
 
 namespace Configuration.Generator;
 
 /// <summary>
 /// Reads every configuration description of every brand family into a catalogue. A description
-/// that cannot be read or is not valid is left out of the catalogue and traced.
+/// that cannot be read or is not valid is left out of the catalogue and logged.
 /// </summary>
 public class ConfigurationProviderFactory
 {
+    private static readonly Logger Log = LogManager.GetCurrentClassLogger();
+
     private readonly IConfigurationFamilyCreator _familyCreator;
     private readonly IHardwareConfigurationProvider _hardwareConfigurationProvider;
     private readonly IConfigurationCompiler _compiler;
@@ -47,7 +49,7 @@ public class ConfigurationProviderFactory
                         .OnSuccess(version => _inheritor.Keep(version.Identity, configuration)));
                 if (result.IsFailure)
                 {
-                    Trace.TraceError($"Configuration description {name} skipped: {result.Error}");
+                    Log.Error($"Configuration description {name} skipped: {result.Error}");
                     continue;
                 }
 

@@ -1,16 +1,18 @@
-using System.Diagnostics;
 using System.Xml.Linq;
 using Configuration.Generator.Families;
 using Configuration.Generator.Shared;
+using NLog;
 
 namespace Configuration.Generator;
 
 /// <summary>
 /// Opens and parses the description files of a family; a file that is not well-formed XML is
-/// traced and skipped.
+/// logged and skipped.
 /// </summary>
 public class HardwareConfigurationProvider : IHardwareConfigurationProvider
 {
+    private static readonly Logger Log = LogManager.GetCurrentClassLogger();
+
     private readonly IConfigurationSettings _settings;
     private readonly IXElementParser _parser;
 
@@ -28,7 +30,7 @@ public class HardwareConfigurationProvider : IHardwareConfigurationProvider
             var description = _parser.Parse(stream);
             if (description.IsFailure)
             {
-                Trace.TraceError($"Configuration description {file} skipped: {description.Error}");
+                Log.Error($"Configuration description {file} skipped: {description.Error}");
                 continue;
             }
 

@@ -31,6 +31,4 @@ public class HardwareVersion
     /// The name of a custom device icon; null when there is none.
     /// </summary>
     public string? Alias { get; }
-
-    public override string ToString() => Version ?? string.Empty;
 }

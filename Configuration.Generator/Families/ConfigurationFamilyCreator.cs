@@ -3,7 +3,7 @@ using Configuration.Generator.Factories;
 namespace Configuration.Generator.Families;
 
 /// <summary>
-/// Turns the brand's family settings into families with their description files, in name order.
+/// Turns the brand's family settings into families, each with its description files in name order.
 /// </summary>
 public class ConfigurationFamilyCreator : IConfigurationFamilyCreator
 {
