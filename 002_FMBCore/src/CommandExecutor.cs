@@ -32,6 +32,7 @@ namespace FMB.Core;
 public class CommandExecutor : ICommunication
 {
     private const int DefaultStoreTimeout = 15000;
+    private const string NotConnected = "No device is connected";
     private static readonly Logger Log = LogManager.GetCurrentClassLogger();
     private readonly CurrentDevice _currentDevice;
     private readonly ILogInListResponseHandler _logInListResponseHandler;
@@ -213,7 +214,7 @@ public class CommandExecutor : ICommunication
     public Task<Result<DeviceFileInfo>> RequestFileInfo(string fileInDevicePath, CancellationToken cancellationToken) =>
         Connected(manager => manager.RequestFileInfo(fileInDevicePath, cancellationToken));
 
-    public Task<Result> ExecuteLockCommand(TstLock tstLock, Helpers.Enums.AdvancedCommand.CommandId commandId, CancellationToken cancellationToken) =>
+    public Task<Result> ExecuteLockCommand(TstLock tstLock, CommandId commandId, CancellationToken cancellationToken) =>
         Connected(manager => manager.ExecuteLockCommand(tstLock, commandId, cancellationToken));
 
     /// <summary>
@@ -398,14 +399,14 @@ public class CommandExecutor : ICommunication
         (await Connected(manager => manager.ExecuteAdvancedRequest(CommandId.FormatFileSystem, [],
             _currentDevice.DeviceFeatures?.FormatSdCardTimeouts().GetValueOrDefault(LinkType.Usb) ?? 0, null, cancellationToken))
             .ConfigureAwait(false))
-            .OnSuccess(DeviceStatus);
+            .OnSuccess(response => response.ToDeviceStatus());
 
     public Task<Result<byte[]>> GetSenorsIds(SensorType sensorType, CancellationToken cancellationToken) =>
         Advanced(sensorType == SensorType.Dallas ? CommandId.GetDallasTemperatureIds : CommandId.LLSRequestFuelIdsAndValues, [], cancellationToken)
             .OnSuccess(response => response.Payload);
 
     public async Task<Result> OnCheckTsmConnection(CancellationToken cancellationToken) =>
-        (await Advanced(CommandId.CheckTsmConnection, [], cancellationToken).ConfigureAwait(false)).OnSuccess(DeviceStatus);
+        (await Advanced(CommandId.CheckTsmConnection, [], cancellationToken).ConfigureAwait(false)).OnSuccess(response => response.ToDeviceStatus());
 
     public Task<Result<AdvancedResponse>> GetSingleParameterDataAsync(DeviceStatusParameterId parameterId, CancellationToken cancellationToken) =>
         Advanced(CommandId.GetSingleParameterData, EndianBitConverter.GetBytes((ushort)parameterId), cancellationToken);
@@ -511,8 +512,6 @@ public class CommandExecutor : ICommunication
     private Task<Result> Connected(Func<IConnectionManager, Task<Result>> job) =>
         _connectionManager == null ? Task.FromResult(Result.Fail(NotConnected)) : job(_connectionManager);
 
-    private static string NotConnected => "No device is connected";
-
     /// <summary>
     /// Runs a job on a port that is not the connected one, leaving the device again afterwards.
     /// </summary>
@@ -540,13 +539,4 @@ public class CommandExecutor : ICommunication
 
     private Task<Result<List<ResponseValue>>> Statuses(CommandId commandId, byte[] payload, CancellationToken cancellationToken) =>
         Advanced(commandId, payload, cancellationToken).OnSuccess(StatusDataResponse.GetValues);
-
-    /// <summary>
-    /// A reply whose first payload byte is the device's status: 0 for success, anything else an
-    /// error code.
-    /// </summary>
-    private static Result DeviceStatus(AdvancedResponse response) =>
-        response.Payload.Length == 0 ? Result.Fail(ResourcesLibrary.StaticLoc.NoResponseFromDevice)
-        : response.Payload[0] != 0 ? Result.Fail(string.Format(ResourcesLibrary.StaticLoc.GotErrorWithCodeFromDevice, response.Payload[0]))
-        : Result.Ok();
 }

@@ -46,8 +46,8 @@ public class AssignableSensorsCollection : ViewModel
         }
         _assignableSensors.Clear();
         // The placeholder gets no item handler, and it is added before the collection handler is
-        // reattached, so its checks raise nothing.
-        AssignableSensors.Add(new AssignableSensor("Select ID", "-1", isSelectable: false, isVisible: true));
+        // reattached, so its changes raise nothing.
+        AssignableSensors.Add(new AssignableSensor("Select ID", "-1", isSelectable: true, isVisible: true));
 
         // Id "0" is the fixed entry that UpdateSensorsModel and the Remove handler both skip, so
         // it lasts until the next reset.

@@ -9,8 +9,6 @@ namespace FMB.Core.Communication;
 /// </summary>
 internal static class CertificatesUtils
 {
-    private const ushort PayloadChunkSize = 512;
-
     private static readonly CertificateFileType[] CertificateFileTypes =
     [
         new("-----BEGIN CERTIFICATE-----", "-----END CERTIFICATE-----", ".crt", FileManagementRequestParameterUploadValue.RootCertificate),
@@ -47,13 +45,8 @@ internal static class CertificatesUtils
             return Result.Fail<CommandParametersInfo>($"{Path.GetFileName(filePath)} is not a certificate or key file");
         }
 
-        var size = (int)new FileInfo(filePath).Length;
-        return Result.Ok(new CommandParametersInfo(
-            (uint)((size + PayloadChunkSize - 1) / PayloadChunkSize),
-            PayloadChunkSize,
-            new FileManagement(
-                FileManagementCommand.UploadFile,
-                new FileManagementParameter(FileManagementRequestParameter.Upload, FileManagementParameterValue<byte>.Create((byte)fileType.Type)),
-                new FileManagementParameter(FileManagementRequestParameter.FileSize, FileManagementParameterValue<int>.Create(size)))));
+        return Result.Ok(UploadFileUtils.UploadNotification(
+            (int)new FileInfo(filePath).Length,
+            new FileManagementParameter(FileManagementRequestParameter.Upload, FileManagementParameterValue<byte>.Create((byte)fileType.Type))));
     }
 }

@@ -5,7 +5,7 @@ using FMB.Core.Helpers.Enums.FileManagement;
 namespace FMB.Core.Communication;
 
 /// <summary>
-/// Builds the request that announces a file upload to a path on the device.
+/// Builds the request that announces a file upload to the device.
 /// </summary>
 internal static class UploadFileUtils
 {
@@ -18,13 +18,21 @@ internal static class UploadFileUtils
             return Task.FromResult(Result.Fail<CommandParametersInfo>($"File {filePath} does not exist"));
         }
 
-        var size = (int)new FileInfo(filePath).Length;
-        return Task.FromResult(Result.Ok(new CommandParametersInfo(
+        return Task.FromResult(Result.Ok(UploadNotification(
+            (int)new FileInfo(filePath).Length,
+            new FileManagementParameter(FileManagementRequestParameter.RequestingPath, FileManagementParameterValue<string>.Create(filePathInDevice)))));
+    }
+
+    /// <summary>
+    /// Announces an upload of the given size to the place the target parameter names, and how it
+    /// will be split into packets.
+    /// </summary>
+    public static CommandParametersInfo UploadNotification(int size, FileManagementParameter target) =>
+        new(
             (uint)((size + PayloadChunkSize - 1) / PayloadChunkSize),
             PayloadChunkSize,
             new FileManagement(
                 FileManagementCommand.UploadFile,
-                new FileManagementParameter(FileManagementRequestParameter.RequestingPath, FileManagementParameterValue<string>.Create(filePathInDevice)),
-                new FileManagementParameter(FileManagementRequestParameter.FileSize, FileManagementParameterValue<int>.Create(size))))));
-    }
+                target,
+                new FileManagementParameter(FileManagementRequestParameter.FileSize, FileManagementParameterValue<int>.Create(size))));
 }

@@ -1,4 +1,5 @@
 using FMB.Core.Communication;
+using FMB.Core.Helpers;
 
 namespace FMB.Core.ValidationRules
 {
@@ -8,7 +9,7 @@ namespace FMB.Core.ValidationRules
     /// </summary>
     public static class CRC16_Maxim
     {
-        public static byte[] HexToBytes(string hex) => System.Convert.FromHexString(hex);
+        public static byte[] HexToBytes(string hex) => hex.StringToByteArray();
 
         public static ushort ComputeChecksum(byte[] bytes) => (ushort)(Crc16.ComputeChecksum(bytes) ^ 0xFFFF);
     }

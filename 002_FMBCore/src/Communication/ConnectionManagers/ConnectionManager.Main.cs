@@ -48,9 +48,9 @@ public sealed partial class ConnectionManager : IConnectionManager
     }
 
     /// <summary>
-    /// How long a text reply may take, in milliseconds.
+    /// How long a reply may take, in milliseconds, when the exchange sets no time of its own.
     /// </summary>
-    public int Timeout { get; set; } = 2000;
+    private int Timeout { get; } = 2000;
 
     private ILink Link { get; }
 
@@ -550,18 +550,9 @@ public sealed partial class ConnectionManager : IConnectionManager
     /// <summary>
     /// Starts the device's CAN scan; the reply's first byte is the device status, 0 for success.
     /// </summary>
-    private async Task<Result> PerformCanScanAsync(AdvancedCommand advancedCommand, CancellationToken cancellationToken)
-    {
-        var response = await Link.WriteAsync(advancedCommand, cancellationToken)
+    private async Task<Result> PerformCanScanAsync(AdvancedCommand advancedCommand, CancellationToken cancellationToken) =>
+        (await Link.WriteAsync(advancedCommand, cancellationToken)
             .OnSuccess(() => AdvancedReadInternal(advancedCommand, cancellationToken))
-            .ConfigureAwait(false);
-        if (response.IsFailure)
-        {
-            return response;
-        }
-
-        return response.Value.Payload.Length == 0 ? Result.Fail(ResourcesLibrary.StaticLoc.NoResponseFromDevice)
-            : response.Value.Payload[0] != 0 ? Result.Fail(string.Format(ResourcesLibrary.StaticLoc.GotErrorWithCodeFromDevice, response.Value.Payload[0]))
-            : Result.Ok();
-    }
+            .ConfigureAwait(false))
+            .OnSuccess(response => response.ToDeviceStatus());
 }

@@ -16,8 +16,6 @@ namespace FMB.Core.Communication.Interfaces;
 /// </summary>
 public interface IConnectionManager
 {
-    int Timeout { get; set; }
-
     Task<Result<DeviceInfo>> Connect(string portName, CancellationToken cancellationToken);
     Task<Result<DeviceInfo>> GetDeviceInfo(CancellationToken cancellationToken);
     Task<Result> Disconnect(CancellationToken cancellationToken);

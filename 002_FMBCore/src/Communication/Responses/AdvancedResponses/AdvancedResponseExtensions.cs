@@ -12,4 +12,13 @@ public static class AdvancedResponseExtensions
         response.ResponseId == responseId && AckResponse.TryParse(response, out var count)
             ? Result.Ok(count)
             : Result.Fail<int>("Invalid acknowledgement");
+
+    /// <summary>
+    /// Reads a reply whose first payload byte is the device's status: 0 for success, anything else
+    /// an error code.
+    /// </summary>
+    public static Result ToDeviceStatus(this AdvancedResponse response) =>
+        response.Payload.Length == 0 ? Result.Fail(ResourcesLibrary.StaticLoc.NoResponseFromDevice)
+        : response.Payload[0] != 0 ? Result.Fail(string.Format(ResourcesLibrary.StaticLoc.GotErrorWithCodeFromDevice, response.Payload[0]))
+        : Result.Ok();
 }

@@ -4,33 +4,30 @@ using SerialPortWrapper;
 namespace FMB.Core.Communication.Responses.AdvancedResponses.Parsers
 {
     /// <summary>
-    /// A file the device is sending: how many chunks to expect, the chunk size, the size of the
-    /// last chunk and the CRC of the whole file; the chunks are collected as they arrive.
+    /// A file the device is sending: how many chunks to expect, the chunk size and the CRC of the
+    /// whole file; the chunks are collected as they arrive. The size of the last chunk is not
+    /// kept, since every chunk carries its own data.
     /// </summary>
     public sealed class DownloadItem
     {
+        private readonly ushort _chunkSize;
         private readonly byte[] _crc;
         private readonly Dictionary<uint, byte[]> _chunks = new();
 
         public DownloadItem(uint frames, ushort chunkSize, uint restLength, byte[] crc)
         {
             ExpectedChunkCount = frames;
-            ChunkSize = chunkSize;
-            RestLength = restLength;
+            _chunkSize = chunkSize;
             _crc = crc;
         }
 
         public uint ExpectedChunkCount { get; }
 
-        public ushort ChunkSize { get; }
-
-        public uint RestLength { get; }
-
         /// <summary>
         /// Indexes of the chunks that have not arrived yet.
         /// </summary>
         public IEnumerable<int> MissingChunks => Enumerable.Range(0, (int)ExpectedChunkCount)
-            .Where(index => !_chunks.ContainsKey((uint)index * ChunkSize));
+            .Where(index => !_chunks.ContainsKey((uint)index * _chunkSize));
 
         public void AddChunk(DownloadChunk chunk) => _chunks[chunk.Offset] = chunk.Data;
 
