@@ -59,6 +59,10 @@ namespace FMB.Configurator
         private MenuItem _selectedMenuItem;
         private CancellationTokenSource _statusScan;
 
+        /// <summary>
+        /// The discovery services and the device update service are taken only so that they are
+        /// built: their constructors subscribe them to the messages that start and stop them.
+        /// </summary>
         public MainWindowViewModel(CurrentDevice currentDevice, CommandExecutor commandExecutor, IConfigurationProvider configurationProvider,
             MenuGenerator menuGenerator, IOpenConfiguration openConfiguration, IApplyBrand applyBrand,
             ConnectedDeviceStatus.ConnectedDeviceStatusViewModel connectedDeviceStatusViewModel,
@@ -95,8 +99,6 @@ namespace FMB.Configurator
             Messenger.Instance.Subscribe<CommandExecutionNotificationEventArgs>(GetType(), ShowNotification);
             Messenger.Instance.Subscribe<HideNotificationEventArgs>(GetType(), _ => Notification = null);
         }
-
-        public CurrentDevice CurrentDevice => _currentDevice;
 
         /// <summary>
         /// The presets panel that the tables of the generated screens open.
