@@ -1,5 +1,6 @@
 // Stand-in for an FMB GPS tracker: its accelerometer capture (maintenance).
 using FMB.Core.Helpers.Enums.AdvancedCommand;
+using SerialPortWrapper;
 
 namespace FmbDevice;
 
@@ -11,16 +12,16 @@ public partial class FmbTracker
     /// <summary>
     /// Samples a capture takes per second, and how many the capture memory holds.
     /// </summary>
-    public int AccSampleRate { get; set; } = 10;
+    private int AccSampleRate { get; } = 10;
 
-    public int AccMemorySamples { get; set; } = 1200;
+    private int AccMemorySamples { get; } = 1200;
 
     public bool AccCapturing { get; private set; }
 
     /// <summary>
     /// Samples (x, y, z, in mG) of the last capture.
     /// </summary>
-    public List<(short X, short Y, short Z)> AccSamples { get; } = [];
+    private List<(short X, short Y, short Z)> AccSamples { get; } = [];
 
     /// <summary>
     /// The tracker is moved: while a capture runs and its memory has room, the accelerometer
@@ -65,7 +66,7 @@ public partial class FmbTracker
         yield return Acknowledge(frames.Count);
         foreach (var frame in frames)
         {
-            yield return Answer(CommandId.GetAccResult, [.. frame.SelectMany(x => (byte[])[.. Be((ushort)x.X, 2), .. Be((ushort)x.Y, 2), .. Be((ushort)x.Z, 2)])]);
+            yield return Answer(CommandId.GetAccResult, [.. frame.SelectMany(x => (byte[])[.. EndianBitConverter.GetBytes((ushort)x.X), .. EndianBitConverter.GetBytes((ushort)x.Y), .. EndianBitConverter.GetBytes((ushort)x.Z)])]);
         }
     }
 }

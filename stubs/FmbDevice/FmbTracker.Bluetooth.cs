@@ -26,21 +26,21 @@ public partial class FmbTracker
 
     public List<BleDevice> BleDevicesInRange { get; } = [];
 
-    public bool BluetoothScanning { get; private set; }
+    private bool BluetoothScanning { get; set; }
 
     public bool BluetoothDiscoverable { get; private set; }
 
     /// <summary>
     /// Devices the last scan found, and devices paired with the tracker.
     /// </summary>
-    public List<BluetoothDevice> DiscoveredDevices { get; } = [];
+    private List<BluetoothDevice> DiscoveredDevices { get; } = [];
 
-    public List<BluetoothDevice> PairedDevices { get; } = [];
+    private List<BluetoothDevice> PairedDevices { get; } = [];
 
     /// <summary>
     /// 0 idle, 1 waiting for the PIN, 2 paired, 3 pairing failed.
     /// </summary>
-    public int PairingState { get; private set; }
+    private int PairingState { get; set; }
 
     /// <summary>
     /// ":cfg_btcmd:group,command[,parameter]", answered "&lt;BTCMDRES&gt;group,command,result...".

@@ -29,13 +29,13 @@ public partial class FmbTracker
     /// <summary>
     /// Bytes the internal flash holds for files off the SD card.
     /// </summary>
-    public int FlashSize { get; set; } = 512 * 1024;
+    private int FlashSize { get; } = 512 * 1024;
 
     /// <summary>
     /// Where each kind of TLS certificate file is kept (1 root certificate, 2 device certificate,
     /// 3 private key).
     /// </summary>
-    public Dictionary<byte, string> CertificatePaths { get; } = new()
+    private Dictionary<byte, string> CertificatePaths { get; } = new()
     {
         { 1, "/cert/root.crt" }, { 2, "/cert/client.pem" }, { 3, "/cert/client.key" }
     };
@@ -43,14 +43,14 @@ public partial class FmbTracker
     /// <summary>
     /// The folder whose files make up a crash dump.
     /// </summary>
-    public string DumpDirectory { get; set; } = "/sys/dump";
+    private string DumpDirectory { get; } = "/sys/dump";
 
     /// <summary>
     /// Bytes in one download chunk, and upload packets the tracker takes before it acknowledges.
     /// </summary>
-    public ushort DownloadChunkSize { get; set; } = 256;
+    private ushort DownloadChunkSize { get; } = 256;
 
-    public byte UploadPacketsBeforeAck { get; set; } = 2;
+    private byte UploadPacketsBeforeAck { get; } = 2;
 
     public bool DownloadInProgress => _download != null;
 
@@ -102,14 +102,14 @@ public partial class FmbTracker
     private static Reply FileReply(byte answer, byte returnCode, params byte[][] fields) =>
         Answer(CommandId.FileManagementRequest, [.. Field(1, answer), .. Field(2, returnCode), .. fields.SelectMany(x => x)]);
 
-    private static byte[] Field(ushort id, params byte[] value) => [.. Be(id, 2), (byte)value.Length, .. value];
+    private static byte[] Field(ushort id, params byte[] value) => [.. EndianBitConverter.GetBytes(id), (byte)value.Length, .. value];
 
     /// <summary>
     /// A file's size (id 7) and when it was written, in Unix seconds (id 12).
     /// </summary>
     private Reply FileInformation(string path) =>
         Files.TryGetValue(path, out var file)
-            ? FileReply(InfoAnswer, Found, Field(7, Be((uint)file.Data.Length, 4)), Field(12, Be((uint)file.Written.ToUnixTimeSeconds(), 4)))
+            ? FileReply(InfoAnswer, Found, Field(7, EndianBitConverter.GetBytes(file.Data.Length)), Field(12, EndianBitConverter.GetBytes((int)file.Written.ToUnixTimeSeconds())))
             : FileReply(InfoAnswer, NotFound);
 
     /// <summary>
@@ -150,8 +150,8 @@ public partial class FmbTracker
         }
 
         var chunks = (_download.Length + DownloadChunkSize - 1) / DownloadChunkSize;
-        yield return FileReply(DownloadAnswer, Found, Field(4, Be((uint)chunks, 4)), Field(5, Be(DownloadChunkSize, 2)),
-            Field(6, Be(Crc16.ComputeChecksum(_download), 2)), Field(7, Be((uint)(_download.Length - Math.Max(chunks - 1, 0) * DownloadChunkSize), 4)));
+        yield return FileReply(DownloadAnswer, Found, Field(4, EndianBitConverter.GetBytes(chunks)), Field(5, EndianBitConverter.GetBytes(DownloadChunkSize)),
+            Field(6, EndianBitConverter.GetBytes(Crc16.ComputeChecksum(_download))), Field(7, EndianBitConverter.GetBytes(_download.Length - Math.Max(chunks - 1, 0) * DownloadChunkSize)));
         for (var i = 0; i < chunks; i++)
         {
             yield return Chunk(i);
@@ -161,7 +161,7 @@ public partial class FmbTracker
     private Reply Chunk(int index)
     {
         var offset = index * DownloadChunkSize;
-        return new Reply(ResponseId.FileDownloadChunk, [.. Be((uint)offset, 4), .. _download![offset..Math.Min(offset + DownloadChunkSize, _download.Length)]]);
+        return new Reply(ResponseId.FileDownloadChunk, [.. EndianBitConverter.GetBytes(offset), .. _download![offset..Math.Min(offset + DownloadChunkSize, _download.Length)]]);
     }
 
     /// <summary>
@@ -203,7 +203,7 @@ public partial class FmbTracker
     {
         if (_upload is not { } upload)
         {
-            return [new Reply(ResponseId.FileDataAckNack, [GeneralError, .. Be(0, 4)])];
+            return [new Reply(ResponseId.FileDataAckNack, [GeneralError, .. EndianBitConverter.GetBytes(0)])];
         }
 
         var packet = EndianBitConverter.ToInt32(payload, 0);
@@ -229,7 +229,7 @@ public partial class FmbTracker
         upload.ResendUntil = upload.NextPacket <= packet ? packet : null;
         if (upload.ResendUntil != null)
         {
-            return [new Reply(ResponseId.FileDataAckNack, [GeneralError, .. Be((uint)upload.NextPacket, 4)])];
+            return [new Reply(ResponseId.FileDataAckNack, [GeneralError, .. EndianBitConverter.GetBytes(upload.NextPacket)])];
         }
 
         if (upload.Data.Count >= upload.Size)
@@ -238,7 +238,7 @@ public partial class FmbTracker
             _upload = null;
         }
 
-        return [new Reply(ResponseId.FileDataAckNack, [Found, .. Be((uint)packet, 4)])];
+        return [new Reply(ResponseId.FileDataAckNack, [Found, .. EndianBitConverter.GetBytes(packet)])];
     }
 
     /// <summary>

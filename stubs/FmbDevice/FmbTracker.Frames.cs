@@ -1,4 +1,5 @@
 // Stand-in for an FMB GPS tracker: how it reads and answers the binary (advanced) frames.
+using System.Buffers.Binary;
 using System.Text;
 using FMB.Core.Communication;
 using FMB.Core.Helpers.Enums.AdvancedCommand;
@@ -28,8 +29,8 @@ public partial class FmbTracker
         var commandId = (CommandId)EndianBitConverter.ToUInt16(frame, 8);
         foreach (var reply in Replies(commandId, frame[12..^2]))
         {
-            byte[] body = [.. requestId, .. Be((ushort)reply.Id, 2), .. Be((ushort)reply.Payload.Length, 2), .. reply.Payload];
-            Send([.. "FMBX"u8.ToArray(), .. body, .. Be(Crc16.ComputeChecksum(body), 2)]);
+            byte[] body = [.. requestId, .. EndianBitConverter.GetBytes((ushort)reply.Id), .. EndianBitConverter.GetBytes((ushort)reply.Payload.Length), .. reply.Payload];
+            Send([.. "FMBX"u8.ToArray(), .. body, .. EndianBitConverter.GetBytes(Crc16.ComputeChecksum(body))]);
         }
     }
 
@@ -49,8 +50,8 @@ public partial class FmbTracker
         CommandId.ResetSentDataSync or CommandId.ResetReceivedDataSync or CommandId.ResetSentSmsSync or CommandId.ResetReceivedSmsSync =>
             [ResetCounter(id)],
         CommandId.ToggleDout => [ToggleDout(payload[0], payload[1] == 1)],
-        CommandId.LLSRequestFuelIdsAndValues => [Answer(id, [.. LlsSensors.SelectMany(x => (byte[])[x.Key, .. Be(x.Value, 2)])])],
-        CommandId.GetDallasTemperatureIds => [Answer(id, [.. DallasSensors.SelectMany(x => Be(x, 8))])],
+        CommandId.LLSRequestFuelIdsAndValues => [Answer(id, [.. LlsSensors.SelectMany(x => (byte[])[x.Key, .. EndianBitConverter.GetBytes(x.Value)])])],
+        CommandId.GetDallasTemperatureIds => [Answer(id, [.. DallasSensors.SelectMany(Be64)])],
         CommandId.CheckTsmConnection => [Answer(id, TsmConnected ? Ok : Error)],
         CommandId.FormatFileSystem => [FormatSdCard()],
         CommandId.StartReadAcc => [StartAccCapture(payload[0])],
@@ -68,7 +69,7 @@ public partial class FmbTracker
         CommandId.GetIccidBindStatus => [Answer(id, (byte)IccidBindStatus)],
         CommandId.IccidBind => [Answer(id, BindIccid(Encoding.ASCII.GetString(payload)))],
         CommandId.IccidUnlock => [Answer(id, UnlockIccid(Encoding.ASCII.GetString(payload)))],
-        CommandId.GetLogInListIds => [Answer(id, [.. LoginIds.SelectMany(x => Be(x, 8))])],
+        CommandId.GetLogInListIds => [Answer(id, [.. LoginIds.SelectMany(Be64)])],
         CommandId.ResetSpecId => [ResetSpecId()],
         _ => []
     };
@@ -81,7 +82,7 @@ public partial class FmbTracker
     /// <summary>
     /// The shared acknowledgement that counts the frames that follow it.
     /// </summary>
-    private static Reply Acknowledge(int frames) => new(ResponseId.Ack, Be((ushort)frames, 2));
+    private static Reply Acknowledge(int frames) => new(ResponseId.Ack, EndianBitConverter.GetBytes((ushort)frames));
 
     /// <summary>
     /// Device status of a reply: 0 is success, anything else an error code.
@@ -100,33 +101,38 @@ public partial class FmbTracker
         return [(byte)list.Count, .. list.SelectMany(x => x)];
     }
 
-    private static byte[] Value(StatusId id, byte type, byte[] data) => [.. Be((ushort)id, 2), type, .. data];
+    private static byte[] Value(StatusId id, byte type, byte[] data) => [.. EndianBitConverter.GetBytes((ushort)id), type, .. data];
 
     private static byte[] U8(StatusId id, byte value) => Value(id, 0x00, [value]);
 
     private static byte[] I8(StatusId id, sbyte value) => Value(id, 0x01, [(byte)value]);
 
-    private static byte[] I16(StatusId id, short value) => Value(id, 0x02, Be((ushort)value, 2));
+    private static byte[] I16(StatusId id, short value) => Value(id, 0x02, EndianBitConverter.GetBytes((ushort)value));
 
-    private static byte[] U16(StatusId id, ushort value) => Value(id, 0x03, Be(value, 2));
+    private static byte[] U16(StatusId id, ushort value) => Value(id, 0x03, EndianBitConverter.GetBytes(value));
 
-    private static byte[] I32(StatusId id, int value) => Value(id, 0x04, Be((uint)value, 4));
+    private static byte[] I32(StatusId id, int value) => Value(id, 0x04, EndianBitConverter.GetBytes(value));
 
-    private static byte[] U32(StatusId id, uint value) => Value(id, 0x05, Be(value, 4));
+    private static byte[] U32(StatusId id, uint value) => Value(id, 0x05, EndianBitConverter.GetBytes((int)value));
 
-    private static byte[] U64(StatusId id, ulong value) => Value(id, 0x07, Be(value, 8));
+    private static byte[] U64(StatusId id, ulong value) => Value(id, 0x07, Be64(value));
 
-    private static byte[] F64(StatusId id, double value) => Value(id, 0x09, Be((ulong)BitConverter.DoubleToInt64Bits(value), 8));
+    private static byte[] F64(StatusId id, double value) => Value(id, 0x09, Be64((ulong)BitConverter.DoubleToInt64Bits(value)));
 
     private static byte[] Text(StatusId id, string value) => Bytes(id, Encoding.ASCII.GetBytes(value), 0x10);
 
     private static byte[] Bytes(StatusId id, byte[] value, byte type = 0x13) => Value(id, type, [(byte)value.Length, .. value]);
 
     /// <summary>
-    /// The low size bytes of a number, most significant first.
+    /// An eight-byte number, most significant byte first, as EndianBitConverter writes the shorter
+    /// ones.
     /// </summary>
-    private static byte[] Be(ulong value, int size) =>
-        [.. Enumerable.Range(0, size).Select(i => (byte)(value >> (8 * (size - 1 - i))))];
+    private static byte[] Be64(ulong value)
+    {
+        var bytes = new byte[8];
+        BinaryPrimitives.WriteUInt64BigEndian(bytes, value);
+        return bytes;
+    }
 
     private static byte Bit(bool value) => value ? (byte)1 : (byte)0;
 }

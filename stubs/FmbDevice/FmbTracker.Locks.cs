@@ -16,13 +16,13 @@ public partial class FmbTracker
     /// </summary>
     public sealed class Tst100Lock(string mac, string password)
     {
-        public string Mac { get; } = mac;
+        internal string Mac { get; } = mac;
 
-        public string Password { get; set; } = password;
+        public string Password { get; internal set; } = password;
 
-        public bool Locked { get; set; } = true;
+        internal bool Locked { get; set; } = true;
 
-        public byte Battery { get; set; } = 90;
+        internal byte Battery { get; } = 90;
     }
 
     public List<Tst100Lock> LocksInRange { get; } = [];
@@ -30,15 +30,15 @@ public partial class FmbTracker
     /// <summary>
     /// Locks the tracker has connected, by lock slot (0 to 4).
     /// </summary>
-    public Dictionary<int, Tst100Lock> ConnectedLocks { get; } = new();
+    private Dictionary<int, Tst100Lock> ConnectedLocks { get; } = new();
 
     /// <summary>
-    /// The SIM binding: bound to its SIM, or not yet; a changed SIM locks it until the activation
-    /// code unlocks it.
+    /// The SIM binding: not yet bound, bound to its SIM, or locked (after a SIM change) until the
+    /// activation code unlocks it.
     /// </summary>
     public IccidBindStatus IccidBindStatus { get; set; } = IccidBindStatus.NotBind;
 
-    public string ActivationCode { get; set; } = "482913";
+    public string ActivationCode { get; } = "482913";
 
     /// <summary>
     /// Driver (iButton) ids the tracker accepts.
@@ -98,20 +98,20 @@ public partial class FmbTracker
     }
 
     /// <summary>
-    /// Binding takes the activation code on an unbound tracker; 0 success, 1 failed.
+    /// Binding takes the activation code on an unbound tracker.
     /// </summary>
     private byte BindIccid(string code)
     {
         var bound = IccidBindStatus == IccidBindStatus.NotBind && code == ActivationCode;
         IccidBindStatus = bound ? IccidBindStatus.Bind : IccidBindStatus;
-        return Bit(!bound);
+        return (byte)(bound ? IccidBindReturnCode.Success : IccidBindReturnCode.Failed);
     }
 
     private byte UnlockIccid(string code)
     {
         var unlocked = IccidBindStatus is IccidBindStatus.Locked or IccidBindStatus.ForcedLocked && code == ActivationCode;
         IccidBindStatus = unlocked ? IccidBindStatus.Bind : IccidBindStatus;
-        return Bit(!unlocked);
+        return (byte)(unlocked ? IccidUnlockReturnCode.Success : IccidUnlockReturnCode.Failed);
     }
 
     /// <summary>

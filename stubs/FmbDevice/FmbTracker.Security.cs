@@ -1,5 +1,6 @@
 // Stand-in for an FMB GPS tracker: its keyword (configuration password) and SIM PIN state.
 using System.Globalization;
+using FMB.Core.Conventions;
 
 namespace FmbDevice;
 
@@ -18,22 +19,22 @@ public partial class FmbTracker
     /// <summary>
     /// SIM 1's PIN, asked for at start when PinEnabled is set.
     /// </summary>
-    public string Pin { get; set; } = "1234";
+    private string Pin { get; set; } = "1234";
 
-    public string Puk { get; set; } = "12345678";
+    private string Puk { get; } = "12345678";
 
     public bool PinEnabled { get; set; }
 
-    public bool Secured => _keyword != null;
+    private bool Secured => _keyword != null;
 
-    public bool Authorized => !Secured || _authorized;
+    private bool Authorized => !Secured || _authorized;
 
-    public bool Locked => Secured && _keywordRetries == 0;
+    private bool Locked => Secured && _keywordRetries == 0;
 
     /// <summary>
     /// Whether SIM 1 waits for its PIN (or, after too many wrong PINs, its PUK).
     /// </summary>
-    public bool SimEntered { get; private set; }
+    private bool SimEntered { get; set; }
 
     private bool ConfigurationOpen => InConfigurationMode && Authorized;
 
@@ -130,13 +131,13 @@ public partial class FmbTracker
             return;
         }
 
-        var result = operation switch
+        var result = (SimPinOperationCode)operation switch
         {
-            0 => EnterPin(arguments[1]),
-            1 => EnterPuk(arguments[1], arguments[2]),
-            2 => SetPinEnabled(true, arguments[1]),
-            3 => SetPinEnabled(false, arguments[1]),
-            4 => ChangePin(arguments[1], arguments[2]),
+            SimPinOperationCode.EnterPin => EnterPin(arguments[1]),
+            SimPinOperationCode.EnterPuk => EnterPuk(arguments[1], arguments[2]),
+            SimPinOperationCode.EnablePin => SetPinEnabled(true, arguments[1]),
+            SimPinOperationCode.DisablePin => SetPinEnabled(false, arguments[1]),
+            SimPinOperationCode.ChangePin => ChangePin(arguments[1], arguments[2]),
             _ => false
         };
         Send($"<SIMPIN_OP_RESULT>:{operation},{(result ? success : operationError)}\r");

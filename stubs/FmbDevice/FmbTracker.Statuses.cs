@@ -5,6 +5,7 @@ using System.Text;
 using FMB.Core.Conventions;
 using FMB.Core.Helpers.Enums;
 using FMB.Core.Helpers.Enums.AdvancedCommand;
+using SerialPortWrapper;
 
 namespace FmbDevice;
 
@@ -51,9 +52,9 @@ public partial class FmbTracker
     /// <summary>
     /// The status protocol the tracker speaks: version 0.1 with these features.
     /// </summary>
-    public byte[] StatusProtocolVersion { get; set; } = [0, 1];
+    private byte[] StatusProtocolVersion { get; } = [0, 1];
 
-    public StatusProtocolFeatures Features { get; set; } = StatusProtocolFeatures.StatusData | StatusProtocolFeatures.StatusExt
+    public StatusProtocolFeatures Features { get; } = StatusProtocolFeatures.StatusData | StatusProtocolFeatures.StatusExt
         | StatusProtocolFeatures.StatusProtocol10Commands | StatusProtocolFeatures.CheckTsmConnectionEnabled | StatusProtocolFeatures.BleScanEnabled
         | StatusProtocolFeatures.Maintenance | StatusProtocolFeatures.DallasTemperatureSensors | StatusProtocolFeatures.LogInList
         | StatusProtocolFeatures.FmsCommands | StatusProtocolFeatures.ExtendedStatusData | StatusProtocolFeatures.CanAutoScanEnabled
@@ -65,11 +66,11 @@ public partial class FmbTracker
     /// </summary>
     public uint ExternalVoltage { get; set; } = 12800;
 
-    public uint BatteryVoltage { get; set; } = 4000;
+    private uint BatteryVoltage { get; } = 4000;
 
     public bool SdCard { get; set; } = true;
 
-    public ulong SdCardSize { get; set; } = 4UL << 30;
+    public ulong SdCardSize { get; } = 4UL << 30;
 
     /// <summary>
     /// Satellites in view per system; a fix needs four in use.
@@ -80,40 +81,40 @@ public partial class FmbTracker
 
     public byte GalileoSatellites { get; set; } = 3;
 
-    public byte BeidouSatellites { get; set; }
+    private byte BeidouSatellites { get; }
 
-    public double Latitude { get; set; } = 54.6872;
+    private double Latitude { get; } = 54.6872;
 
-    public double Longitude { get; set; } = 25.2797;
+    private double Longitude { get; } = 25.2797;
 
-    public short Altitude { get; set; } = 112;
+    private short Altitude { get; } = 112;
 
     /// <summary>
     /// Speed in km/h, as GNSS and the vehicle buses report it.
     /// </summary>
-    public ushort Speed { get; set; }
+    private ushort Speed { get; }
 
-    public uint OperatorCode { get; set; } = 24602;
+    private uint OperatorCode { get; } = 24602;
 
     /// <summary>
     /// GSM signal level, 0 (none) to 5.
     /// </summary>
-    public byte SignalLevel { get; set; } = 4;
+    private byte SignalLevel { get; } = 4;
 
-    public uint Records { get; set; } = 12;
+    private uint Records { get; } = 12;
 
     /// <summary>
     /// GPRS traffic in bytes and SMS counts since the last reset.
     /// </summary>
-    public ulong DataSent { get; set; } = 48213;
+    private ulong DataSent { get; set; } = 48213;
 
-    public ulong DataReceived { get; set; } = 9120;
+    private ulong DataReceived { get; set; } = 9120;
 
-    public uint SmsSent { get; set; } = 3;
+    private uint SmsSent { get; set; } = 3;
 
-    public uint SmsReceived { get; set; } = 5;
+    private uint SmsReceived { get; set; } = 5;
 
-    public bool Ignition { get; set; } = true;
+    private bool Ignition { get; } = true;
 
     /// <summary>
     /// Digital outputs DOUT1 to DOUT4, switched by the toggle command.
@@ -123,9 +124,9 @@ public partial class FmbTracker
     /// <summary>
     /// Digital input 9, which tells that the tracker takes a vehicle (LV-CAN) file.
     /// </summary>
-    public bool Din9 { get; set; } = true;
+    private bool Din9 { get; } = true;
 
-    public byte OemState { get; set; }
+    private byte OemState { get; }
 
     /// <summary>
     /// Fuel level sensors on the RS-485 bus: address to fuel level.
@@ -140,7 +141,7 @@ public partial class FmbTracker
     /// <summary>
     /// Beacons in range: UUID (32 hex digits), major, minor and signal strength in dBm.
     /// </summary>
-    public List<(string Uuid, ushort Major, ushort Minor, sbyte Rssi)> Beacons { get; } =
+    private List<(string Uuid, ushort Major, ushort Minor, sbyte Rssi)> Beacons { get; } =
         [("E2C56DB5DFFB48D2B060D0F5A71096E0", 1, 7, -61), ("FDA50693A4E24FB1AFCFC6EB07647825", 10, 2, -78)];
 
     /// <summary>
@@ -224,7 +225,7 @@ public partial class FmbTracker
         U8(StatusId.Dout2, Bit(Douts[1])),
         U8(StatusId.Dout3, Bit(Douts[2])),
         U8(StatusId.Dout4, Bit(Douts[3])),
-        Bytes(StatusId.Beacons, [.. Beacons.SelectMany(x => (byte[])[0x01, .. Convert.FromHexString(x.Uuid), .. Be(x.Major, 2), .. Be(x.Minor, 2), (byte)x.Rssi])]),
+        Bytes(StatusId.Beacons, [.. Beacons.SelectMany(x => (byte[])[0x01, .. Convert.FromHexString(x.Uuid), .. EndianBitConverter.GetBytes(x.Major), .. EndianBitConverter.GetBytes(x.Minor), (byte)x.Rssi])]),
         .. LlsSensors.Values.Zip(LlsIds, (level, id) => U16(id, level)),
         .. ConnectedLocks.SelectMany(x => (byte[][])
         [
@@ -280,7 +281,7 @@ public partial class FmbTracker
         Status.DtcInfo => Text(id, string.Join(";", Dtcs.Select(x => $"{x.Key}:{string.Join(",", x.Value)}"))),
         Status.OemState => U8(id, OemState),
         Status.LvCanRead => Bytes(id, [Bit(CanFileVehicle.Length == 0), .. Encoding.ASCII.GetBytes(CanFileVehicle)]),
-        _ => Be((ushort)id, 2)
+        _ => EndianBitConverter.GetBytes((ushort)id)
     };
 
     /// <summary>

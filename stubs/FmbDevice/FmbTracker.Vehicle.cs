@@ -2,6 +2,7 @@
 // codes and the LV-CAN program number scan.
 using FMB.Core.Helpers.Enums;
 using FMB.Core.Helpers.Enums.AdvancedCommand;
+using SerialPortWrapper;
 
 namespace FmbDevice;
 
@@ -10,7 +11,6 @@ public partial class FmbTracker
     private const byte DtcRead = 1;
     private const byte DtcClear = 3;
     private const int ProgramNumberSlots = 4;
-    private DateTime? _programNumberScanStarted;
 
     /// <summary>
     /// Which buses reach the vehicle: an OBD adapter (also how trouble codes are read), an LV-CAN
@@ -22,29 +22,29 @@ public partial class FmbTracker
 
     public bool FmsConnected { get; set; }
 
-    public string Vin { get; set; } = "WVWZZZ1JZXW000001";
+    private string Vin { get; } = "WVWZZZ1JZXW000001";
 
     public ushort EngineRpm { get; set; } = 850;
 
     /// <summary>
     /// Fuel level in percent.
     /// </summary>
-    public byte FuelLevel { get; set; } = 62;
+    private byte FuelLevel { get; } = 62;
 
-    public sbyte CoolantTemperature { get; set; } = 88;
+    private sbyte CoolantTemperature { get; } = 88;
 
-    public byte AcceleratorPedal { get; set; } = 12;
+    private byte AcceleratorPedal { get; } = 12;
 
     /// <summary>
     /// Distance driven in m, fuel used in 0.1 l and engine hours.
     /// </summary>
-    public uint Mileage { get; set; } = 123_456_000;
+    private uint Mileage { get; } = 123_456_000;
 
-    public uint FuelUsed { get; set; } = 84_500;
+    private uint FuelUsed { get; } = 84_500;
 
-    public uint EngineHours { get; set; } = 3120;
+    private uint EngineHours { get; } = 3120;
 
-    public string DriverCard { get; set; } = "LT12345678901234";
+    private string DriverCard { get; } = "LT12345678901234";
 
     /// <summary>
     /// "make/model/first year/last year" of the vehicle the loaded CAN file is for; empty while
@@ -55,19 +55,14 @@ public partial class FmbTracker
     /// <summary>
     /// Program number the LV-CAN adapter runs, and those an auto scan finds for the vehicle.
     /// </summary>
-    public ushort LvCanProgram { get; set; } = 246;
+    private ushort LvCanProgram { get; } = 246;
 
-    public List<ushort> VehicleProgramNumbers { get; } = [246, 1127];
-
-    /// <summary>
-    /// How long an LV-CAN program number scan takes; until then requests hear that it runs.
-    /// </summary>
-    public TimeSpan ProgramNumberScanTime { get; set; }
+    private List<ushort> VehicleProgramNumbers { get; } = [246, 1127];
 
     /// <summary>
     /// Trouble codes the vehicle's control units report, by unit.
     /// </summary>
-    public Dictionary<string, List<string>> VehicleDtcs { get; } = new()
+    private Dictionary<string, List<string>> VehicleDtcs { get; } = new()
     {
         { "7E8", ["P0301", "P0420"] }, { "7E9", ["U0100"] }
     };
@@ -75,9 +70,9 @@ public partial class FmbTracker
     /// <summary>
     /// Trouble codes read last, and how that read ended.
     /// </summary>
-    public Dictionary<string, List<string>> Dtcs { get; } = new();
+    private Dictionary<string, List<string>> Dtcs { get; } = new();
 
-    public FmcanDtcLastAttemptStatus DtcStatus { get; private set; }
+    private FmcanDtcLastAttemptStatus DtcStatus { get; set; }
 
     private IEnumerable<byte[]> VehicleStatuses() =>
     [
@@ -155,8 +150,8 @@ public partial class FmbTracker
     }
 
     /// <summary>
-    /// The first request starts the scan ([1]); while it runs requests hear [2]; then the numbers
-    /// found come in fixed slots, 0xFFFF for an empty one. Without LV-CAN the payload is empty.
+    /// The numbers the scan finds, in fixed slots, 0xFFFF for an empty one. Without LV-CAN the
+    /// payload is empty.
     /// </summary>
     private Reply LvCanProgramNumbersReply()
     {
@@ -165,15 +160,7 @@ public partial class FmbTracker
             return Answer(CommandId.GetLvCanProgramNumbers);
         }
 
-        var started = _programNumberScanStarted is null;
-        _programNumberScanStarted ??= DateTime.UtcNow;
-        if (DateTime.UtcNow - _programNumberScanStarted < ProgramNumberScanTime)
-        {
-            return Answer(CommandId.GetLvCanProgramNumbers, (byte)(started ? 1 : 2));
-        }
-
-        _programNumberScanStarted = null;
         return Answer(CommandId.GetLvCanProgramNumbers, [.. Enumerable.Range(0, ProgramNumberSlots)
-            .SelectMany(i => Be(i < VehicleProgramNumbers.Count ? VehicleProgramNumbers[i] : ushort.MaxValue, 2))]);
+            .SelectMany(i => EndianBitConverter.GetBytes(i < VehicleProgramNumbers.Count ? VehicleProgramNumbers[i] : ushort.MaxValue))]);
     }
 }

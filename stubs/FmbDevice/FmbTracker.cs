@@ -26,11 +26,11 @@ public partial class FmbTracker : ILink
         Parameters = new Dictionary<int, string>(StoredParameters);
     }
 
-    public string PortName { get; }
+    private string PortName { get; }
 
-    public string FirmwareVersion { get; set; } = "03.28.07";
-    public string ConfigurationVersion { get; set; } = "03.28.07";
-    public string HardwareVersion { get; set; } = "FMB920";
+    private string FirmwareVersion { get; } = "03.28.07";
+    private string ConfigurationVersion { get; } = "03.28.07";
+    private string HardwareVersion { get; } = "FMB920";
     public string Imei { get; set; } = "352093081234567";
     public int SpecId { get; set; } = 1;
 

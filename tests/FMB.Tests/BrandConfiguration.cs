@@ -62,13 +62,11 @@ internal static class BrandConfiguration
         {
             DynamicPropertyBase property = control.ParameterType switch
             {
-                "int32" => new Int32DynamicProperty(control, ""),
-                "uint16" => new UInt16DynamicProperty(control, ""),
-                "byte" => new ByteDynamicProperty(control, ""),
-                _ => new StringDynamicProperty(control, "")
+                "int32" => PropertyObjectCreator.CreateInt32DynamicProperty(control, ""),
+                "uint16" => PropertyObjectCreator.CreateUInt16DynamicProperty(control, ""),
+                "byte" => PropertyObjectCreator.CreateByteDynamicProperty(control, ""),
+                _ => PropertyObjectCreator.CreateStringDynamicProperty(control, "")
             };
-            property.Id = control.ParameterId;
-            property.Commit();
             PropertyVault.Default.Add(property);
         }
     }

@@ -49,8 +49,8 @@ public abstract class DeviceJobTests
     }
 
     /// <summary>
-    /// The program's connection manager alone, for jobs whose executor path also sends progress
-    /// messages, which need WPF.
+    /// The program's connection manager alone, for jobs whose executor path needs WPF at run time
+    /// (progress messages, the lock models).
     /// </summary>
     protected async Task<ConnectionManager> ConnectManagerAsync()
     {
