@@ -20,7 +20,6 @@ namespace SerialPortWrapper
                 {
                     DtrEnable = true,
                     RtsEnable = true,
-                    ReadTimeout = 1000,
                     WriteTimeout = 1000
                 };
                 _serialPort.Open();

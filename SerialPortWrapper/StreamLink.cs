@@ -15,7 +15,24 @@ namespace SerialPortWrapper
 
         private readonly List<byte> _pending = new List<byte>();
 
-        protected Stream Stream { get; set; }
+        private readonly byte[] _buffer = new byte[4096];
+
+        private Task<int> _reading;
+
+        private Stream _stream;
+
+        /// <summary>
+        /// A new stream (or none) also forgets the read still waiting on the old one.
+        /// </summary>
+        protected Stream Stream
+        {
+            get => _stream;
+            set
+            {
+                _stream = value;
+                _reading = null;
+            }
+        }
 
         public abstract Task<Result> Connect(string portName, CancellationToken cancellationToken);
 
@@ -98,6 +115,11 @@ namespace SerialPortWrapper
             return Take(count);
         }
 
+        /// <summary>
+        /// A serial port's stream does not stop a read when the token is cancelled, so the read is
+        /// awaited up to the token and, when it outlives it, kept for the next call so no byte is
+        /// lost.
+        /// </summary>
         private async Task<bool> ReadMoreAsync(CancellationToken cancellationToken)
         {
             if (Stream == null)
@@ -105,10 +127,20 @@ namespace SerialPortWrapper
                 return false;
             }
 
-            var buffer = new byte[4096];
-            var read = await Stream.ReadAsync(buffer, cancellationToken).ConfigureAwait(false);
-            _pending.AddRange(buffer.Take(read));
-            return read > 0;
+            var reading = _reading ??= Stream.ReadAsync(_buffer, 0, _buffer.Length);
+            try
+            {
+                var read = await reading.WaitAsync(cancellationToken).ConfigureAwait(false);
+                _pending.AddRange(_buffer.Take(read));
+                return read > 0;
+            }
+            finally
+            {
+                if (reading.IsCompleted)
+                {
+                    _reading = null;
+                }
+            }
         }
 
         private Response Take(int count)
