@@ -28,6 +28,7 @@ using FMB.Core.Factory;
 using FMB.Core.Helpers;
 using FMB.Core.Helpers.Extensions;
 using FMB.Core.SettingsService;
+using FMB.Portation;
 using FMB.WpfCore.Controls;
 using FMB.WpfCore.Controls.DynamicTable.Presets;
 using Microsoft.Win32;
@@ -237,6 +238,13 @@ namespace FMB.Configurator
                 return;
             }
 
+            var configuration = _configurationProvider.SetCurrentConfigurationByIdentity(device.ConfigurationIdentity, device.FwHwFeatures, device.HardwareInfo, "");
+            if (configuration.IsFailure)
+            {
+                DialogPublisher.ShowError(configuration.Error);
+                return;
+            }
+
             DialogPublisher.ShowProcessing(StaticLoc.Reading);
             _currentDevice.InitializeOnline(device);
             var connected = await _commandExecutor.OnConnectAsyncCommand(cancellationToken)
@@ -246,13 +254,6 @@ namespace FMB.Configurator
                 await _commandExecutor.OnDisconnectAsyncCommand(cancellationToken);
                 _currentDevice.SetConfigurationTypeNotSet();
                 DialogPublisher.ShowError(connected.Error);
-                return;
-            }
-
-            var configuration = _configurationProvider.SetCurrentConfigurationByIdentity(device.ConfigurationIdentity, device.FwHwFeatures, device.HardwareInfo, "");
-            if (configuration.IsFailure)
-            {
-                DialogPublisher.ShowError(configuration.Error);
                 return;
             }
 
@@ -369,7 +370,11 @@ namespace FMB.Configurator
                 : null;
             if (customSettings?.LoadType == LoadType.LoadFromReload && File.Exists(customSettings.ReloadFilePath))
             {
-                _openConfiguration.OpenConfigurationFile(customSettings.ReloadFilePath, _currentDevice);
+                var path = customSettings.ReloadFilePath;
+                var file = Path.GetExtension(path) == ".config"
+                    ? FileStore.Instance.XmlDeserialize<ConfigurationPortation>(path, true)
+                    : FileStore.Instance.SemiColonSeparatedDeserialize(path, true);
+                DialogPublisher.ShowResult(file.OnSuccess(x => PropertyVault.Default.SetProperties(x)), StaticLoc.LoadSuccessful);
                 return;
             }
 
@@ -398,7 +403,7 @@ namespace FMB.Configurator
                 return;
             }
 
-            DialogPublisher.ShowProcessing(StaticLoc.Reading);
+            DialogPublisher.ShowProcessing(StaticLoc.Writing);
             var result = await _commandExecutor.OnStoreConfigurationAsyncCommand(changes, cancellationToken);
             if (result.IsSuccess)
             {
