@@ -14,7 +14,6 @@ using FMB.Core.Device;
 using FMB.Core.EventMessenger;
 using FMB.Core.Helpers.Enums;
 using FMB.WpfCore.Interfaces;
-using FMB.WpfCore.InternalStatuses;
 using Microsoft.Win32;
 using NLog;
 using ResourcesLibrary;
@@ -36,6 +35,7 @@ namespace FMB.Configurator.DeviceInternalStatuses
 
         private readonly CommandExecutor _commandExecutor;
         private readonly IConfigurationProvider _configurationProvider;
+        private readonly CurrentDevice _currentDevice;
         private readonly IStatusMapper _statusMapper;
         private DeviceInternalStatusesModel _model;
 
@@ -48,7 +48,7 @@ namespace FMB.Configurator.DeviceInternalStatuses
             MaintenanceViewModel maintenanceViewModel,
             Tst100LockViewModel tst100LockViewModel)
         {
-            CurrentDevice = currentDevice;
+            _currentDevice = currentDevice;
             _commandExecutor = commandExecutor;
             _statusMapper = statusMapper;
             _configurationProvider = configurationProvider;
@@ -68,8 +68,6 @@ namespace FMB.Configurator.DeviceInternalStatuses
             get => _model;
             set => SetProperty(ref _model, value);
         }
-
-        public CurrentDevice CurrentDevice { get; }
 
         public IoStatusesViewModel IoStatusesViewModel { get; }
 
@@ -137,7 +135,7 @@ namespace FMB.Configurator.DeviceInternalStatuses
             }
 
             var response = new List<ResponseValue>(internalStatuses.Value);
-            var features = CurrentDevice.StatusProtocolFeatures;
+            var features = _currentDevice.StatusProtocolFeatures;
             if (features.HasFlag(StatusProtocolFeatures.ExtendedStatusData))
             {
                 Add(response, await _commandExecutor.OnGetExtendedStatusGroup(ExtendedStatusDataGroups.Data, cancellationToken));
@@ -149,7 +147,7 @@ namespace FMB.Configurator.DeviceInternalStatuses
 
             var configuration = _configurationProvider.Provide();
             var ioConfigurations = configuration.IsSuccess ? configuration.Value.IoConfigurations : new List<IoConfiguration>();
-            var hardwareInfoContainsH3 = CurrentDevice.HardwareInfo?.HardwareOptionValues.Contains("H3") == true;
+            var hardwareInfoContainsH3 = _currentDevice.HardwareInfo?.HardwareOptionValues.Contains("H3") == true;
             // Devices that take the DOUT toggle command (Maintenance) report their own set of
             // outputs.
             var mapped = _statusMapper.Map(response, ioConfigurations,
@@ -252,7 +250,7 @@ namespace FMB.Configurator.DeviceInternalStatuses
 
             var saveFileDialog = new SaveFileDialog
             {
-                FileName = $"{CurrentDevice.Imei} {StaticLoc.Statuses}.html",
+                FileName = $"{_currentDevice.Imei} {StaticLoc.Statuses}.html",
                 Filter = "HTML (*.html)|*.html"
             };
 
