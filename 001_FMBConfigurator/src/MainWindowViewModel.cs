@@ -345,9 +345,19 @@ namespace FMB.Configurator
             return answer.Task;
         }
 
-        private async Task OnDisconnect(CancellationToken cancellationToken)
+        /// <summary>
+        /// A scan that a maintenance job restarted has no token of this view model, so ScanRunning
+        /// stops it too.
+        /// </summary>
+        private void StopStatusScan()
         {
             _statusScan?.Cancel();
+            _connectedDeviceStatusViewModel.ScanRunning = false;
+        }
+
+        private async Task OnDisconnect(CancellationToken cancellationToken)
+        {
+            StopStatusScan();
             Messenger.Instance.Send(CurrentDeviceUpdateServiceHandlingStateChangedEventArgs.Stop);
             var result = await _commandExecutor.OnDisconnectAsyncCommand(cancellationToken);
             _currentDevice.Connected = false;
@@ -427,7 +437,7 @@ namespace FMB.Configurator
 
         private async Task OnReboot(CancellationToken cancellationToken)
         {
-            _statusScan?.Cancel();
+            StopStatusScan();
             Messenger.Instance.Send(CurrentDeviceUpdateServiceHandlingStateChangedEventArgs.Stop);
             var result = await _commandExecutor.OnRebootAsyncCommand(cancellationToken);
             if (result.IsSuccess)
