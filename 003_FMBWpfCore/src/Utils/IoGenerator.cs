@@ -24,22 +24,30 @@ public class IoGenerator
 
     private readonly IVisibilityDependence _visibilityDependence = ResourceLocator.GetInstance<IVisibilityDependence>();
 
+    private readonly IoEventsContainer _ioEventsContainer = ResourceLocator.GetInstance<IoEventsContainer>();
+
     public IoModel Model { get; } = new();
 
     /// <summary>
     /// Adds a row for every item of the configuration, named by its translated name and wired to
-    /// its enable and visibility rules. showValues turns on the live value column; clearItems drops
-    /// the rows of earlier calls first, while false adds to them (CustomIoControl gathers the
-    /// matching items of several configurations into one table).
+    /// its enable and visibility rules, with an editor per setting the item describes (the
+    /// factories put their parameters into PropertyVault.Default); a column is shown once a row
+    /// has its editor. Priority and event only are switches whose clicks go to the
+    /// IoEventsContainer handler. showValues turns on the live value column; clearItems drops the
+    /// rows and columns of earlier calls first, while false adds to them (CustomIoControl gathers
+    /// the matching items of several configurations into one table).
     /// </summary>
     public void CreateControls(IoConfiguration ioConfiguration, bool showValues, bool clearItems)
     {
         if (clearItems)
         {
             Model.IoTrackItems.Clear();
+            Model.ShowUnits = Model.ShowPriority = Model.ShowLevels = Model.ShowEvent = Model.ShowOperand =
+                Model.ShowAvaragingConstant = Model.ShowPhone = Model.ShowSmsText = false;
         }
 
         Model.ShowValues = showValues;
+        var onItemMouseUp = _ioEventsContainer.OnItemMouseUpPredicate;
 
         foreach (var ioItem in ioConfiguration.IoItems)
         {
@@ -47,10 +55,20 @@ public class IoGenerator
             {
                 IoId = ioItem.IoId,
                 Name = LabelControl.Create(ioItem.IoId, ioItem.Name),
+                Units = string.IsNullOrEmpty(ioItem.Units) ? null : LabelControl.Create(ioItem.IoId, ioItem.Units),
+                Priority = CreateSetting(ioItem.Priority, x => StateSwitchControl.CreateIo(x, onItemMouseUp)),
+                LowLevel = CreateSetting(ioItem.LowLevel, x => DoubleUpDownControl.Create(x, "")),
+                HighLevel = CreateSetting(ioItem.HighLevel, x => DoubleUpDownControl.Create(x, "")),
+                EventOnly = CreateSetting(ioItem.EventOnly, x => StateSwitchControl.CreateIo(x, onItemMouseUp)),
+                Operand = CreateSetting(ioItem.Operand, x => ComboBoxControl.Create(x)),
+                AveragingConstant = CreateSetting(ioItem.AveragingConstant, x => DoubleUpDownControl.Create(x, "")),
+                Phone = CreateSetting(ioItem.Phone, x => ComboBoxControl.Create(x)),
+                Text = CreateSetting(ioItem.Text, TextBoxControl.Create),
                 Visibility = Visibility.Visible
             };
 
             _visibilityDependence.OnIoElement(ioItem, trackItem);
+            ShowColumns(trackItem);
             Model.IoTrackItems.Add(trackItem);
         }
     }
@@ -105,5 +123,33 @@ public class IoGenerator
             trackItem.StatusAvaliable = statuses.TryGetValue((uint)trackItem.IoId, out var statusData);
             trackItem.StatusValue = statusData?.ConvertedValue;
         }
+    }
+
+    /// <summary>
+    /// The control of one setting, wired to its own enable and visibility rules; null when the
+    /// item does not describe that setting.
+    /// </summary>
+    private T CreateSetting<T>(UiControl uiControl, Func<UiControl, T> create) where T : ControlBase
+    {
+        if (uiControl is null)
+        {
+            return null;
+        }
+
+        var control = create(uiControl);
+        _visibilityDependence.OnControl(uiControl, control);
+        return control;
+    }
+
+    private void ShowColumns(IoTrackItem trackItem)
+    {
+        Model.ShowUnits |= trackItem.Units is not null;
+        Model.ShowPriority |= trackItem.Priority is not null;
+        Model.ShowLevels |= trackItem.LowLevel is not null || trackItem.HighLevel is not null;
+        Model.ShowEvent |= trackItem.EventOnly is not null;
+        Model.ShowOperand |= trackItem.Operand is not null;
+        Model.ShowAvaragingConstant |= trackItem.AveragingConstant is not null;
+        Model.ShowPhone |= trackItem.Phone is not null;
+        Model.ShowSmsText |= trackItem.Text is not null;
     }
 }
