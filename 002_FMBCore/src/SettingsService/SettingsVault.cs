@@ -298,12 +298,13 @@ namespace FMB.Core.SettingsService
 
         /// <summary>
         /// Write errors are only logged; the in-memory model still holds the change. The folder is
-        /// not created if it is missing.
+        /// created if it is missing.
         /// </summary>
         private static void SaveSettings()
         {
             try
             {
+                Directory.CreateDirectory(Path.GetDirectoryName(_settingsPath));
                 File.WriteAllText(_settingsPath, JsonSerializer.Serialize(_settingsModel));
             }
             catch (Exception ex)
