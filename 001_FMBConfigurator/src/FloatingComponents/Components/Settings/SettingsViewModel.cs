@@ -76,6 +76,7 @@ public class SettingsViewModel : ViewModel
         }
 
         BaseSettings.PresetsDir = fbd.SelectedPath;
+        OnPropertyChanged(nameof(BaseSettings));
     }
 
     public override void OnChangedInit()
@@ -134,6 +135,7 @@ public class SettingsViewModel : ViewModel
         }
 
         CustomSettings.ReloadFilePath = openFileDialog.FileName;
+        OnPropertyChanged(nameof(CustomSettings));
     }
 
     public RelayCommand BrowseForDownloadedCerficiatesSaveDir { get; private set; }
@@ -147,6 +149,7 @@ public class SettingsViewModel : ViewModel
         }
 
         BaseSettings.DownloadedCertificatesSaveDir = fbd.SelectedPath;
+        OnPropertyChanged(nameof(BaseSettings));
     }
 
     public RelayCommand BrowseForLogDir { get; private set; }
@@ -160,6 +163,7 @@ public class SettingsViewModel : ViewModel
         }
 
         BaseSettings.LogCaptureDumpDir = fbd.SelectedPath;
+        OnPropertyChanged(nameof(BaseSettings));
     }
 
     public RelayCommand BrowseForAccLogDir { get; private set; }
@@ -173,5 +177,6 @@ public class SettingsViewModel : ViewModel
         }
 
         BaseSettings.AccCaptureDir = fbd.SelectedPath;
+        OnPropertyChanged(nameof(BaseSettings));
     }
 }
