@@ -20,7 +20,7 @@ namespace FMB.Configurator
 
             try
             {
-                DependencyFactory.DryContainer.Resolve<StartUp>().SetStartUp(e);
+                DependencyFactory.DryContainer.Resolve<StartUp>().SetStartUp(e.Args);
             }
             catch (ConsoleHelpAsException exception)
             {

@@ -1,4 +1,5 @@
 using FMB.Configurator.Branding;
+using FMB.Configurator.Startup;
 using FMB.Configurator.Startup.Commands;
 using ManyConsole;
 using Xunit;
@@ -6,8 +7,8 @@ using Xunit;
 namespace FMB.Tests;
 
 /// <summary>
-/// The start's command line, through CommandDispatcher and the program's two commands into the
-/// brand settings.
+/// The start's command line, through CommandDispatcher (or the start's StartUp) and the program's
+/// two commands into the brand settings.
 /// </summary>
 public class StartupCommandLineTests
 {
@@ -21,9 +22,11 @@ public class StartupCommandLineTests
     {
         _applyBrand.Initialize();
 
-        Dispatch("LOAD", "--config=/data/brand");
+        var folder = Path.GetTempPath();
 
-        Assert.Equal("/data/brand", _applyBrand.ConfigurationsPath);
+        Dispatch("LOAD", "--config=" + folder);
+
+        Assert.Equal(folder, _applyBrand.ConfigurationsPath);
         Assert.False(_applyBrand.LoadedFromAssembly);
     }
 
@@ -44,5 +47,15 @@ public class StartupCommandLineTests
         Assert.Throws<ConsoleHelpAsException>(() => Dispatch("flash", "--config=/data"));
         Assert.Throws<ConsoleHelpAsException>(() => Dispatch("load"));
         Assert.Null(_applyBrand.ConfigurationsPath);
+    }
+
+    [Fact]
+    public void AStartWithAMissingFolderOrNoFolderIsRefused()
+    {
+        var startUp = new StartUp(_applyBrand);
+
+        Assert.Throws<ConsoleHelpAsException>(() => startUp.SetStartUp(["load", "--config=" + Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())]));
+        Assert.Throws<ConsoleHelpAsException>(() => startUp.SetStartUp(["load", "-config"]));
+        Assert.True(_applyBrand.LoadedFromAssembly);
     }
 }

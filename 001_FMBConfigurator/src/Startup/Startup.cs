@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Windows;
 using FMB.Configurator.Branding;
 using FMB.Configurator.Container;
 using FMB.Configurator.Startup.Commands;
@@ -25,24 +24,24 @@ namespace FMB.Configurator.Startup
             _applyBrand = applyBrand;
         }
 
-        public void SetStartUp(StartupEventArgs e = null)
+        public void SetStartUp(string[] args)
         {
-            SetCommands(e);
+            SetCommands(args);
             // This must follow SetCommands, because the "load" command clears LoadedFromAssembly,
             // which decides where presets come from.
             ExtractPresets();
         }
 
-        private void SetCommands(StartupEventArgs e)
+        private void SetCommands(string[] args)
         {
-            if (e.Args.Length > 0)
+            if (args.Length > 0)
             {
                 // A first argument that is an existing file ending in ".cfg" (compared
                 // case-sensitively) is opened directly. Anything else is parsed as a "load" or
                 // "open" command.
-                if (Path.GetExtension(e.Args[0]) == ".cfg" && File.Exists(e.Args[0]))
+                if (Path.GetExtension(args[0]) == ".cfg" && File.Exists(args[0]))
                 {
-                    _applyBrand.ConfigurationFilePath = e.Args[0];
+                    _applyBrand.ConfigurationFilePath = args[0];
                 }
                 else
                 {
@@ -51,7 +50,7 @@ namespace FMB.Configurator.Startup
                         new LoadBrandCommand(_applyBrand),
                         new OpenCfgCommand(_applyBrand)
                     };
-                    CommandDispatcher.DispatchCommand(commands, e.Args);
+                    CommandDispatcher.DispatchCommand(commands, args);
                 }
             }
 

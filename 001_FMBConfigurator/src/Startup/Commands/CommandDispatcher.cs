@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ManyConsole;
+using Mono.Options;
 
 namespace FMB.Configurator.Startup.Commands
 {
@@ -43,8 +44,15 @@ namespace FMB.Configurator.Startup.Commands
                 }
 
                 // Options are parsed before the required-option check below, so a missing required
-                // option fails there.
-                command.GetActualOptions().Parse(arguments.Skip(1));
+                // option fails there; an option without its value is refused like it.
+                try
+                {
+                    command.GetActualOptions().Parse(arguments.Skip(1));
+                }
+                catch (OptionException exception)
+                {
+                    throw new ConsoleHelpAsException(exception.Message);
+                }
             }
 
             command.CheckRequiredArguments();

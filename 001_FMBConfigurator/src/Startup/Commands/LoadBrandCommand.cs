@@ -1,3 +1,4 @@
+using System.IO;
 using FMB.Configurator.Branding;
 using ManyConsole;
 
@@ -5,7 +6,7 @@ namespace FMB.Configurator.Startup.Commands
 {
     /// <summary>
     /// Handles "load" with a required "config" option. It points brand configurations at that path
-    /// instead of the Brand assembly.
+    /// instead of the Brand assembly. A folder that does not exist is refused.
     /// </summary>
     public class LoadBrandCommand : ConsoleCommand
     {
@@ -22,6 +23,11 @@ namespace FMB.Configurator.Startup.Commands
 
         public override int Run(string[] remainingArguments)
         {
+            if (!Directory.Exists(ConfigPath))
+            {
+                throw new ConsoleHelpAsException($"Folder not found: {ConfigPath}");
+            }
+
             _applyBrand.ConfigurationsPath = ConfigPath;
             _applyBrand.LoadedFromAssembly = false;
             return 0;
