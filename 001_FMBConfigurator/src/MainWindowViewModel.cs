@@ -475,10 +475,16 @@ namespace FMB.Configurator
         }
 
         /// <summary>
-        /// Opens a configuration of the brand without a device, with its default values.
+        /// Opens a configuration of the brand without a device, with its default values; with none
+        /// selected it does nothing.
         /// </summary>
         private void OnSelectOfflineConfiguration(ExistingConfigurationVersion configuration)
         {
+            if (configuration == null)
+            {
+                return;
+            }
+
             var selected = _configurationProvider.SetCurrentConfigurationByIdentity(configuration.Identity, _currentDevice.FwHwFeatures, _currentDevice.HardwareInfo, "");
             if (selected.IsFailure)
             {
