@@ -24,6 +24,7 @@ using FMB.Core.DiscoveringServices.Bluetooth;
 using FMB.Core.DiscoveringServices.Events;
 using FMB.Core.DiscoveringServices.Serial;
 using FMB.Core.EventMessenger;
+using FMB.Core.Events;
 using FMB.Core.Factory;
 using FMB.Core.Helpers;
 using FMB.Core.Helpers.Extensions;
@@ -54,6 +55,7 @@ namespace FMB.Configurator
         private readonly CurrentDevice _currentDevice;
         private readonly MenuGenerator _menuGenerator;
         private readonly IOpenConfiguration _openConfiguration;
+        private int _captureTimeLeft;
         private NotificationEventArgs _notification;
         private string _notificationInput;
         private ConnectedDevice _selectedDevice;
@@ -99,6 +101,7 @@ namespace FMB.Configurator
             Messenger.Instance.Subscribe<CallbackNotificationEventArgs>(GetType(), ShowNotification);
             Messenger.Instance.Subscribe<CommandExecutionNotificationEventArgs>(GetType(), ShowNotification);
             Messenger.Instance.Subscribe<HideNotificationEventArgs>(GetType(), _ => Notification = null);
+            Messenger.Instance.Subscribe<CaptureLogEventArgs>(GetType(), args => CaptureTimeLeft = args.TimeLeft);
         }
 
         /// <summary>
@@ -158,6 +161,15 @@ namespace FMB.Configurator
         {
             get => _notificationInput;
             set => SetProperty(ref _notificationInput, value);
+        }
+
+        /// <summary>
+        /// The seconds left of a running log capture, shown on its notification.
+        /// </summary>
+        public int CaptureTimeLeft
+        {
+            get => _captureTimeLeft;
+            set => SetProperty(ref _captureTimeLeft, value);
         }
 
         public AsyncCommand ConnectAsyncCommand { get; }

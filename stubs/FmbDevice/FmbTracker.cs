@@ -57,6 +57,11 @@ public partial class FmbTracker : ILink
 
     public int Reboots { get; private set; }
 
+    /// <summary>
+    /// Whether the device sends its log (".log:1"); a reboot switches it off.
+    /// </summary>
+    public bool Logging => _logging;
+
     public Task<Result> Connect(string portName, CancellationToken cancellationToken)
     {
         _open = portName == PortName;

@@ -3,7 +3,8 @@ using Xunit;
 namespace FMB.Tests;
 
 /// <summary>
-/// Maintenance jobs: the accelerometer capture and the listing of the crash dump files.
+/// Maintenance jobs: the log capture, the accelerometer capture and the listing of the crash dump
+/// files.
 /// </summary>
 public class MaintenanceJobTests : DeviceJobTests
 {
@@ -28,6 +29,19 @@ public class MaintenanceJobTests : DeviceJobTests
         var lines = File.ReadAllLines(Directory.GetFiles(directory, "*Accelerometer.log").Single());
         Assert.Equal(45, lines.Length);
         Assert.Equal(("0;0;1000", "44;-44;1000"), (lines[0], lines[^1]));
+    }
+
+    [Fact]
+    public async Task LogCaptureReturnsTheWindowsLogAndSwitchesLoggingOff()
+    {
+        await ConnectAsync();
+
+        var log = await Executor.CaptureLog(TimeSpan.FromMilliseconds(300), None);
+
+        var lines = log.Value.ToString().Split('\r', StringSplitOptions.RemoveEmptyEntries);
+        Assert.StartsWith("[LOG] line 1,", lines[0]);
+        Assert.StartsWith($"[LOG] line {lines.Length},", lines[^1]);
+        Assert.False(Tracker.Logging);
     }
 
     [Fact]

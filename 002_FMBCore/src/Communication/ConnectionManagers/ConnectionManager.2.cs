@@ -41,13 +41,15 @@ public sealed partial class ConnectionManager : IConnectionManager
                 {
                     // Each read stops at a carriage return (byte 13) and is bounded by Timeout. A
                     // quiet link therefore only yields a failed result, and the loop keeps polling
-                    // until the window closes.
+                    // until the window closes. The read is given the caller's token, not the
+                    // window's: the helper throws when its token fires, so the window's end is seen
+                    // by the loop after the read, and only the caller's cancel throws.
                     Result<Response> result = await ResultTimeoutExtension
                         .ExecuteWithTimeout<Response>(
                             token => Link.ReadAsync(token, [13]),
                             Timeout,
                             "Timeout",
-                            linkedSource.Token)
+                            cancellationToken)
                         .ToResult("Got nothing")
                         .ConfigureAwait(false);
                     // Failed or timed-out reads are dropped without ending the capture, so gaps in

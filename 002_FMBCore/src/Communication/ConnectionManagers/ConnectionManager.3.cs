@@ -505,9 +505,9 @@ public sealed partial class ConnectionManager : IConnectionManager
                 }
             }
 
-            // If the last attempt got a reply without the expected text, the result is a success,
-            // so its Error is not a failure message here.
-            return Result.Fail(resultRes.Error);
+            // If the last attempt got a reply without the expected text, the result is a success
+            // and has no Error of its own.
+            return Result.Fail(resultRes.IsFailure ? resultRes.Error : "Failed to exit transparent mode");
         }
         catch (TaskCanceledException e)
         {
