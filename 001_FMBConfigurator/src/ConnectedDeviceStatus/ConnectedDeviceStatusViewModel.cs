@@ -61,7 +61,6 @@ namespace FMB.Configurator.ConnectedDeviceStatus
                     CurrentDevice.ActiveSimPinRetryLeft = info.Value.ActiveSimPinRetryLeft;
                     CurrentDevice.ActiveSimPukRetryLeft = info.Value.ActiveSimPukRetryLeft;
                     CurrentDevice.Authorized = info.Value.Authorized;
-                    CurrentDevice.ConfigurationSecured = info.Value.Authorized;
                 }
             }
             catch (OperationCanceledException)

@@ -41,7 +41,6 @@ public class ConnectedDevice : DeviceBase
             Supported = supportedConfiguration is not null,
             SupportedVersion = supportedConfiguration is not null ? supportedConfiguration.SoftwareVersion : string.Empty,
             FmType = supportedConfiguration is not null ? supportedConfiguration.FmType : string.Empty,
-            ConfigurationSecured = deviceInfo.Authorized,
             ConnectionType = connectionType,
             KeywordSupported = deviceInfo.KeywordSupported,
             ActiveSimLockEnabled = deviceInfo.ActiveSimLockEnabled,
