@@ -280,7 +280,8 @@ namespace FMB.Configurator
 
         /// <summary>
         /// A device whose configuration is protected asks for its keyword until it is given or
-        /// the user gives up. A device locked by wrong keywords first asks for its unlock code.
+        /// the user gives up; after a wrong one it says so, with the tries left. A device locked by
+        /// wrong keywords first asks for its unlock code.
         /// </summary>
         private async Task<Result> Login(CancellationToken cancellationToken)
         {
@@ -300,7 +301,8 @@ namespace FMB.Configurator
                     continue;
                 }
 
-                var keyword = await AskForText((ok, cancel) => CallbackNotificationEventArgs.Keyword(string.Empty, ok, cancel));
+                var keyword = await AskForText((ok, cancel) => CallbackNotificationEventArgs.Keyword(
+                    status.Value.ResultSuccess ? string.Empty : status.Value.RefusedMessage, ok, cancel));
                 if (keyword == null)
                 {
                     return Result.Fail(StaticLoc.NewKeywordIsMissing);

@@ -33,15 +33,24 @@ namespace FMB.Configurator.Security
         {
             _commandExecutor = commandExecutor;
             _currentDevice = currentDevice;
-            SetKeywordAsyncCommand = new AsyncCommand(token => Keyword(_commandExecutor.SetKeyword(KeywordModel.SetKeywordText, KeywordModel.SetKeywordTextRepeat, token)));
-            ChangeKeywordAsyncCommand = new AsyncCommand(token => Keyword(_commandExecutor.ChangeKeyword(KeywordModel.ChangeOldKeyword, KeywordModel.ChangeNewKeyword, token)));
+            // The entries' checks are the models' own (IDataErrorInfo): an entry they refuse
+            // leaves its command disabled, so it is not sent.
+            SetKeywordAsyncCommand = new AsyncCommand(token => Keyword(_commandExecutor.SetKeyword(KeywordModel.SetKeywordText, KeywordModel.SetKeywordTextRepeat, token)),
+                () => KeywordModel.SetKeywordValid);
+            ChangeKeywordAsyncCommand = new AsyncCommand(token => Keyword(_commandExecutor.ChangeKeyword(KeywordModel.ChangeOldKeyword, KeywordModel.ChangeNewKeyword, token)),
+                () => KeywordModel.ChangeOldKeywordValid && KeywordModel.ChangeNewKeywordValid);
             RemoveKeywordAsyncCommand = new AsyncCommand(token => Keyword(_commandExecutor.EnterKeyword(KeywordModel.RemoveKeyword, token)
                 .OnSuccess(info => info.IsAuthorized ? _commandExecutor.RemoveKeyword(token) : Task.FromResult(Result.Ok(info)))));
-            EnterPinAsyncCommand = new AsyncCommand(token => SimPin(SimPinOperationCode.EnterPin, SimPinModel.EnterPin, string.Empty, token));
-            EnterPukAsyncCommand = new AsyncCommand(token => SimPin(SimPinOperationCode.EnterPuk, SimPinModel.EnterPuk, SimPinModel.EnterPin, token));
-            EnablePinAsyncCommand = new AsyncCommand(token => SimPin(SimPinOperationCode.EnablePin, SimPinModel.EnablePin, string.Empty, token));
-            DisablePinAsyncCommand = new AsyncCommand(token => SimPin(SimPinOperationCode.DisablePin, SimPinModel.DisablePin, string.Empty, token));
-            ChangePinAsyncCommand = new AsyncCommand(token => SimPin(SimPinOperationCode.ChangePin, SimPinModel.ChangePin1, SimPinModel.ChangePin2, token));
+            EnterPinAsyncCommand = new AsyncCommand(token => SimPin(SimPinOperationCode.EnterPin, SimPinModel.EnterPin, string.Empty, token),
+                () => SimPinAccepted(nameof(SimPinModel.EnterPin)));
+            EnterPukAsyncCommand = new AsyncCommand(token => SimPin(SimPinOperationCode.EnterPuk, SimPinModel.EnterPuk, SimPinModel.EnterPin, token),
+                () => SimPinAccepted(nameof(SimPinModel.EnterPuk), nameof(SimPinModel.EnterPin)));
+            EnablePinAsyncCommand = new AsyncCommand(token => SimPin(SimPinOperationCode.EnablePin, SimPinModel.EnablePin, string.Empty, token),
+                () => SimPinAccepted(nameof(SimPinModel.EnablePin)));
+            DisablePinAsyncCommand = new AsyncCommand(token => SimPin(SimPinOperationCode.DisablePin, SimPinModel.DisablePin, string.Empty, token),
+                () => SimPinAccepted(nameof(SimPinModel.DisablePin)));
+            ChangePinAsyncCommand = new AsyncCommand(token => SimPin(SimPinOperationCode.ChangePin, SimPinModel.ChangePin1, SimPinModel.ChangePin2, token),
+                () => SimPinAccepted(nameof(SimPinModel.ChangePin1), nameof(SimPinModel.ChangePin2)));
             UploadCertificatesAsyncCommand = new AsyncCommand(OnUploadCertificates);
             DownloadCertificatesAsyncCommand = new AsyncCommand(OnDownloadCertificates);
             DeleteCertificatesAsyncCommand = new AsyncCommand(OnDeleteCertificates);
@@ -80,13 +89,16 @@ namespace FMB.Configurator.Security
             await RefreshCertificates(CancellationToken.None);
         }
 
+        private bool SimPinAccepted(params string[] entries) => entries.All(entry => string.IsNullOrEmpty(SimPinModel[entry]));
+
         private async Task Keyword(Task<Result<KeywordInfo>> command) => ShowKeyword(await command, true);
 
         private void ShowKeyword(Result<KeywordInfo> result, bool showOutcome)
         {
             KeywordModel.ShowError = result.IsFailure || showOutcome && !result.Value.ResultSuccess;
             KeywordModel.ShowSuccess = showOutcome && result.IsSuccess && result.Value.ResultSuccess;
-            KeywordModel.Message = result.IsFailure ? result.Error : KeywordModel.ShowSuccess ? StaticLoc.SuccessfullySaved : null;
+            KeywordModel.Message = result.IsFailure ? result.Error
+                : KeywordModel.ShowSuccess ? StaticLoc.SuccessfullySaved : KeywordModel.ShowError ? result.Value.RefusedMessage : null;
             if (result.IsFailure)
             {
                 return;

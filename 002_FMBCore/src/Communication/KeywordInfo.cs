@@ -1,4 +1,5 @@
 using System;
+using ResourcesLibrary;
 
 namespace FMB.Core.Communication;
 
@@ -37,4 +38,9 @@ public sealed class KeywordInfo
     public bool IsLocked { get; set; }
 
     public int RetryLeft { get; set; }
+
+    /// <summary>
+    /// What is shown when the device refused a keyword: that it did, and the tries left.
+    /// </summary>
+    public string RefusedMessage => string.Format(StaticLoc.KeywordNotAccepted, RetryLeft);
 }
