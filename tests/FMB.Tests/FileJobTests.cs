@@ -1,18 +1,24 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using Configuration.Generator.ServiceClients;
 using FMB.Core.Communication.Commands.AdvancedCommands;
 using FMB.Core.Communication.Models.FileManagement;
 using FMB.Core.Communication.Responses.AdvancedResponses;
 using FMB.Core.Communication.Responses.AdvancedResponses.Parsers;
 using FMB.Core.Helpers.Enums.AdvancedCommand;
 using FMB.Core.Helpers.Enums.FileManagement;
+using FotaApi;
 using SerialPortWrapper;
 using Xunit;
 
 namespace FMB.Tests;
 
 /// <summary>
-/// File jobs: certificates, file info, delete, and the download and upload frames. The program's
-/// download and upload loops send progress messages (WPF), so their packets are sent here with
-/// the program's command factory and read with its parsers.
+/// File jobs: certificates, file info, delete, the download and upload frames, and a vehicle's CAN
+/// file from the FOTA web service stand-in. The program's download and upload loops send progress
+/// messages (WPF), so their packets are sent here with the program's command factory and read with
+/// its parsers.
 /// </summary>
 public class FileJobTests : DeviceJobTests
 {
@@ -123,6 +129,51 @@ public class FileJobTests : DeviceJobTests
         Assert.Equal(new byte[] { 0, 0, 0, 0, 3 }, resent!.Payload);
         Assert.Equal(content, Tracker.Files["/sd/can/vehicle.bin"].Data);
         Assert.Equal(1100, info.Value.FileSize);
+    }
+
+    [Fact]
+    public async Task VehiclesAreListedAndTheChosenCanFileIsFetchedForTheTrackerAndUploaded()
+    {
+        using var fota = StartFota(out var client);
+        var vehicles = await client.GetVehiclesAsync(None);
+        var info = await Executor.OnGetDeviceInfoFromPort(Port, ConnectionType.Serial, None);
+        var file = await client.GetCanConfigurationAsync(vehicles.Value.Vehicles[1].Vehicle_id, info.Value.Imei, info.Value.ChipId ?? "16", None);
+        var local = Path.GetTempFileName();
+        File.WriteAllBytes(local, Convert.FromBase64String(file.Value));
+        var manager = await ConnectManagerAsync();
+        var announced = await manager.NotifyDeviceWithUploadingFile(local, "/sd/can/vehicle.bin", None);
+        await SendPacket(1, File.ReadAllBytes(local));
+
+        Assert.Equal(["Volkswagen Golf VII 2013-2020", "Volkswagen Passat B8 2014-2023", "Ford Transit 2014-2019"],
+            vehicles.Value.Vehicles.Select(x => $"{x.Make} {x.VehicleCaption}"));
+        Assert.Equal(1u, announced.Value.ExpectedDataPackets);
+        Assert.StartsWith("vehicle=1127\nimei=352093081234567\nchip=16\ninfo=Volkswagen/Passat B8/2014/2023\n",
+            Encoding.ASCII.GetString(Tracker.Files["/sd/can/vehicle.bin"].Data));
+    }
+
+    [Fact]
+    public async Task UnknownVehicleAndUnreachableFotaServiceAreFailures()
+    {
+        var fota = StartFota(out var client);
+        var unknown = await client.GetCanConfigurationAsync(1, "352093081234567", "16", None);
+        fota.Dispose();
+        var down = await client.GetVehiclesAsync(None);
+
+        Assert.Equal("The FOTA web service refused the request (404): Vehicle 1 is not known", unknown.Error);
+        Assert.StartsWith("The FOTA web service is not reachable", down.Error);
+    }
+
+    /// <summary>
+    /// The FOTA web service stand-in on a free local port, and the program's client for it.
+    /// </summary>
+    private static FotaServer StartFota(out FotaClient client)
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        client = new FotaClient($"http://localhost:{port}");
+        return new FotaServer(port);
     }
 
     private Task Send(CommandId commandId, byte[] payload) => Tracker.WriteAsync(_factory.CreateCommand(commandId, payload).Value, None);

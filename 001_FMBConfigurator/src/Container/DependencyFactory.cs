@@ -23,6 +23,7 @@ using FMB.Core.Communication.Events.Notification;
 using FMB.Core.Services;
 using FMB.Configurator.Services;
 using Configuration.Generator.Interpreters;
+using Configuration.Generator.ServiceClients;
 using Configuration.Generator.Shared;
 using FMB.Core.AssignableSensors;
 using FMB.Configurator.IO;
@@ -131,6 +132,7 @@ namespace FMB.Configurator.Container
             DryContainer.Register<MenuGenerator>(Reuse.Singleton);
             DryContainer.Register<CurrentDevice>(Reuse.Singleton);
             DryContainer.Register<CommandExecutor>(Reuse.Singleton);
+            DryContainer.RegisterInstance(new FotaClient(SettingsVault.FotaApiUrl));
             DryContainer.Register<AssignableSensorsCollection>(Reuse.Singleton);
             DryContainer.Register<IViewModelService, ViewModelService>(Reuse.Singleton);
             DryContainer.Register<IProcessService, ProcessService>(Reuse.Singleton);
