@@ -1,7 +1,9 @@
 // Stand-in for an FMB GPS tracker (no device is attached here). It is the device end of the
 // program's link: it keeps its own state and computes every reply from it.
 using System.Globalization;
+using System.Reflection;
 using System.Text;
+using System.Xml.Linq;
 using Configurator.Shared.Functional;
 using SerialPortWrapper;
 
@@ -35,13 +37,10 @@ public partial class FmbTracker : ILink
     public int SpecId { get; set; } = 1;
 
     /// <summary>
-    /// Factory configuration, restored by ":cfg_default".
+    /// Factory configuration, restored by ":cfg_default": every parameter of the shipped FMB920
+    /// description at its default.
     /// </summary>
-    public Dictionary<int, string> DefaultParameters { get; } = new()
-    {
-        { 1000, "0" }, { 1001, "1" }, { 1002, "1" }, { 1010, "1" }, { 1011, "pool.ntp.org" }, { 1012, "0" },
-        { 2001, "" }, { 2004, "" }, { 2005, "0" }, { 2006, "0" }, { 10000, "3600" }, { 10055, "120" }
-    };
+    public Dictionary<int, string> DefaultParameters { get; } = FactoryConfiguration();
 
     /// <summary>
     /// The configuration the device runs with: changed by ":cfg_setparam", read by ":cfg_getcfg".
@@ -243,6 +242,25 @@ public partial class FmbTracker : ILink
         InConfigurationMode = false;
         _authorized = false;
         _logging = false;
+    }
+
+    /// <summary>
+    /// The Brand assembly's FMB920 description: each element with a ParameterId and a Default (rules
+    /// and slider thumbs name parameters without one), and each item of a ListConfiguration at the
+    /// list's default.
+    /// </summary>
+    private static Dictionary<int, string> FactoryConfiguration()
+    {
+        var brand = Assembly.Load("Brand");
+        using var stream = brand.GetManifestResourceStream(brand.GetManifestResourceNames().Single(x => x.Contains("FMB920")))!;
+        var description = XElement.Load(stream);
+        var parameters = description.Descendants()
+            .Where(x => x.Attribute("ParameterId") != null && x.Attribute("Default") != null)
+            .Select(x => ((int)x.Attribute("ParameterId")!, (string)x.Attribute("Default")!));
+        var lists = description.Descendants("ListConfiguration").SelectMany(x => Enumerable
+            .Range((int)x.Attribute("StartId")!, (int)x.Attribute("NumberOfItems")!)
+            .Select(id => (id, (string?)x.Attribute("Default") ?? "")));
+        return parameters.Concat(lists).ToDictionary(x => x.Item1, x => x.Item2);
     }
 
     private IEnumerable<KeyValuePair<int, string>> Info() => new Dictionary<int, string>

@@ -7,6 +7,7 @@ using Configuration.Generator.Shared.Filters;
 using Configuration.Generator.Shared.Mappers;
 using Configuration.Generator.Shared.Services;
 using Configuration.Generator.Shared.XmlModels;
+using Configuration.Generator.Shared.XmlModels.UiControls;
 using Configuration.Generator.Validation;
 using DryIoc;
 using FMB.Configurator.Branding;
@@ -52,25 +53,45 @@ internal static class BrandConfiguration
     }
 
     /// <summary>
-    /// Puts the given parameters of the current configuration into an empty vault, as the
-    /// configuration's screens do when they are built.
+    /// Puts the given parameters of the current configuration (all of them when none are given)
+    /// into an empty vault, as the configuration's screens do when they are built.
     /// </summary>
     public static void FillVault(Configuration.Generator.Shared.XmlModels.Configuration configuration, params int[] parameterIds)
     {
         PropertyVault.Default.Clear();
-        foreach (var control in configuration.Menu.SelectMany(x => Flatten(x.ViewConfiguration.UiControls)).Where(x => parameterIds.Contains(x.ParameterId)))
+        foreach (var control in Parameters(configuration).Where(x => parameterIds.Length == 0 || parameterIds.Contains(x.ParameterId)))
         {
             DynamicPropertyBase property = control.ParameterType switch
             {
                 "int32" => PropertyObjectCreator.CreateInt32DynamicProperty(control, ""),
+                "uint32" => PropertyObjectCreator.CreateUInt32DynamicProperty(control, ""),
                 "uint16" => PropertyObjectCreator.CreateUInt16DynamicProperty(control, ""),
                 "byte" => PropertyObjectCreator.CreateByteDynamicProperty(control, ""),
+                "bitmask" => PropertyObjectCreator.CreateInt64DynamicProperty(control, ""),
+                "double" => PropertyObjectCreator.CreateDoubleynamicProperty(control, ""),
                 _ => PropertyObjectCreator.CreateStringDynamicProperty(control, "")
             };
             PropertyVault.Default.Add(property);
         }
     }
 
-    private static IEnumerable<UiControl> Flatten(IEnumerable<UiControl> controls) =>
-        controls.SelectMany(x => Flatten(x.NestedControls ?? []).Prepend(x));
+    /// <summary>
+    /// The controls of the description that edit a parameter: on its screens (also in tables and
+    /// scenarios, and a list's items, each at the list's default) and in its I/O items.
+    /// </summary>
+    private static IEnumerable<UiControl> Parameters(Configuration.Generator.Shared.XmlModels.Configuration configuration) =>
+        Flatten(configuration.Menu.SelectMany(x => x.ViewConfiguration.UiControls))
+            .SelectMany(x => x.ListConfiguration is { } list
+                ? Enumerable.Range(list.StartId, list.NumberOfItems).Select(id => new UiControl { ParameterId = id, ParameterType = x.ParameterType, Default = list.Default })
+                : [x])
+            .Concat(configuration.IoConfigurations.SelectMany(x => x.IoItems)
+                .SelectMany(x => (UiControl[])[x.Priority, x.Operand, x.HighLevel, x.LowLevel, x.EventOnly, x.AveragingConstant, x.Phone, x.Text]))
+            .Where(x => x is { ParameterId: > 0 });
+
+    private static IEnumerable<UiControl> Flatten(IEnumerable<UiControl?> controls) =>
+        controls.OfType<UiControl>().SelectMany(x => Flatten([
+            .. x.NestedControls, .. (x as TableControl)?.Columns.SelectMany(c => c.UiControls) ?? [],
+            .. (x as CustomIoScenarioCollection)?.CustomIoScenarios ?? [],
+            .. x is CustomIoScenario s ? [s.Operand, s.LowLevel, s.HighLevel, s.ActivationDelay, s.Ignore, s.Logic] : Array.Empty<UiControl>()
+        ]).Prepend(x));
 }

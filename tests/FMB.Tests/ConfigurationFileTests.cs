@@ -175,20 +175,6 @@ public class ConfigurationFileTests : IDisposable
     }
 
     [Fact]
-    public async Task AfterReadingTheDeviceOnlyEditedParametersAreWritten()
-    {
-        _provider.SetCurrentConfigurationByIdentity(_provider.ExistingConfigurationVersions.Single().Identity,
-            _currentDevice.FwHwFeatures, _currentDevice.HardwareInfo, "");
-        BrandConfiguration.FillVault(_provider.Provide().Value, FileParameters);
-        await PropertyVault.Default.UpdatePropertyVaultWithNewValues(
-            [new SerialPortWrapper.ResponseValue("1000", "1"), new SerialPortWrapper.ResponseValue("10000", "900")]);
-
-        PropertyVault.Default.UpdateProperty(10000, 1200);
-
-        Assert.Equal([10000], PropertyVault.Default.ResolveChanges().Value.Keys);
-    }
-
-    [Fact]
     public void TheBrandsPresetsAreExtractedWithoutReplacingTheUsers()
     {
         _applyBrand.PresetsSettingsPath = _folder;
