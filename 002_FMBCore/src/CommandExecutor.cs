@@ -350,7 +350,7 @@ public class CommandExecutor : ICommunication
 
     /// <summary>
     /// Reads the device's statuses. They carry the status protocol version and features, which
-    /// decide the advanced commands the device takes.
+    /// decide the advanced commands the device takes, and its vehicle (Tetra) features.
     /// </summary>
     public async Task<Result<List<ResponseValue>>> OnGetInternalStatus(CancellationToken cancellationToken)
     {
@@ -372,6 +372,10 @@ public class CommandExecutor : ICommunication
                 case DeviceStatusParameterId.StatusProtocolFeatures:
                     _currentDevice.StatusProtocolFeatures = (StatusProtocolFeatures)Convert.ToInt64(value, CultureInfo.InvariantCulture);
                     _connectionManager?.UpdateStatusProtocolFeatures(_currentDevice.StatusProtocolFeatures);
+                    break;
+                case DeviceStatusParameterId.TetraFeatures:
+                    _currentDevice.TetraFeatures = new TetraFeatures();
+                    _currentDevice.TetraFeatures.Set(Convert.ToUInt64(value, CultureInfo.InvariantCulture));
                     break;
             }
         }

@@ -2,6 +2,7 @@
 using System.Buffers.Binary;
 using System.Text;
 using FMB.Core.Communication;
+using FMB.Core.Helpers.Enums;
 using FMB.Core.Helpers.Enums.AdvancedCommand;
 using SerialPortWrapper;
 
@@ -45,7 +46,7 @@ public partial class FmbTracker
         CommandId.GetLvCanInfo => [Answer(id, Values(LvCanStatuses()))],
         CommandId.GetFmsInfo => [Answer(id, Values(FmsStatuses()))],
         CommandId.GetTachographInfo => [Answer(id, Values(TachographStatuses()))],
-        CommandId.GetExtendedStatusData => [Answer(id, Values([.. FmsStatuses(), .. TachographStatuses(), U8(Status.OemState, OemState)]))],
+        CommandId.GetExtendedStatusData => [Answer(id, Values(ExtendedStatuses((ExtendedStatusDataGroups)payload[0])))],
         CommandId.GetSingleParameterData => [Answer(id, SingleParameter((StatusId)EndianBitConverter.ToUInt16(payload, 0)))],
         CommandId.ResetSentDataSync or CommandId.ResetReceivedDataSync or CommandId.ResetSentSmsSync or CommandId.ResetReceivedSmsSync =>
             [ResetCounter(id)],

@@ -42,6 +42,7 @@ public partial class FmbTracker
     {
         public const StatusId ProtocolVersion = (StatusId)DeviceStatusParameterId.StatusProtocolVersion;
         public const StatusId ProtocolFeatures = (StatusId)DeviceStatusParameterId.StatusProtocolFeatures;
+        public const StatusId TetraFeatures = (StatusId)DeviceStatusParameterId.TetraFeatures;
         public const StatusId Din9 = (StatusId)DeviceStatusParameterId.DIN9;
         public const StatusId DtcStatus = (StatusId)DeviceStatusParameterId.DtcStatus;
         public const StatusId DtcInfo = (StatusId)DeviceStatusParameterId.DtcInfo;
@@ -59,7 +60,14 @@ public partial class FmbTracker
         | StatusProtocolFeatures.Maintenance | StatusProtocolFeatures.DallasTemperatureSensors | StatusProtocolFeatures.LogInList
         | StatusProtocolFeatures.FmsCommands | StatusProtocolFeatures.ExtendedStatusData | StatusProtocolFeatures.CanAutoScanEnabled
         | StatusProtocolFeatures.Tst100LockFunctionality | StatusProtocolFeatures.ResetSpecId | StatusProtocolFeatures.IccidBindingSupported
-        | StatusProtocolFeatures.DTCsupported | StatusProtocolFeatures.FileInfoRequestByPath | StatusProtocolFeatures.FileOperationProtocol;
+        | StatusProtocolFeatures.DTCsupported | StatusProtocolFeatures.DtcStatus | StatusProtocolFeatures.FileInfoRequestByPath
+        | StatusProtocolFeatures.FileOperationProtocol | StatusProtocolFeatures.FileTransferViaChannel | StatusProtocolFeatures.FileTransferViaStorage
+        | StatusProtocolFeatures.OemState;
+
+    /// <summary>
+    /// Vehicle features: the tracker takes a vehicle configuration (CAN) file.
+    /// </summary>
+    private ulong TetraFeatures { get; } = 1UL << (int)TetraFeatureBits.VehicleConf;
 
     /// <summary>
     /// Supply voltages in mV; the battery charges while the external supply is above it.
@@ -126,7 +134,11 @@ public partial class FmbTracker
     /// </summary>
     private bool Din9 { get; } = true;
 
-    private byte OemState { get; }
+    /// <summary>
+    /// The OEM state in the upper half and its reason in the lower: the vehicle's own data is on
+    /// while a CAN file is loaded.
+    /// </summary>
+    private uint OemState => (uint)(CanFileVehicle.Length > 0 ? FMB.Core.Helpers.Enums.OemState.DeviceOnEnabled : FMB.Core.Helpers.Enums.OemState.None) << 16;
 
     /// <summary>
     /// Fuel level sensors on the RS-485 bus: address to fuel level.
@@ -156,7 +168,8 @@ public partial class FmbTracker
     private IEnumerable<byte[]> ProtocolStatuses() =>
     [
         Bytes(Status.ProtocolVersion, StatusProtocolVersion),
-        U64(Status.ProtocolFeatures, (ulong)Features)
+        U64(Status.ProtocolFeatures, (ulong)Features),
+        U64(Status.TetraFeatures, TetraFeatures)
     ];
 
     private IEnumerable<byte[]> DeviceStatuses() =>
@@ -279,7 +292,7 @@ public partial class FmbTracker
         Status.Din9 => U8(id, Bit(Din9)),
         Status.DtcStatus => I32(id, (int)DtcStatus),
         Status.DtcInfo => Text(id, string.Join(";", Dtcs.Select(x => $"{x.Key}:{string.Join(",", x.Value)}"))),
-        Status.OemState => U8(id, OemState),
+        Status.OemState => U32(id, OemState),
         Status.LvCanRead => Bytes(id, [Bit(CanFileVehicle.Length == 0), .. Encoding.ASCII.GetBytes(CanFileVehicle)]),
         _ => EndianBitConverter.GetBytes((ushort)id)
     };

@@ -1,5 +1,6 @@
 // Stand-in for an FMB GPS tracker: the vehicle behind it (OBD, LV-CAN and FMS buses), its trouble
-// codes and the LV-CAN program number scan.
+// codes, its CAN vehicle file and the LV-CAN program number scan.
+using System.Text;
 using FMB.Core.Helpers.Enums;
 using FMB.Core.Helpers.Enums.AdvancedCommand;
 using SerialPortWrapper;
@@ -47,10 +48,15 @@ public partial class FmbTracker
     private string DriverCard { get; } = "LT12345678901234";
 
     /// <summary>
-    /// "make/model/first year/last year" of the vehicle the loaded CAN file is for; empty while
-    /// the tracker has not read one (the reply then says it is still reading).
+    /// Where the tracker keeps the vehicle (CAN) file; the file's first line names its vehicle.
     /// </summary>
-    public string CanFileVehicle { get; set; } = "";
+    public string CanFilePath { get; } = "/can/vehicle.bin";
+
+    /// <summary>
+    /// "make/model/first year/last year" of the vehicle the loaded CAN file is for; empty while
+    /// there is none (the reply then says it is still reading).
+    /// </summary>
+    private string CanFileVehicle => Files.TryGetValue(CanFilePath, out var file) ? Encoding.ASCII.GetString(file.Data).Split('\n')[0].Trim() : "";
 
     /// <summary>
     /// Program number the LV-CAN adapter runs, and those an auto scan finds for the vehicle.
@@ -73,6 +79,13 @@ public partial class FmbTracker
     private Dictionary<string, List<string>> Dtcs { get; } = new();
 
     private FmcanDtcLastAttemptStatus DtcStatus { get; set; }
+
+    /// <summary>
+    /// The extended statuses of the group asked for: the data group is the truck's FMS and
+    /// tachograph values and the OEM state; another group has none.
+    /// </summary>
+    private IEnumerable<byte[]> ExtendedStatuses(ExtendedStatusDataGroups group) => group != ExtendedStatusDataGroups.Data ? [] :
+        [.. FmsStatuses(), .. TachographStatuses(), U32(Status.OemState, OemState)];
 
     private IEnumerable<byte[]> VehicleStatuses() =>
     [

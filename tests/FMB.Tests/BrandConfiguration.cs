@@ -80,13 +80,19 @@ internal static class BrandConfiguration
     /// scenarios, and a list's items, each at the list's default) and in its I/O items.
     /// </summary>
     private static IEnumerable<UiControl> Parameters(Configuration.Generator.Shared.XmlModels.Configuration configuration) =>
-        Flatten(configuration.Menu.SelectMany(x => x.ViewConfiguration.UiControls))
+        Controls(configuration)
             .SelectMany(x => x.ListConfiguration is { } list
                 ? Enumerable.Range(list.StartId, list.NumberOfItems).Select(id => new UiControl { ParameterId = id, ParameterType = x.ParameterType, Default = list.Default })
                 : [x])
             .Concat(configuration.IoConfigurations.SelectMany(x => x.IoItems)
                 .SelectMany(x => (UiControl[])[x.Priority, x.Operand, x.HighLevel, x.LowLevel, x.EventOnly, x.AveragingConstant, x.Phone, x.Text]))
             .Where(x => x is { ParameterId: > 0 });
+
+    /// <summary>
+    /// Every control on the description's screens, also those in containers, tables and scenarios.
+    /// </summary>
+    public static IEnumerable<UiControl> Controls(Configuration.Generator.Shared.XmlModels.Configuration configuration) =>
+        Flatten(configuration.Menu.SelectMany(x => x.ViewConfiguration.UiControls));
 
     private static IEnumerable<UiControl> Flatten(IEnumerable<UiControl?> controls) =>
         controls.OfType<UiControl>().SelectMany(x => Flatten([

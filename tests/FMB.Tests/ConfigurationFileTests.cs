@@ -1,4 +1,7 @@
+using System.Reflection;
+using System.Xml.Serialization;
 using Configuration.Generator;
+using Configuration.Generator.Shared.XmlModels;
 using FMB.Configurator.Branding;
 using FMB.Configurator.Startup;
 using FMB.Configurator.Startup.Commands;
@@ -159,11 +162,16 @@ public class ConfigurationFileTests : IDisposable
         return new StreamReader(stream!).ReadToEnd();
     }
 
+    /// <summary>
+    /// The screens place every control kind a description may hold, and its rules tie its
+    /// parameters.
+    /// </summary>
     [Fact]
-    public void TheDescriptionsRulesTieItsParameters()
+    public void TheDescriptionPlacesEveryControlKindAndItsRulesTieItsParameters()
     {
         var configuration = _provider.SetCurrentConfigurationByIdentity(_provider.ExistingConfigurationVersions.Single().Identity,
             _currentDevice.FwHwFeatures, _currentDevice.HardwareInfo, "");
+        var kinds = typeof(ViewConfiguration).GetProperty(nameof(ViewConfiguration.UiControls))!.GetCustomAttributes<XmlElementAttribute>();
         BrandConfiguration.FillVault(_provider.Provide().Value, FileParameters);
         PropertyVault.Default.AssignRules(_provider.Provide().Value.PropertyRules);
 
@@ -171,6 +179,8 @@ public class ConfigurationFileTests : IDisposable
         PropertyVault.Default.UpdateProperty(10000, 600);
 
         Assert.True(configuration.IsSuccess);
+        Assert.Superset(kinds.Select(x => x.Type!.Name).ToHashSet(),
+            BrandConfiguration.Controls(_provider.Provide().Value).Select(x => x.GetType().Name).ToHashSet());
         Assert.Equal(1800, PropertyVault.Default.GetPropertyValue<int>(10000).Value);
     }
 

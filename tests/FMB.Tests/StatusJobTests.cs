@@ -123,7 +123,8 @@ public class StatusJobTests : DeviceJobTests
     [Fact]
     public async Task SingleParametersGiveFeaturesFlagsDtcStatusAndCanFile()
     {
-        (Tracker.ObdConnected, Tracker.CanFileVehicle) = (false, "Volvo/FH/2013/2020");
+        Tracker.ObdConnected = false;
+        Tracker.Store(Tracker.CanFilePath, "Volvo/FH/2013/2020\n"u8.ToArray());
         await ConnectAsync();
         await Executor.OnGetDtcData(None);
 

@@ -25,6 +25,7 @@ public class TextProtocolJobTests : DeviceJobTests
         Assert.Equal(SimStatus.Absent, CurrentDevice.Sim2Status);
         Assert.Equal(new Version(0, 1), CurrentDevice.ProtocolVersion);
         Assert.True(CurrentDevice.StatusProtocolFeatures.HasFlag(StatusProtocolFeatures.Maintenance));
+        Assert.True(CurrentDevice.TetraFeatures.HasFeature(TetraFeatureBits.VehicleConf));
         Assert.True(CurrentDevice.StatusesReceived);
         Assert.True(Tracker.InConfigurationMode);
     }

@@ -38,9 +38,14 @@ namespace FMB.Configurator.Menu
             PropertyVault.Default.Clear();
             PropertyVault.Default.ClearDependenciesList();
 
+            // An I/O item as a custom scenario's source: its operand options and level limits.
             var ioInfos = configuration.IoConfigurations
                 .SelectMany(x => x.IoItems)
-                .Select(x => new IoInfo { Label = x.Name, ParameterId = x.IoId })
+                .Select(x => new IoInfo
+                {
+                    Label = x.Name, ParameterId = x.IoId, LowMin = x.LowLevel?.Min ?? 0, HighMax = x.HighLevel?.Max ?? 0,
+                    CollectionName = x.Operand?.CollectionConfiguration?.Name, CollectionItems = x.Operand?.CollectionConfiguration?.CollectionItems ?? []
+                })
                 .ToList();
 
             var menuItems = new List<MenuItem>();

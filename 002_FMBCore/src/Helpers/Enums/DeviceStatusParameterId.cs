@@ -8,6 +8,7 @@ public enum DeviceStatusParameterId : ushort
     DIN9 = 0x030C,
     StatusProtocolVersion = 0x030F,
     StatusProtocolFeatures = 0x0310,
+    TetraFeatures = 0x0311,
     DtcStatus = 0x0320,
     DtcInfo = 0x0321,
     LVCAN_READ = 0x0330,
