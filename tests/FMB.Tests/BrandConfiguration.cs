@@ -77,12 +77,12 @@ internal static class BrandConfiguration
 
     /// <summary>
     /// The controls of the description that edit a parameter: on its screens (also in tables and
-    /// scenarios, and a list's items, each at the list's default) and in its I/O items.
+    /// scenarios, and a list's items, each with the list's label and default) and in its I/O items.
     /// </summary>
-    private static IEnumerable<UiControl> Parameters(Configuration.Generator.Shared.XmlModels.Configuration configuration) =>
+    public static IEnumerable<UiControl> Parameters(Configuration.Generator.Shared.XmlModels.Configuration configuration) =>
         Controls(configuration)
             .SelectMany(x => x.ListConfiguration is { } list
-                ? Enumerable.Range(list.StartId, list.NumberOfItems).Select(id => new UiControl { ParameterId = id, ParameterType = x.ParameterType, Default = list.Default })
+                ? Enumerable.Range(list.StartId, list.NumberOfItems).Select(id => new UiControl { ParameterId = id, ParameterType = x.ParameterType, Label = x.Label, Default = list.Default })
                 : [x])
             .Concat(configuration.IoConfigurations.SelectMany(x => x.IoItems)
                 .SelectMany(x => (UiControl[])[x.Priority, x.Operand, x.HighLevel, x.LowLevel, x.EventOnly, x.AveragingConstant, x.Phone, x.Text]))

@@ -14,6 +14,7 @@ using FMB.Core.Device;
 using FMB.Core.Factory;
 using FMB.Core.Factory.DynamicProperties;
 using FMB.Portation;
+using ResourcesLibrary;
 using Xunit;
 
 namespace FMB.Tests;
@@ -182,6 +183,26 @@ public class ConfigurationFileTests : IDisposable
         Assert.Superset(kinds.Select(x => x.Type!.Name).ToHashSet(),
             BrandConfiguration.Controls(_provider.Provide().Value).Select(x => x.GetType().Name).ToHashSet());
         Assert.Equal(1800, PropertyVault.Default.GetPropertyValue<int>(10000).Value);
+    }
+
+    /// <summary>
+    /// The help of a parameter is its tooltip and description, found by its label (by its id when
+    /// it has none, as an I/O item's settings); the rule's question is a header and a body.
+    /// </summary>
+    [Fact]
+    public void EveryParameterHasHelpAndTheRuleItsQuestion()
+    {
+        _provider.SetCurrentConfigurationByIdentity(_provider.ExistingConfigurationVersions.Single().Identity,
+            _currentDevice.FwHwFeatures, _currentDevice.HardwareInfo, "");
+        var configuration = _provider.Provide().Value;
+        var question = configuration.PropertyRules.SelectMany(x => x.Dependencies).Single().Message;
+
+        var (header, body) = new RuleMessageCreator().Create(question, "");
+
+        Assert.All(BrandConfiguration.Parameters(configuration), x => Assert.All(
+            [Translator.TranslateTooltip(x.Label, x.Label is null ? x.ParameterId.ToString() : null),
+             Translator.TranslateDescription(x.Label, x.Label is null ? x.ParameterId.ToString() : null)], Assert.NotEmpty));
+        Assert.Equal(("Sleep Mode and Static Navigation", "Static Navigation does not work in Ultra Deep Sleep. Disable Sleep Mode?"), (header, body));
     }
 
     [Fact]
