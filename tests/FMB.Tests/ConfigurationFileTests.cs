@@ -1,4 +1,7 @@
+using System.Reflection;
+using System.Xml.Serialization;
 using Configuration.Generator;
+using Configuration.Generator.Shared.XmlModels;
 using FMB.Configurator.Branding;
 using FMB.Configurator.Startup;
 using FMB.Configurator.Startup.Commands;
@@ -11,6 +14,7 @@ using FMB.Core.Device;
 using FMB.Core.Factory;
 using FMB.Core.Factory.DynamicProperties;
 using FMB.Portation;
+using ResourcesLibrary;
 using Xunit;
 
 namespace FMB.Tests;
@@ -159,11 +163,16 @@ public class ConfigurationFileTests : IDisposable
         return new StreamReader(stream!).ReadToEnd();
     }
 
+    /// <summary>
+    /// The screens place every control kind a description may hold, and its rules tie its
+    /// parameters.
+    /// </summary>
     [Fact]
-    public void TheDescriptionsRulesTieItsParameters()
+    public void TheDescriptionPlacesEveryControlKindAndItsRulesTieItsParameters()
     {
         var configuration = _provider.SetCurrentConfigurationByIdentity(_provider.ExistingConfigurationVersions.Single().Identity,
             _currentDevice.FwHwFeatures, _currentDevice.HardwareInfo, "");
+        var kinds = typeof(ViewConfiguration).GetProperty(nameof(ViewConfiguration.UiControls))!.GetCustomAttributes<XmlElementAttribute>();
         BrandConfiguration.FillVault(_provider.Provide().Value, FileParameters);
         PropertyVault.Default.AssignRules(_provider.Provide().Value.PropertyRules);
 
@@ -171,21 +180,29 @@ public class ConfigurationFileTests : IDisposable
         PropertyVault.Default.UpdateProperty(10000, 600);
 
         Assert.True(configuration.IsSuccess);
+        Assert.Superset(kinds.Select(x => x.Type!.Name).ToHashSet(),
+            BrandConfiguration.Controls(_provider.Provide().Value).Select(x => x.GetType().Name).ToHashSet());
         Assert.Equal(1800, PropertyVault.Default.GetPropertyValue<int>(10000).Value);
     }
 
+    /// <summary>
+    /// The help of a parameter is its tooltip and description, found by its label (by its id when
+    /// it has none, as an I/O item's settings); the rule's question is a header and a body.
+    /// </summary>
     [Fact]
-    public async Task AfterReadingTheDeviceOnlyEditedParametersAreWritten()
+    public void EveryParameterHasHelpAndTheRuleItsQuestion()
     {
         _provider.SetCurrentConfigurationByIdentity(_provider.ExistingConfigurationVersions.Single().Identity,
             _currentDevice.FwHwFeatures, _currentDevice.HardwareInfo, "");
-        BrandConfiguration.FillVault(_provider.Provide().Value, FileParameters);
-        await PropertyVault.Default.UpdatePropertyVaultWithNewValues(
-            [new SerialPortWrapper.ResponseValue("1000", "1"), new SerialPortWrapper.ResponseValue("10000", "900")]);
+        var configuration = _provider.Provide().Value;
+        var question = configuration.PropertyRules.SelectMany(x => x.Dependencies).Single().Message;
 
-        PropertyVault.Default.UpdateProperty(10000, 1200);
+        var (header, body) = new RuleMessageCreator().Create(question, "");
 
-        Assert.Equal([10000], PropertyVault.Default.ResolveChanges().Value.Keys);
+        Assert.All(BrandConfiguration.Parameters(configuration), x => Assert.All(
+            [Translator.TranslateTooltip(x.Label, x.Label is null ? x.ParameterId.ToString() : null),
+             Translator.TranslateDescription(x.Label, x.Label is null ? x.ParameterId.ToString() : null)], Assert.NotEmpty));
+        Assert.Equal(("Sleep Mode and Static Navigation", "Static Navigation does not work in Ultra Deep Sleep. Disable Sleep Mode?"), (header, body));
     }
 
     [Fact]
