@@ -9,7 +9,8 @@ namespace FotaApi;
 /// <summary>
 /// GET /vehicles answers {"Vehicles": [...]} from Vehicles/vehicles.json; GET
 /// /vehicles/{id}/can-configuration?imei=..&amp;chipId=.. answers the vehicle's file Vehicles/{id}.can,
-/// headed by the vehicle id, IMEI and chip id it was made for, in Base64 as a JSON string. An
+/// whose first line names the vehicle, followed by the vehicle id, IMEI and chip id it was made for,
+/// in Base64 as a JSON string. An
 /// unknown vehicle or path is refused with 404 and a message.
 /// </summary>
 public sealed class FotaServer : IDisposable
@@ -63,7 +64,7 @@ public sealed class FotaServer : IDisposable
     }
 
     private static string CanFile(string vehicleId, string? imei, string? chipId) => Convert.ToBase64String(
-        [.. Encoding.ASCII.GetBytes($"vehicle={vehicleId}\nimei={imei}\nchip={chipId}\n"), .. File.ReadAllBytes(Path.Combine(DataDirectory, $"{vehicleId}.can"))]);
+        [.. File.ReadAllBytes(Path.Combine(DataDirectory, $"{vehicleId}.can")), .. Encoding.ASCII.GetBytes($"vehicle={vehicleId}\nimei={imei}\nchip={chipId}\n")]);
 
     private sealed record Vehicle(int Vehicle_id, string Make, string VehicleCaption);
 }

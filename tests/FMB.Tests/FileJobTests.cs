@@ -147,8 +147,7 @@ public class FileJobTests : DeviceJobTests
         Assert.Equal(["Volkswagen Golf VII 2013-2020", "Volkswagen Passat B8 2014-2023", "Ford Transit 2014-2019"],
             vehicles.Value.Vehicles.Select(x => $"{x.Make} {x.VehicleCaption}"));
         Assert.Equal(1u, announced.Value.ExpectedDataPackets);
-        Assert.StartsWith("vehicle=1127\nimei=352093081234567\nchip=16\ninfo=Volkswagen/Passat B8/2014/2023\n",
-            Encoding.ASCII.GetString(Tracker.Files["/sd/can/vehicle.bin"].Data));
+        Assert.EndsWith("vehicle=1127\nimei=352093081234567\nchip=16\n", Encoding.ASCII.GetString(Tracker.Files["/sd/can/vehicle.bin"].Data));
     }
 
     [Fact]

@@ -21,6 +21,7 @@ using FMB.Core.Helpers.Enums;
 using FMB.Core.Helpers.Enums.AdvancedCommand;
 using FMB.Core.Helpers.Enums.FileManagement;
 using SerialPortWrapper;
+using AdvancedCommand = FMB.Core.Helpers.Enums.AdvancedCommand;
 
 namespace FMB.Core.Communication.ConnectionManagers;
 
@@ -35,7 +36,7 @@ public sealed partial class ConnectionManager : IConnectionManager
             // used in every method here that waits on it.
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
             // Parameter byte 3 chooses the clear operation of the DTC command.
-            var commandCreateResult = _commandFactory.CreateCommand(CommandId.DtcCommand, [3]);
+            var commandCreateResult = _commandFactory.CreateCommand(AdvancedCommand.CommandId.DtcCommand, [3]);
 
             if (commandCreateResult.HasNoValue)
             {
@@ -71,7 +72,7 @@ public sealed partial class ConnectionManager : IConnectionManager
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
-            var commandCreateResult = _commandFactory.CreateCommand(CommandId.ScanCommand);
+            var commandCreateResult = _commandFactory.CreateCommand(AdvancedCommand.CommandId.ScanCommand);
 
             if (commandCreateResult.HasNoValue)
             {
@@ -99,7 +100,7 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
     }
 
-    public async Task<Result> ExecuteLockCommand(TstLock tstLock, CommandId commandId,
+    public async Task<Result> ExecuteLockCommand(TstLock tstLock, AdvancedCommand.CommandId commandId,
         CancellationToken cancellationToken)
     {
         try
@@ -109,7 +110,7 @@ public sealed partial class ConnectionManager : IConnectionManager
 
             // Each command id builds its own payload. Any other id leaves the payload null and
             // creates the command with no parameters.
-            if (commandId == CommandId.ConnectToLock)
+            if (commandId == AdvancedCommand.CommandId.ConnectToLock)
             {
                 // Lock number and type are each cut to one byte, so values above 255 wrap.
                 var part1 = new byte[] { (byte)tstLock.Number };
@@ -121,13 +122,13 @@ public sealed partial class ConnectionManager : IConnectionManager
                 concatenatedBytes = [.. part1, .. part2, .. part3];
             }
 
-            if (commandId == CommandId.UpdateLockStatus ||
-                commandId == CommandId.UnlockLock)
+            if (commandId == AdvancedCommand.CommandId.UpdateLockStatus ||
+                commandId == AdvancedCommand.CommandId.UnlockLock)
             {
                 concatenatedBytes = [(byte)tstLock.Number];
             }
 
-            if (commandId == CommandId.LockPasswordChange)
+            if (commandId == AdvancedCommand.CommandId.LockPasswordChange)
             {
                 var part1 = new byte[] { (byte)tstLock.Number };
                 // The current and new passwords are joined with no delimiter, so the device has to
@@ -250,7 +251,7 @@ public sealed partial class ConnectionManager : IConnectionManager
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
 
             var commandResult = _commandFactory
-                .CreateCommand(CommandId.FileManagement, parameters.ToBytes(), 240000)
+                .CreateCommand(AdvancedCommand.CommandId.FileManagement, parameters.ToBytes(), 240000)
                 .ToResult("Invalid command");
 
             if (commandResult.IsFailure)
@@ -291,7 +292,7 @@ public sealed partial class ConnectionManager : IConnectionManager
 
                 var chunkResponse = await AdvancedReadInternal(
                         downloadCommand,
-                        ResponseId.FileDownloadChunk, cancellationToken)
+                        AdvancedCommand.ResponseId.FileDownloadChunk, cancellationToken)
                     .OnSuccess(response => new FileDownloadChunkParser(response).GetValue())
                     .ConfigureAwait(false);
 
@@ -321,7 +322,7 @@ public sealed partial class ConnectionManager : IConnectionManager
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
             var completedCommandResult = _commandFactory
-                .CreateCommand(CommandId.FileDownloadAck, [isSuccess ? (byte)0 : (byte)3])
+                .CreateCommand(AdvancedCommand.CommandId.FileDownloadAck, [isSuccess ? (byte)0 : (byte)3])
                 .ToTaskResult("Invalid command");
 
             return await completedCommandResult
@@ -351,14 +352,14 @@ public sealed partial class ConnectionManager : IConnectionManager
                     FileManagementParameterValue<string>.Create(path)) });
 
             var deleteCommand = _commandFactory
-                .CreateCommand(CommandId.FileManagement, deleteParameters.ToBytes())
+                .CreateCommand(AdvancedCommand.CommandId.FileManagement, deleteParameters.ToBytes())
                 .ToResult("InvalidCommand");
 
             _log.Info("Parsing ACK to delete request");
             // deleteCommand.Value is used without checking for failure first. The parsed ACK value
             // is discarded, so success means only that the response parsed.
             var parsedResponse = await Link.WriteAsync(deleteCommand.Value, cancellationToken)
-                .OnSuccess(() => AdvancedReadInternal(deleteCommand.Value, ResponseId.FileDelete,
+                .OnSuccess(() => AdvancedReadInternal(deleteCommand.Value, AdvancedCommand.ResponseId.FileDelete,
                     cancellationToken))
                 .OnSuccess(response => { new FileDeleteAckParser(response).GetValue(); })
                 .ConfigureAwait(false);
@@ -397,10 +398,10 @@ public sealed partial class ConnectionManager : IConnectionManager
             Buffer.BlockCopy(EndianBitConverter.GetBytes(missingChunk), 0, parameters, 1, 4);
 
             return await _commandFactory
-                .CreateCommand(CommandId.FileDownloadAck, parameters, _serialPortReadRecordsTimeout)
+                .CreateCommand(AdvancedCommand.CommandId.FileDownloadAck, parameters, _serialPortReadRecordsTimeout)
                 .ToTaskResult("Invalid command")
                 .OnSuccess(command => Link.WriteAsync(command, cancellationToken)
-                    .OnSuccess(() => AdvancedReadInternal(command, ResponseId.FileDownloadChunk, cancellationToken)
+                    .OnSuccess(() => AdvancedReadInternal(command, AdvancedCommand.ResponseId.FileDownloadChunk, cancellationToken)
                         .OnSuccess(response => new FileDownloadChunkParser(response).GetValue())))
                 .ConfigureAwait(false);
         }
@@ -449,7 +450,7 @@ public sealed partial class ConnectionManager : IConnectionManager
     /// </summary>
     public async Task<Result<ICollection<ulong>>> GetLogInIds(CancellationToken cancellationToken)
     {
-        var commandRes = _commandFactory.CreateCommand(CommandId.LoginListIDs);
+        var commandRes = _commandFactory.CreateCommand(AdvancedCommand.CommandId.LoginListIDs);
         if (commandRes.HasNoValue)
         {
             return Result.Fail<ICollection<ulong>>("Error creating RequestLoginListIds command.");
@@ -461,7 +462,7 @@ public sealed partial class ConnectionManager : IConnectionManager
         await Link.WriteAsync(command, cancellationToken);
 
         var readResult =
-            await AdvancedReadInternal(command, ResponseId.LoginListIDs, cancellationToken)
+            await AdvancedReadInternal(command, AdvancedCommand.ResponseId.LoginListIDs, cancellationToken)
                 .ConfigureAwait(false);
 
         if (readResult.IsFailure)
@@ -520,7 +521,7 @@ public sealed partial class ConnectionManager : IConnectionManager
     }
 
     private async Task<Result<List<ushort>?>> PerformLvCanProgramNumbersAsync(
-        AdvancedCommand advancedCommand, CancellationToken token)
+        Commands.AdvancedCommands.AdvancedCommand advancedCommand, CancellationToken token)
     {
         // Polls every 2 s while the device reports an in-progress state, until a final state
         // arrives or the token is cancelled.
@@ -528,7 +529,7 @@ public sealed partial class ConnectionManager : IConnectionManager
         {
             await Link.WriteAsync(advancedCommand, token);
             var readResult =
-                await AdvancedReadInternal(advancedCommand, ResponseId.GetLVCANProgramNumbers, token)
+                await AdvancedReadInternal(advancedCommand, AdvancedCommand.ResponseId.GetLVCANProgramNumbers, token)
                     .ConfigureAwait(false);
 
             if (readResult.IsFailure)
@@ -559,12 +560,12 @@ public sealed partial class ConnectionManager : IConnectionManager
         return Result.Fail<List<ushort>?>("Task timeout");
     }
 
-    private async Task<Result> PerformDtcCommandAsync(AdvancedCommand advancedCommand, CancellationToken cancellationToken)
+    private async Task<Result> PerformDtcCommandAsync(Commands.AdvancedCommands.AdvancedCommand advancedCommand, CancellationToken cancellationToken)
     {
         // The write result is ignored; any failure shows up through the read.
         await Link.WriteAsync(advancedCommand, cancellationToken);
         var readResult =
-            await AdvancedReadInternal(advancedCommand, ResponseId.DtcResponse, cancellationToken)
+            await AdvancedReadInternal(advancedCommand, AdvancedCommand.ResponseId.DtcResponse, cancellationToken)
                 .ConfigureAwait(false);
 
         if (readResult.IsFailure)
