@@ -12,6 +12,7 @@ using FMB.Core.EventMessenger;
 using FMB.Core.Factory;
 using FMB.WpfCore.Controls;
 using FMB.WpfCore.Controls.Dependencies;
+using ResourcesLibrary;
 using ConfigurationDescription = Configuration.Generator.Shared.XmlModels.Configuration;
 
 namespace FMB.Configurator.Menu
@@ -51,7 +52,7 @@ namespace FMB.Configurator.Menu
             var menuItems = new List<MenuItem>();
             if (_currentDevice.ConfigurationType == ConfigurationType.Online)
             {
-                menuItems.Add(new MenuItem("Status", ResourceLocator.GetInstance<DeviceInternalStatusesViewModel>(), Visibility.Visible, DependOn.OnlineDevice));
+                menuItems.Add(new MenuItem(StaticLoc.Statuses, ResourceLocator.GetInstance<DeviceInternalStatusesViewModel>(), Visibility.Visible, DependOn.OnlineDevice));
                 menuItems.Add(new MenuItem("Security", ResourceLocator.GetInstance<SecurityViewModel>(), Visibility.Visible, DependOn.OnlineDevice));
             }
 
