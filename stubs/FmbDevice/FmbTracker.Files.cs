@@ -52,8 +52,6 @@ public partial class FmbTracker
 
     private byte UploadPacketsBeforeAck { get; } = 2;
 
-    public bool DownloadInProgress => _download != null;
-
     private IEnumerable<KeyValuePair<string, StoredFile>> SdFiles => Files.Where(x => x.Key.StartsWith("/sd/", StringComparison.Ordinal));
 
     public void Store(string path, byte[] data) => Files[path] = new StoredFile(data, DateTimeOffset.UtcNow);

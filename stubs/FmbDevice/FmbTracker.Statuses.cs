@@ -78,16 +78,16 @@ public partial class FmbTracker
 
     public bool SdCard { get; set; } = true;
 
-    public ulong SdCardSize { get; } = 4UL << 30;
+    private ulong SdCardSize { get; } = 4UL << 30;
 
     /// <summary>
     /// Satellites in view per system; a fix needs four in use.
     /// </summary>
-    public byte GpsSatellites { get; set; } = 8;
+    private byte GpsSatellites { get; } = 8;
 
-    public byte GlonassSatellites { get; set; } = 5;
+    private byte GlonassSatellites { get; } = 5;
 
-    public byte GalileoSatellites { get; set; } = 3;
+    private byte GalileoSatellites { get; } = 3;
 
     private byte BeidouSatellites { get; }
 

@@ -25,7 +25,7 @@ public partial class FmbTracker
 
     private string Vin { get; } = "WVWZZZ1JZXW000001";
 
-    public ushort EngineRpm { get; set; } = 850;
+    private ushort EngineRpm { get; } = 850;
 
     /// <summary>
     /// Fuel level in percent.
@@ -50,7 +50,7 @@ public partial class FmbTracker
     /// <summary>
     /// Where the tracker keeps the vehicle (CAN) file; the file's first line names its vehicle.
     /// </summary>
-    public string CanFilePath { get; } = "/can/vehicle.bin";
+    private string CanFilePath { get; } = "/can/vehicle.bin";
 
     /// <summary>
     /// "make/model/first year/last year" of the vehicle the loaded CAN file is for; empty while

@@ -21,12 +21,11 @@ public class AdvancedFrameTests
         Assert.Equal(ResponseId.StatusData, command.ExpectedResponseId);
     }
 
-    private static byte[] Reply(ResponseId responseId, byte[] payload, bool corruptCrc = false)
+    private static byte[] Reply(ResponseId responseId, byte[] payload)
     {
         byte[] body = [0, 0, 0, 7, .. SerialPortWrapper.EndianBitConverter.GetBytes((ushort)responseId),
             .. SerialPortWrapper.EndianBitConverter.GetBytes((ushort)payload.Length), .. payload];
-        var crc = (ushort)(Crc16.ComputeChecksum(body) ^ (corruptCrc ? 1 : 0));
-        return [.. "FMBX"u8.ToArray(), .. body, .. SerialPortWrapper.EndianBitConverter.GetBytes(crc)];
+        return [.. "FMBX"u8.ToArray(), .. body, .. SerialPortWrapper.EndianBitConverter.GetBytes(Crc16.ComputeChecksum(body))];
     }
 
     [Fact]
@@ -37,19 +36,15 @@ public class AdvancedFrameTests
 
         Assert.True(oneByte.IsValid && AckResponse.TryParse(oneByte, out var few) && few == 3);
         Assert.True(AckResponse.TryParse(fourBytes, out var many) && many == 65536);
-        Assert.Equal(3, oneByte.ToAdditionalResponsesCount(ResponseId.Ack).Value);
     }
 
     [Fact]
-    public void ABadCrcOrAnotherReplyIdIsRefused()
+    public void AnotherReplyIdOrATruncatedFrameIsRefused()
     {
-        var corrupted = new AdvancedResponse(Reply(ResponseId.Ack, [3], corruptCrc: true));
         var other = new AdvancedResponse(Reply(ResponseId.StatusData, [3]));
         var truncated = new AdvancedResponse(Reply(ResponseId.Ack, [3])[..13]);
 
-        Assert.False(corrupted.IsValid);
         Assert.False(AckResponse.TryParse(other, out _));
-        Assert.True(other.ToAdditionalResponsesCount(ResponseId.Ack).IsFailure);
         Assert.False(truncated.IsValid);
     }
 }

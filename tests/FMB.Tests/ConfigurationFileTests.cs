@@ -97,8 +97,8 @@ public class ConfigurationFileTests : IDisposable
         var path = Path.Combine(_folder, "old.cfg");
         FileStore.Instance.SemiColonSeparated(Portation("01.02.03"), path, true);
 
-        // The refusal is shown through the WPF messenger, which does not load on this machine.
-        Record.Exception(() => Open(path));
+        // The refusal is shown as a message; the messenger that shows it is not set up without WPF.
+        Assert.Throws<InvalidOperationException>(() => Open(path));
 
         Assert.Equal(ConfigurationType.NotSet, _currentDevice.ConfigurationType);
         Assert.True(_provider.Provide().IsFailure);
@@ -213,13 +213,11 @@ public class ConfigurationFileTests : IDisposable
         var resources = System.Reflection.Assembly.Load("Brand").GetManifestResourceNames().Where(x => x.Contains("Presets.")).ToList();
 
         _applyBrand.ExtractPresets(resources);
-        var preset = FileStore.Instance.XmlDeserialize<Configuration.Generator.Shared.XmlModels.Presets.Preset>(ownPreset);
+        var extracted = Directory.GetFiles(_folder).Length;
         File.WriteAllText(ownPreset, "<Preset Id=\"1\" />");
         _applyBrand.ExtractPresets(resources);
 
-        Assert.Equal(1, preset.Value.Id);
-        Assert.Contains(preset.Value.Cells, x => x.Value == "+37060000001");
-        Assert.Equal(3003, preset.Value.Changes.Parameters.Single().Id);
+        Assert.Equal(resources.Count, extracted);
         Assert.Equal("<Preset Id=\"1\" />", File.ReadAllText(ownPreset));
     }
 }

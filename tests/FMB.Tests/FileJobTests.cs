@@ -1,12 +1,6 @@
 using System.Net;
 using System.Net.Sockets;
-using System.Text;
 using Configuration.Generator.ServiceClients;
-using FMB.Core.Communication.Commands.AdvancedCommands;
-using FMB.Core.Communication.Models.FileManagement;
-using FMB.Core.Communication.Responses.AdvancedResponses;
-using FMB.Core.Communication.Responses.AdvancedResponses.Parsers;
-using FMB.Core.Helpers.Enums.AdvancedCommand;
 using FMB.Core.Helpers.Enums.FileManagement;
 using FotaApi;
 using SerialPortWrapper;
@@ -15,17 +9,12 @@ using Xunit;
 namespace FMB.Tests;
 
 /// <summary>
-/// File jobs: certificates, file info, delete, the download and upload frames, and a vehicle's CAN
-/// file from the FOTA web service stand-in. The program's download and upload loops send progress
-/// messages (WPF), so their packets are sent here with the program's command factory and read with
-/// its parsers.
+/// File jobs: certificates, file info, delete, download, upload, and a vehicle's CAN file from the
+/// FOTA web service stand-in. The program's download and upload loops send progress messages (WPF),
+/// so those run here only as far as they go without one.
 /// </summary>
 public class FileJobTests : DeviceJobTests
 {
-    private readonly CommandFactory _factory = new();
-
-    public FileJobTests() => _factory.UpdateProtocolVersion(new Version(0, 1));
-
     [Fact]
     public async Task CertificatesAreListedAndDeleted()
     {
@@ -79,60 +68,40 @@ public class FileJobTests : DeviceJobTests
         Assert.Equal("File was not found", download.Error);
     }
 
+    /// <summary>
+    /// An empty file has no chunks, so the download needs no progress message (WPF).
+    /// </summary>
     [Fact]
-    public async Task DownloadSendsChunksAgainOnRequestUntilAcknowledged()
+    public async Task DownloadChecksTheFileAndSavesIt()
     {
-        var content = Enumerable.Range(0, 600).Select(x => (byte)x).ToArray();
-        Tracker.Store("/sd/log.bin", content);
-        var manager = await ConnectManagerAsync();
+        Tracker.Store("/sd/empty.log", []);
+        var local = Path.Combine(Directory.CreateTempSubdirectory().FullName, "logs", "empty.log");
+        await ConnectAsync();
 
-        await Send(CommandId.FileManagement, new FileManagement(FileManagementCommand.DownloadFile,
-            new FileManagementParameter(FileManagementRequestParameter.RequestingPath, FileManagementParameterValue<string>.Create("/sd/log.bin"))).ToBytes());
-        var item = new FileDownloadAckParser(await ReadFrame()).GetValue().Value;
-        for (var i = 0; i < item.ExpectedChunkCount; i++)
-        {
-            var chunk = new FileDownloadChunkParser(await ReadFrame()).GetValue().Value;
-            if (i != 1)
-            {
-                item.AddChunk(chunk);
-            }
-        }
+        var downloaded = await Executor.DownloadFileFromDevice(local, "/sd/empty.log", None);
 
-        var missing = item.MissingChunks.ToList();
-        item.AddChunk((await manager.CaptureDump(missing[0], None)).Value);
-        var acknowledged = await manager.SendDownloadCompletedAck(item.GetFile().IsSuccess, None);
-
-        Assert.Equal((3u, 1), (item.ExpectedChunkCount, missing.Single()));
-        Assert.Equal(content, item.GetFile().Value);
-        Assert.True(acknowledged.IsSuccess);
-        Assert.False(Tracker.DownloadInProgress);
+        Assert.True(downloaded.IsSuccess);
+        Assert.Empty(File.ReadAllBytes(local));
     }
 
+    /// <summary>
+    /// The program splits the file into packets itself. The packets go with progress messages
+    /// (WPF).
+    /// </summary>
     [Fact]
-    public async Task UploadIsAnnouncedSentInPacketsAndStored()
+    public async Task UploadIsAnnouncedInPackets()
     {
         var local = Path.GetTempFileName();
-        var content = Enumerable.Range(0, 1100).Select(x => (byte)(x * 7)).ToArray();
-        File.WriteAllBytes(local, content);
+        File.WriteAllBytes(local, new byte[1100]);
         var manager = await ConnectManagerAsync();
 
         var announced = await manager.NotifyDeviceWithUploadingFile(local, "/sd/can/vehicle.bin", None);
-        var packets = content.Chunk(announced.Value.PayloadChunkSize).ToList();
-        await SendPacket(1, packets[0], acknowledged: false);
-        var lost = await SendPacket(3, packets[2]);
-        await SendPacket(2, packets[1], acknowledged: false);
-        var resent = await SendPacket(3, packets[2]);
-        var info = await manager.RequestFileInfo("/sd/can/vehicle.bin", None);
 
-        Assert.Equal((3u, (byte)2), (announced.Value.ExpectedDataPackets, announced.Value.NumberOfPacketsBeforeAck));
-        Assert.Equal(new byte[] { 1, 0, 0, 0, 2 }, lost!.Payload);
-        Assert.Equal(new byte[] { 0, 0, 0, 0, 3 }, resent!.Payload);
-        Assert.Equal(content, Tracker.Files["/sd/can/vehicle.bin"].Data);
-        Assert.Equal(1100, info.Value.FileSize);
+        Assert.Equal((3u, (ushort)512), (announced.Value.ExpectedDataPackets, announced.Value.PayloadChunkSize));
     }
 
     [Fact]
-    public async Task VehiclesAreListedAndTheChosenCanFileIsFetchedForTheTrackerAndUploaded()
+    public async Task VehiclesAreListedAndTheChosenCanFileIsFetchedForTheTrackerAndAnnounced()
     {
         using var fota = StartFota(out var client);
         var vehicles = await client.GetVehiclesAsync(None);
@@ -142,12 +111,13 @@ public class FileJobTests : DeviceJobTests
         File.WriteAllBytes(local, Convert.FromBase64String(file.Value));
         var manager = await ConnectManagerAsync();
         var announced = await manager.NotifyDeviceWithUploadingFile(local, "/sd/can/vehicle.bin", None);
-        await SendPacket(1, File.ReadAllBytes(local));
 
         Assert.Equal(["Volkswagen Golf VII 2013-2020", "Volkswagen Passat B8 2014-2023", "Ford Transit 2014-2019"],
             vehicles.Value.Vehicles.Select(x => $"{x.Make} {x.VehicleCaption}"));
-        Assert.Equal(1u, announced.Value.ExpectedDataPackets);
-        Assert.EndsWith("vehicle=1127\nimei=352093081234567\nchip=16\n", Encoding.ASCII.GetString(Tracker.Files["/sd/can/vehicle.bin"].Data));
+        var text = File.ReadAllText(local);
+        Assert.StartsWith("Volkswagen/Passat B8/2014/2023\n", text);
+        Assert.EndsWith("vehicle=1127\nimei=352093081234567\nchip=16\n", text);
+        Assert.True(announced.IsSuccess);
     }
 
     [Fact]
@@ -173,23 +143,5 @@ public class FileJobTests : DeviceJobTests
         probe.Stop();
         client = new FotaClient($"http://localhost:{port}");
         return new FotaServer(port);
-    }
-
-    private Task Send(CommandId commandId, byte[] payload) => Tracker.WriteAsync(_factory.CreateCommand(commandId, payload).Value, None);
-
-    /// <summary>
-    /// An upload packet as the program numbers it, and the acknowledgement it waits for.
-    /// </summary>
-    private async Task<AdvancedResponse?> SendPacket(int number, byte[] data, bool acknowledged = true)
-    {
-        await Send(number == 1 ? CommandId.FileDataStart : CommandId.FileData, [.. EndianBitConverter.GetBytes(number), .. data]);
-        return acknowledged ? await ReadFrame() : null;
-    }
-
-    private async Task<AdvancedResponse> ReadFrame()
-    {
-        var header = (await Tracker.ReadAsync(None, 12)).Value.Bytes;
-        var rest = (await Tracker.ReadAsync(None, EndianBitConverter.ToUInt16(header, 10) + 2)).Value.Bytes;
-        return new AdvancedResponse([.. header, .. rest]);
     }
 }

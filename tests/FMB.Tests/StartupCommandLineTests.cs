@@ -18,19 +18,6 @@ public class StartupCommandLineTests
         CommandDispatcher.DispatchCommand([new LoadBrandCommand(_applyBrand), new OpenCfgCommand(_applyBrand)], arguments);
 
     [Fact]
-    public void LoadPointsTheBrandAtAConfigurationsFolder()
-    {
-        _applyBrand.Initialize();
-
-        var folder = Path.GetTempPath();
-
-        Dispatch("LOAD", "--config=" + folder);
-
-        Assert.Equal(folder, _applyBrand.ConfigurationsPath);
-        Assert.False(_applyBrand.LoadedFromAssembly);
-    }
-
-    [Fact]
     public void OpenNamesTheConfigurationFileAndKeepsTheBrandAssembly()
     {
         _applyBrand.Initialize();

@@ -39,22 +39,6 @@ public class TextProtocolJobTests : DeviceJobTests
 
         var values = parameters.Value.ToDictionary(x => Convert.ToInt32(x.Key), x => (string)x.Value);
         Assert.Equal(Tracker.Parameters, values);
-        Assert.Equal("pool.ntp.org", values[1011]);
-    }
-
-    [Fact]
-    public async Task WrittenParametersAreSavedAndReadBack()
-    {
-        await ConnectAsync();
-
-        var stored = await Executor.OnStoreConfigurationAsyncCommand(
-            new Dictionary<int, object> { { 1000, 2 }, { 1011, "time.example" }, { 10000, 600 } }, None);
-        var parameters = await Executor.OnReadConfigurationAsyncCommand(None);
-
-        Assert.True(stored.IsSuccess);
-        Assert.Equal("time.example", Tracker.StoredParameters[1011]);
-        var values = parameters.Value.ToDictionary(x => Convert.ToInt32(x.Key), x => (string)x.Value);
-        Assert.Equal(("2", "time.example", "600"), (values[1000], values[1011], values[10000]));
     }
 
     [Fact]

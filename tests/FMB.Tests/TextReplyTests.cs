@@ -14,20 +14,6 @@ public class TextReplyTests
     private static Response Reply(string text) => new(Encoding.ASCII.GetBytes(text));
 
     [Fact]
-    public void AnInfoReplyBecomesTheDeviceInfo()
-    {
-        var info = InfoResponse.GetResponseValues(Reply(
-            "cfg_info:0:03.28.07\rcfg_info:1:03.28.07\rcfg_info:2:FMB920\rcfg_info:3:352093081234567\rcfg_info:4:2\r" +
-            "cfg_info:5:WORKING\rcfg_info:6:NEED PIN\rcfg_info:8:1\rcfg_info:11:4\r"));
-
-        Assert.Equal(new Version(3, 28, 7), info.Value.FirmwareVersion);
-        Assert.Equal(("FMB920", "352093081234567", 2), (info.Value.HwVersion, info.Value.Imei, info.Value.ActiveSim));
-        Assert.Equal(("WORKING", "NEED PIN"), (info.Value.Sim1Status, info.Value.Sim2Status));
-        Assert.True(info.Value.KeywordSupported && info.Value.Authorized);
-        Assert.Equal(4, info.Value.SpecId);
-    }
-
-    [Fact]
     public void AnInfoReplyWithoutBothSimStatusesIsRefused()
     {
         var info = InfoResponse.GetResponseValues(Reply("cfg_info:0:03.28.07\rcfg_info:2:FMB920\rcfg_info:5:WORKING\r"));

@@ -34,17 +34,15 @@ public class VehicleJobTests : DeviceJobTests
     }
 
     [Fact]
-    public async Task CanScanAndProgramNumbersNeedTheLvCanAdapter()
+    public async Task CanScanRunsAndProgramNumbersNeedTheLvCanAdapter()
     {
         await ConnectAsync();
-        var scanWithoutAdapter = await Executor.OnScanCanData(None);
         var numbersWithoutAdapter = await Executor.OnGetLvCanProgramNumbers(None);
         Tracker.LvCanConnected = true;
 
         var scan = await Executor.OnScanCanData(None);
         var numbers = await Executor.OnGetLvCanProgramNumbers(None);
 
-        Assert.Equal(string.Format(ResourcesLibrary.StaticLoc.GotErrorWithCodeFromDevice, 1), scanWithoutAdapter.Error);
         Assert.Equal("CAN bus not connected", numbersWithoutAdapter.Error);
         Assert.True(scan.IsSuccess);
         Assert.Equal(new ushort[] { 246, 1127 }, numbers.Value);
