@@ -76,7 +76,7 @@ public partial class FmbTracker
 
     private uint BatteryVoltage { get; } = 4000;
 
-    public bool SdCard { get; set; } = true;
+    private bool SdCard { get; } = true;
 
     private ulong SdCardSize { get; } = 4UL << 30;
 

@@ -21,7 +21,7 @@ public partial class FmbTracker
 
     public bool LvCanConnected { get; set; }
 
-    public bool FmsConnected { get; set; }
+    private bool FmsConnected { get; }
 
     private string Vin { get; } = "WVWZZZ1JZXW000001";
 

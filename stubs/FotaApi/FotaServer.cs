@@ -10,8 +10,7 @@ namespace FotaApi;
 /// GET /vehicles answers {"Vehicles": [...]} from Vehicles/vehicles.json; GET
 /// /vehicles/{id}/can-configuration?imei=..&amp;chipId=.. answers the vehicle's file Vehicles/{id}.can,
 /// whose first line names the vehicle, followed by the vehicle id, IMEI and chip id it was made for,
-/// in Base64 as a JSON string. An
-/// unknown vehicle or path is refused with 404 and a message.
+/// in Base64 as a JSON string. An unknown vehicle or path is refused with 404 and a message.
 /// </summary>
 public sealed class FotaServer : IDisposable
 {
@@ -24,7 +23,7 @@ public sealed class FotaServer : IDisposable
         _ = Task.Run(ServeAsync);
     }
 
-    public static string DataDirectory { get; } = Path.Combine(AppContext.BaseDirectory, "Vehicles");
+    private static string DataDirectory { get; } = Path.Combine(AppContext.BaseDirectory, "Vehicles");
 
     public void Dispose() => _listener.Close();
 

@@ -14,7 +14,7 @@ namespace FMB.Core.Communication.Interfaces;
 /// <summary>
 /// Every exchange with one connected device, over its link.
 /// </summary>
-public interface IConnectionManager
+public interface IConnectionManager : IBluetoothDiscoverable
 {
     Task<Result<DeviceInfo>> Connect(string portName, CancellationToken cancellationToken);
     Task<Result<DeviceInfo>> GetDeviceInfo(CancellationToken cancellationToken);
@@ -27,20 +27,6 @@ public interface IConnectionManager
     Task<Result<string>> GetUnlockCode(CancellationToken cancellationToken);
     Task<Result<SimOperationInfo>> SimPinOperation(SimPinOperationCode operationCode, string currentPin, string newPin, CancellationToken cancellationToken);
     Task<Result<AdvancedResponse>> ExecuteAdvancedRequest(CommandId commandId, byte[] payload, int timeoutOverride, ResponseId? responseId, CancellationToken cancellationToken);
-
-    Task<Result<BluetoothControlInfo>> EnableDiscoverable(CancellationToken cancellationToken);
-    Task<Result<BluetoothControlInfo>> StartScan(CancellationToken cancellationToken);
-    Task<Result<BluetoothControlInfo>> StopScan(CancellationToken cancellationToken);
-    Task<Result<BluetoothControlInfo>> GetScanState(CancellationToken cancellationToken);
-    Task<Result<BluetoothControlInfo>> GetDiscoveredList(CancellationToken cancellationToken);
-    Task<Result<BluetoothControlInfo>> GetPairedList(CancellationToken cancellationToken);
-    Task<Result<BluetoothControlInfo>> StartPairing(string address, CancellationToken cancellationToken);
-    Task<Result<BluetoothControlInfo>> GetPairingStatus(CancellationToken cancellationToken);
-    Task<Result<BluetoothControlInfo>> EnterPin(string pin, CancellationToken cancellationToken);
-    Task<Result<BluetoothControlInfo>> ClearAllPairedList(CancellationToken cancellationToken);
-    Task<Result<BluetoothControlInfo>> ClearPairedByAddress(string address, CancellationToken cancellationToken);
-    Task<Result<List<ResponseValue>>> DiscoverBleDevices(CancellationToken cancellationToken);
-    Task<Result<List<ResponseValue>>> GetBleServices(byte[] address, CancellationToken cancellationToken);
 
     Task<Result<StringBuilder>> CaptureLog(TimeSpan logCaptureTimeout, CancellationToken cancellationToken);
     Task<Result> StartCaptureAcc(int accCaptureTime, CancellationToken cancellationToken);
