@@ -237,7 +237,8 @@ public partial class FmbTracker : ILink
     }
 
     /// <summary>
-    /// Rebooting forgets everything that was not saved and leaves configuration mode.
+    /// Rebooting forgets everything that was not saved and leaves configuration mode; a SIM whose
+    /// PIN request is on asks for its PIN again.
     /// </summary>
     private void Reboot()
     {
@@ -246,6 +247,7 @@ public partial class FmbTracker : ILink
         Parameters = new Dictionary<int, string>(StoredParameters);
         InConfigurationMode = false;
         _authorized = false;
+        SimEntered = false;
         _logging = false;
     }
 
@@ -279,7 +281,7 @@ public partial class FmbTracker : ILink
         { 6, "ABSENT" },
         { 7, _pinRetries.ToString(CultureInfo.InvariantCulture) },
         { 8, Authorized ? "1" : "0" },
-        { 9, "0" },
+        { 9, Flag(PinEnabled) },
         { 10, "0" },
         { 11, SpecId.ToString(CultureInfo.InvariantCulture) },
         { 17, _pukRetries.ToString(CultureInfo.InvariantCulture) }

@@ -113,6 +113,7 @@ public class TextProtocolJobTests : DeviceJobTests
         Assert.False(wrong.Value.Success);
         Assert.True(right.Value.Success);
         Assert.Equal("WORKING", info.Value.Sim1Status);
+        Assert.True(info.Value.ActiveSimLockEnabled);
     }
 
     [Fact]

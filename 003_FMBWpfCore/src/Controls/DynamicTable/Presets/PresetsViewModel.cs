@@ -78,9 +78,12 @@ public class PresetsViewModel : ViewModel
                 return;
             }
 
-            // The linked parameters are written only after the user confirms. Declining leaves
-            // both the parameters and the table untouched.
-            PropertyVault.Default.UpdateVault(result);
+            // The linked parameters are edited only after the user confirms, as the table cells
+            // are. Declining leaves both the parameters and the table untouched.
+            foreach (var change in result)
+            {
+                PropertyVault.Default.UpdateProperty(change.Key, change.Value);
+            }
         }
 
         // Cells are applied after the parameter vault update, so a declined confirmation returns
