@@ -49,8 +49,7 @@ namespace FMB.Configurator.DataAcquisition.DataTemplates
         private void ApplyVehicleOnStopGroupBox(DataAcquisitionConfiguration dataAcquisition, FrameworkElementFactory grid)
         {
             // Network names are collected in the order they are first met, and ApplyOnStopHeaders
-            // positions them by that order. The cells use fixed indices instead, so the two line
-            // up only while the names arrive as Home, Roaming, Unknown with none skipped.
+            // places each at the fixed index of its network, so the headers match the cells.
             List<string> tableRows = new List<string>();
             // tableColumns and tableUnits are parallel lists: an entry is added to both or to
             // neither, so index i in one matches index i in the other.
@@ -263,9 +262,8 @@ namespace FMB.Configurator.DataAcquisition.DataTemplates
         }
 
         /// <summary>
-        /// Places column labels at (i + 1, 0), so the first measure found lands at 1. With every
-        /// control present this matches the fixed cell indices 1 to 3. Requires units to have at
-        /// least as many entries as labels.
+        /// Places each column label at the fixed row index of its measure, matching the cell
+        /// indices 1 to 3. Requires units to have at least as many entries as labels.
         /// </summary>
         private void ApplyOnStopLabels(List<string> labels, List<string> units, FrameworkElementFactory grid)
         {
@@ -276,22 +274,21 @@ namespace FMB.Configurator.DataAcquisition.DataTemplates
                 // example, "Min Saved Records" becomes "dalabel.min_saved_records". The same key
                 // is built again on the next line, so the two must stay identical.
                 InfoLocator.LocateSimpleInfo(string.Format("dalabel.{0}", labels[i].Replace(" ", "_").ToLower()), true);
-                // The lambdas capture the loop variable i. Each call passes i + 1 while the loop
-                // is still on that iteration.
+                // The lambdas capture the loop variable i and use it while the loop is still on
+                // that iteration.
                 UiFactory.Instance.CreateUiControl(new LabelSettings(string.Format("dalabel.{0}", labels[i].Replace(" ", "_").ToLower()), labels[i], units[i]))
-                    .OnSuccess(label => label.SetGridRowColumn(i + 1, 0, 1, 1))
+                    .OnSuccess(label => label.SetGridRowColumn(new List<string> { "Min Period", "Min Saved Records", "Send Period" }.IndexOf(labels[i]) + 1, 0, 1, 1))
                     .OnSuccess(label => grid.AppendChild(label));
             }
         }
 
         /// <summary>
-        /// Places network headers at (0, position), starting at 1 and following list order rather
-        /// than a fixed index per network.
+        /// Places each network header at the fixed column index of its network (1 home, 2
+        /// roaming, 3 unknown).
         /// </summary>
         private void ApplyOnStopHeaders(List<string> headers, FrameworkElementFactory grid)
         {
             //Rows
-            int position = 1;
             foreach (var title in headers)
             {
                 // Uses the same key scheme as the labels with the "daheader." prefix. For example,
@@ -299,10 +296,8 @@ namespace FMB.Configurator.DataAcquisition.DataTemplates
                 InfoLocator.LocateSimpleInfo(string.Format("daheader.{0}", title.Replace(" ", "_").ToLower()), true);
                 // Headers carry no unit, so null is passed where labels pass the measure's unit.
                 UiFactory.Instance.CreateUiControl(new LabelSettings(string.Format("daheader.{0}", title.Replace(" ", "_").ToLower()), title, null))
-                    .OnSuccess(label => label.SetGridRowColumn(0, position, 1, 1))
+                    .OnSuccess(label => label.SetGridRowColumn(0, new List<string> { "Home", "Roaming", "Unknown" }.IndexOf(title) + 1, 1, 1))
                     .OnSuccess(label => grid.AppendChild(label));
-                // Advances after each header so the headers take consecutive positions 1, 2, 3.
-                position++;
             }
         }
     }
