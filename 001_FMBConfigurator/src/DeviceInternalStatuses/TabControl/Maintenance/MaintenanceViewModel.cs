@@ -141,38 +141,43 @@ namespace FMB.Configurator.DeviceInternalStatuses.TabControl.Maintenance
             // below runs, and stops once _captureLogCompleted is set.
             Countdown(logCaptureTime, cancellationToken);
 
-            var result = await _commandExecutor.CaptureLog(logCaptureTime, cancellationToken);
-            if (result.IsSuccess)
+            try
             {
-                var textFileWriter = new TextFileWriter(logExport.LogPath);
-                textFileWriter.Write(result.Value.ToString());
-                textFileWriter.Save();
+                var result = await _commandExecutor.CaptureLog(logCaptureTime, cancellationToken);
+                if (result.IsSuccess)
+                {
+                    var textFileWriter = new TextFileWriter(logExport.LogPath);
+                    textFileWriter.Write(result.Value.ToString());
+                    textFileWriter.Save();
 
-                // The configuration is stored next to the log so the archive holds both.
-                Result<Configuration.Generator.Shared.XmlModels.Configuration> configurationResult = _configurationProvider.Provide();
-                await _commandExecutor.OnStoreConfigurationToFileAsyncCommand(configurationResult!, logExport.CfgPath, cancellationToken);
+                    // The configuration is stored next to the log so the archive holds both.
+                    Result<Configuration.Generator.Shared.XmlModels.Configuration> configurationResult = _configurationProvider.Provide();
+                    await _commandExecutor.OnStoreConfigurationToFileAsyncCommand(configurationResult!, logExport.CfgPath, cancellationToken);
 
-                // The zip must be written before the temporary folder is deleted, or the captured
-                // files are lost.
-                FileStore.Instance.CompressFolder(logExport.ZipPath, outputDirectory: logExport.OutputDirectory);
-                Directory.Delete(logExport.OutputDirectory, true);
+                    // The zip must be written before the temporary folder is deleted, or the captured
+                    // files are lost.
+                    FileStore.Instance.CompressFolder(logExport.ZipPath, outputDirectory: logExport.OutputDirectory);
+                    Directory.Delete(logExport.OutputDirectory, true);
 
-                DialogPublisher.HideAll();
-                Model.ShowLogOpen = true;
+                    DialogPublisher.HideAll();
+                    Model.ShowLogOpen = true;
+                }
+                else
+                {
+                    DialogPublisher.ShowError(result.Error);
+                    Model.ShowLogOpen = false;
+                }
             }
-            else
+            finally
             {
-                DialogPublisher.ShowError(result.Error);
-                Model.ShowLogOpen = false;
-            }
+                _captureLogCompleted = true;
 
-            _captureLogCompleted = true;
-
-            if (!_connectedDeviceStatusViewModel.ScanRunning)
-            {
-                // The new token source is never cancelled, so this scan runs without a
-                // cancellation path from here.
-                _connectedDeviceStatusViewModel.InfiniteScan(new CancellationTokenSource().Token);
+                if (!_connectedDeviceStatusViewModel.ScanRunning)
+                {
+                    // The new token source is never cancelled, so this scan runs without a
+                    // cancellation path from here.
+                    _connectedDeviceStatusViewModel.InfiniteScan(new CancellationTokenSource().Token);
+                }
             }
         }
         
