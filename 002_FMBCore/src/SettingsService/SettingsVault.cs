@@ -204,7 +204,7 @@ namespace FMB.Core.SettingsService
         /// </summary>
         public static void SetCustomSetting(CustomSettings customSettings)
         {
-            if (_settingsModel == null)
+            if (_settingsModel == null || customSettings == null)
                 return;
 
             _settingsModel.CustomSettings ??= new List<CustomSettings>();

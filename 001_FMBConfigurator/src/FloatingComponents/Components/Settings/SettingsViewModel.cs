@@ -134,6 +134,11 @@ public class SettingsViewModel : ViewModel
             return;
         }
 
+        if (CustomSettings == null)
+        {
+            return;
+        }
+
         CustomSettings.ReloadFilePath = openFileDialog.FileName;
         OnPropertyChanged(nameof(CustomSettings));
     }
