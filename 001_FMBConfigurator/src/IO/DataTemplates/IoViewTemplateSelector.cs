@@ -182,7 +182,7 @@ namespace FMB.Configurator.IO.DataTemplates
                     .OnSuccess(settings =>
                     {
                         settings.RelativeSourseType = typeof(UserControl);
-                        settings.ValueConverter = new NullToIntValueConverter();
+                        settings.ValueConverter = null;
                     })
                     .OnSuccess(settings =>
                     { UiFactory.Instance
