@@ -67,7 +67,7 @@ namespace NORBETRA.Configurator.DataAcquisition.DataTemplates
             if (dataAcquisition.HomeMinPeriodMovingControl != null)
             {
                 // A header is added the first time any group has a control for that network. Its
-                // column is its position in this list, as assigned in ApplyOnMoveHeaders.
+                // column is fixed by network name, as assigned in ApplyOnMoveHeaders.
                 if (!headers.Contains("Home")) { headers.Add("Home"); }
                 if (!labels.Contains("Min Period"))
                 {
@@ -554,24 +554,19 @@ namespace NORBETRA.Configurator.DataAcquisition.DataTemplates
         }
 
         /// <summary>
-        /// Places headers in row 0 at columns 1, 2, 3 in the order they were first added. A
-        /// header's column follows that order, while the controls use fixed columns 1 to 3 by
-        /// network. The key is "daheader." plus the lowercased name, so "Home" becomes
-        /// "daheader.home". Header labels carry no unit.
+        /// Places headers in row 0 at the fixed column of their network: Home 1, Roaming 2,
+        /// Unknown 3, the same columns the controls use. The key is "daheader." plus the
+        /// lowercased name, so "Home" becomes "daheader.home". Header labels carry no unit.
         /// </summary>
         private void ApplyOnMoveHeaders(List<string> headers, FrameworkElementFactory grid)
         {
-            int position = 1;
-
             foreach (var item in headers)
             {
+                int position = item == "Home" ? 1 : item == "Roaming" ? 2 : 3;
                 InfoLocator.LocateSimpleInfo("daheader." + item.Replace(" ", "_").ToLower(), true);
                 UiFactory.Instance.CreateUiControl(new LabelSettings("daheader." + item.Replace(" ", "_").ToLower(), item, null))
                     .OnSuccess(label => label.SetGridRowColumn(0, position))
                     .OnSuccess(label => grid.AppendChild(label));
-                // Advances even if creation did not succeed, so each header keeps the column that
-                // matches its list position.
-                position++;
             }
         }
     }
