@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.RegularExpressions;
 using FunctionalExtensions;
 using SerialPortWrapper.Response;
@@ -31,7 +32,7 @@ namespace FMB.Configurator.RS232.Connection.Response
 
             var open = matches.Groups["open"].Value;
             var close = matches.Groups["close"].Value;
-            var body = matches.Groups["params"].Value;
+            var body = string.Concat(matches.Groups["params"].Captures.Cast<Capture>().Select(c => c.Value));
 
             var formatRegex = new Regex(BodyRegexString,
                 RegexOptions.Multiline | RegexOptions.Compiled | RegexOptions.CultureInvariant);
