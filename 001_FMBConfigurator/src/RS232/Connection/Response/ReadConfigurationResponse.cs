@@ -34,8 +34,11 @@ namespace FMB.Configurator.RS232.Connection.Response
             var open = matches.Groups["open"].Value;
             var close = matches.Groups["close"].Value;
             var body = matches.Groups["params"].Value;
-            // With no match the total is empty and Convert.ToInt32 throws instead of giving an
-            // empty result.
+            // With no match there is no total, so an empty result is given.
+            if (!matches.Success)
+            {
+                return (List<ResponseValue>) null;
+            }
             TotalValues = Convert.ToInt32(matches.Groups["total"].Value);
 
             var responseRows = body.Split(new[] {"\r"}, System.StringSplitOptions.RemoveEmptyEntries);
