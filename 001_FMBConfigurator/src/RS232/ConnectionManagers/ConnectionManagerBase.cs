@@ -201,8 +201,8 @@ namespace FMB.Configurator.RS232.ConnectionManagers
 
         /// <summary>
         /// The reply's first value is parsed as the number of parameters the device accepted. An
-        /// empty value list gives a null first entry, and a value that is not a whole number makes
-        /// int.Parse throw.
+        /// empty value list gives a null first entry, and a value that is not a whole number gives
+        /// a failed result.
         /// </summary>
         private Result<int> GetSetParametersValue(ResponseBase response)
         {
@@ -210,8 +210,12 @@ namespace FMB.Configurator.RS232.ConnectionManagers
                  .OnSuccess(responseDefault => new SetParametersResponse(responseDefault.Bytes))
                  .Ensure(setParametersResponse => setParametersResponse != null, "Conversion failed")
                  .OnSuccess(setParametersResponse => setParametersResponse.GetResponseValues().ToResult("No response"))
-                 .OnSuccess(responsevalues => responsevalues.FirstOrDefault().Value).OnSuccess(value => int.Parse(value.ToString()));
+                 .OnSuccess(responsevalues => responsevalues.FirstOrDefault().Value)
+                 .Ensure(IsWholeNumber, "Bad response value")
+                 .OnSuccess(value => int.Parse(value.ToString()));
         }
+
+        private static bool IsWholeNumber(object value) => int.TryParse(value.ToString(), out _);
 
         private Result<int> GetStoreConfigurationValue(ResponseBase response)
         {
@@ -219,7 +223,9 @@ namespace FMB.Configurator.RS232.ConnectionManagers
                  .OnSuccess(responseDefault => new StoreConfigurationResponse(responseDefault.Bytes))
                  .Ensure(storeConfigurationResponse => storeConfigurationResponse != null, "Conversion failed")
                  .OnSuccess(storeConfigurationResponse => storeConfigurationResponse.GetResponseValues().ToResult("No response"))
-                 .OnSuccess(responsevalues => responsevalues.FirstOrDefault().Value).OnSuccess(value => int.Parse(value.ToString()));
+                 .OnSuccess(responsevalues => responsevalues.FirstOrDefault().Value)
+                 .Ensure(IsWholeNumber, "Bad response value")
+                 .OnSuccess(value => int.Parse(value.ToString()));
         }
 
 
