@@ -167,9 +167,9 @@ namespace FMB.Configurator.RS232
                 // form but equal meaning, such as text and a number, compare equal.
                 var convertedNew = TypeConverter.Convert(newPropertyEntry.PropertyType, newPropertyEntry.Value); 
                 var convertedOld = TypeConverter.Convert(oldEntry.PropertyType, oldEntry.Value); 
-                // Convert returns null for unregistered property types, and this call would then
-                // throw.
-                if (convertedNew.Equals(convertedOld))
+                // Convert returns null for unregistered property types; the static comparison
+                // accepts null on either side.
+                if (object.Equals(convertedNew, convertedOld))
                 {
                     continue;
                 }
