@@ -243,7 +243,7 @@ namespace FMB.Configurator.RS232
       if (showDialog != null && (bool)showDialog)
       {
         var extension = dialog.FileName.Substring(dialog.FileName.LastIndexOf(".") + 1);
-        await Task.Factory.StartNew(() => ConfigurationProvider.Instance.Provide()
+        (await Task.Factory.StartNew(() => ConfigurationProvider.Instance.Provide()
                                                                .OnSuccess(configuration => _propertyVault.GetPropertyEntries(CommonModel)
                                                                                                          .OnSuccess(propertyEntries =>
                                                                                                          {
@@ -256,7 +256,13 @@ namespace FMB.Configurator.RS232
 
                                                                                                            return portation;
                                                                                                          })
-                                                                                                         .Conditional(portation => extension == "config", portation => FileStore.Instance.XmlSerialize(portation, dialog.FileName, true), portation => FileStore.Instance.SemiColonSeparated(portation, dialog.FileName, true))), arg);
+                                                                                                         .Conditional(portation => extension == "config", portation => FileStore.Instance.XmlSerialize(portation, dialog.FileName, true), portation => FileStore.Instance.SemiColonSeparated(portation, dialog.FileName, true))), arg))
+          .OnFailure(result =>
+          {
+            ResetStatus();
+            ErrorMessage = $"Failed to save configuration : {result.Error}";
+            ShowError = true;
+          });
       }
     }
   }
