@@ -11,7 +11,7 @@ namespace FMB.Configurator.RS232.TypeConversion
             UInt16 result;
 
             // Text such as "70000", "-1" or "abc" fails parsing here.
-            if (!UInt16.TryParse(value.ToString(), out result)) return 0;
+            if (!UInt16.TryParse(value.ToString(), out result)) return (UInt16)0;
 
             return result;
         }
