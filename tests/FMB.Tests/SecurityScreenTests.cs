@@ -40,4 +40,24 @@ public class SecurityScreenTests : DeviceJobTests
         Assert.True(screen.SetKeywordAsyncCommand.CanExecute(null));
         Assert.False(screen.EnterPinAsyncCommand.CanExecute(null));
     }
+
+    [Fact]
+    public void ANewKeywordTypedBeforeTheOldOneCanBeSentOnceBothAreFilled()
+    {
+        var screen = new SecurityViewModel(Executor, CurrentDevice);
+        var keyword = screen.KeywordModel;
+        // WPF asks the model about an entry again whenever the model reports it changed.
+        keyword.PropertyChanged += (_, e) =>
+        {
+            if (e.PropertyName is nameof(KeywordModel.ChangeOldKeyword) or nameof(KeywordModel.ChangeNewKeyword))
+            {
+                _ = keyword[e.PropertyName];
+            }
+        };
+
+        keyword.ChangeNewKeyword = "abc2";
+        keyword.ChangeOldKeyword = "abc1";
+
+        Assert.True(screen.ChangeKeywordAsyncCommand.CanExecute(null));
+    }
 }

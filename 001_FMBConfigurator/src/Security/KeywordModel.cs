@@ -250,6 +250,11 @@ namespace FMB.Configurator.Security
                         }
 
                         ChangeOldKeywordValid = true;
+                        // Revalidates the new field so its "old keyword missing" error clears.
+                        if (!ChangeNewKeywordValid)
+                        {
+                            OnPropertyChanged(nameof(ChangeNewKeyword));
+                        }
                         Error = null;
                         return Error;
                     }
@@ -275,9 +280,10 @@ namespace FMB.Configurator.Security
                             return Error;
                         }
                         // Revalidates the old field so its "new keyword missing" error clears.
-                        // This cannot loop, because the old field never raises the new one.
-                        OnPropertyChanged(nameof(ChangeOldKeyword));
+                        // This cannot loop, because the old field raises the new one only while
+                        // the new one is not yet valid.
                         ChangeNewKeywordValid = true;
+                        OnPropertyChanged(nameof(ChangeOldKeyword));
                         Error = null;
                         return Error;
                     }
