@@ -21,11 +21,12 @@ namespace FMB.Configurator.Startup.Commands
 
             ConsoleCommand command;
 
-            // With a single command the arguments are never read: no name is matched and no
-            // options are parsed.
+            // With a single command no name is matched: all arguments are parsed as its
+            // options.
             if (consoleCommands.Count() == 1)
             {
                 command = consoleCommands.First();
+                command.GetActualOptions().Parse(arguments);
             }
             else
             {
