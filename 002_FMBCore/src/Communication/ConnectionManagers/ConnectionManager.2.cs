@@ -27,9 +27,11 @@ public sealed partial class ConnectionManager : IConnectionManager
         CancellationToken cancellationToken)
     {
         StringBuilder log = new StringBuilder();
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
             await Link.WriteAsync(EnableLogCommand.Default, cancellationToken).ConfigureAwait(false);
             using (CancellationTokenSource linkedSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken))
             {
@@ -72,7 +74,10 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 
@@ -82,9 +87,11 @@ public sealed partial class ConnectionManager : IConnectionManager
     /// </summary>
     public async Task<Result> StartCaptureAcc(int accCaptureTime, CancellationToken cancellationToken)
     {
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
             // The capture time is cast to a single byte, so only 0 to 255 fits; 300 would be sent
             // as 44.
             Result<AdvancedResponse> response = await _commandFactory
@@ -104,7 +111,10 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 
@@ -117,9 +127,11 @@ public sealed partial class ConnectionManager : IConnectionManager
     /// </summary>
     public async Task<Result<List<AccResult>>> UploadAccData(string imei, string logDir, CancellationToken cancellationToken)
     {
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
             Result<AdvancedCommand> command = _commandFactory.CreateCommand(CommandId.ACC_UPLOAD, 0).ToResult("Invalid command");
             // The packet count comes from the acknowledgement itself; a count of zero skips the
             // read loop and hands the parser an empty list.
@@ -145,7 +157,10 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 
@@ -165,9 +180,11 @@ public sealed partial class ConnectionManager : IConnectionManager
     /// </summary>
     public async Task<Result<FileDumpStructure>> GetDumpFilesStructure(CancellationToken cancellationToken)
     {
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
             var downloadCaptureDumpRequest = new Models.FileManagement.FileManagement(
                 FileManagementCommand.DownloadFile,
                 new FileManagementParameter(FileManagementRequestParameter.Download, FileManagementParameterValue<byte>.Create(1)));
@@ -185,7 +202,10 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 
@@ -202,9 +222,11 @@ public sealed partial class ConnectionManager : IConnectionManager
             FileManagementRequestParameterDownloadValue.DeviceCertificate,
             FileManagementRequestParameterDownloadValue.DevicePrivateKey,
         };
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
             List<CertificateInDeviceInfo> existingCertificateFilesInDevice = [];
             foreach (FileManagementRequestParameterDownloadValue certificateFileType in certificateDownloadValues)
             {
@@ -244,7 +266,10 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 
@@ -255,9 +280,11 @@ public sealed partial class ConnectionManager : IConnectionManager
     /// </summary>
     public async Task<Result<FileUploadInfo>> NotifyDeviceWithUploading(string filePath, CancellationToken cancellationToken)
     {
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
             // Parameters are built from the local file before the command is created, so an
             // unreadable file fails before anything reaches the link.
             Result<CommandParametersInfo> commandParametersInfo = await CertificatesUtils.GenerateUploadNotificationParameters(filePath, cancellationToken).ConfigureAwait(false);
@@ -288,7 +315,10 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 
@@ -298,9 +328,11 @@ public sealed partial class ConnectionManager : IConnectionManager
     /// </summary>
     public async Task<Result<FileUploadInfo>> NotifyDeviceWithUploadingFile(string filePath, string filePathInDevice, CancellationToken cancellationToken)
     {
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
             Result<CommandParametersInfo> commandParametersInfo = await UploadFileUtils.GenerateUploadNotificationParameters(filePath, filePathInDevice, cancellationToken).ConfigureAwait(false);
             if (commandParametersInfo.IsFailure)
             {
@@ -329,7 +361,10 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 
@@ -339,9 +374,11 @@ public sealed partial class ConnectionManager : IConnectionManager
     /// </summary>
     public async Task<Result<DeviceFileInfo>> RequestFileInfo(string filePath, CancellationToken cancellationToken)
     {
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
             var fileInfoRequest = new Models.FileManagement.FileManagement(
                 FileManagementCommand.FileInfo,
                 new FileManagementParameter(FileManagementRequestParameter.RequestingPath, FileManagementParameterValue<string>.Create(filePath)));
@@ -363,7 +400,10 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 
@@ -373,9 +413,11 @@ public sealed partial class ConnectionManager : IConnectionManager
     /// </summary>
     public async Task<Result<List<ushort>>> GetLvCanProgramNumbers(CancellationToken cancellationToken)
     {
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
             Maybe<AdvancedCommand> maybeCommand = _commandFactory.CreateCommand(CommandId.RQST_LV_CAN_PROGRAM_NUMBER);
             if (maybeCommand.HasNoValue)
             {
@@ -397,7 +439,10 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 
@@ -407,9 +452,11 @@ public sealed partial class ConnectionManager : IConnectionManager
     /// </summary>
     public async Task<Result> GetDtcData(CancellationToken cancellationToken)
     {
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
             Maybe<AdvancedCommand> maybeCommand = _commandFactory.CreateCommand(CommandId.RQST_DTC_DATA, [1]);
             if (maybeCommand.HasNoValue)
             {
@@ -429,7 +476,10 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 }
