@@ -45,6 +45,23 @@ public class MaintenanceJobTests : DeviceJobTests
     }
 
     [Fact]
+    public async Task ARequestCancelledWhileTheLogCaptureRunsLeavesTheLinkToTheCapture()
+    {
+        await ConnectAsync();
+        var window = TimeSpan.FromMilliseconds(500);
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        var capture = Executor.CaptureLog(window, None);
+
+        var cancelled = await Executor.OnGetDeviceInfo(new CancellationToken(true));
+        var info = await Executor.OnGetDeviceInfo(None);
+
+        // The next request waits until the capture gives the link back.
+        Assert.True(cancelled.IsFailure && info.IsSuccess);
+        Assert.True(clock.Elapsed >= window);
+        Assert.True((await capture).IsSuccess);
+    }
+
+    [Fact]
     public async Task AccelerometerCaptureLongerThanItsMemoryDoesNotStart()
     {
         await ConnectAsync();

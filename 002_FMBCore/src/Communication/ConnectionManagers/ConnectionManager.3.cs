@@ -29,12 +29,14 @@ public sealed partial class ConnectionManager : IConnectionManager
 {
     public async Task<Result> ClearDtcData(CancellationToken cancellationToken)
     {
+        bool lockTaken = false;
         try
         {
-            // When the wait is cancelled, finally still releases the semaphore although it was
-            // never acquired, which lets its count grow past the holder count. The same pattern is
-            // used in every method here that waits on it.
+            // finally releases the semaphore only once the wait has taken it, so a cancelled wait
+            // leaves another caller's hold in place. The same pattern is used in every method here
+            // that waits on it.
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
             // Parameter byte 3 chooses the clear operation of the DTC command.
             var commandCreateResult = _commandFactory.CreateCommand(AdvancedCommand.CommandId.DtcCommand, [3]);
 
@@ -63,15 +65,20 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 
     public async Task<Result> CanScanAsync(CancellationToken cancellationToken)
     {
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
             var commandCreateResult = _commandFactory.CreateCommand(AdvancedCommand.CommandId.ScanCommand);
 
             if (commandCreateResult.HasNoValue)
@@ -96,16 +103,21 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 
     public async Task<Result> ExecuteLockCommand(TstLock tstLock, AdvancedCommand.CommandId commandId,
         CancellationToken cancellationToken)
     {
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
             byte[]? concatenatedBytes = null;
 
             // Each command id builds its own payload. Any other id leaves the payload null and
@@ -160,7 +172,10 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 
@@ -246,9 +261,11 @@ public sealed partial class ConnectionManager : IConnectionManager
                 FileManagementRequestParameter.RequestingPath,
                 FileManagementParameterValue<string>.Create(filePath)) });
 
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
 
             var commandResult = _commandFactory
                 .CreateCommand(AdvancedCommand.CommandId.FileManagement, parameters.ToBytes(), 240000)
@@ -312,15 +329,20 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 
     public async Task<Result> SendDownloadCompletedAck(bool isSuccess, CancellationToken cancellationToken)
     {
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
             var completedCommandResult = _commandFactory
                 .CreateCommand(AdvancedCommand.CommandId.FileDownloadAck, [isSuccess ? (byte)0 : (byte)3])
                 .ToTaskResult("Invalid command");
@@ -335,15 +357,20 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 
     public async Task<Result> DeleteFilesFromDevice(string path, CancellationToken cancellationToken)
     {
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
 
             var deleteParameters = new FileManagement(
                 FileManagementCommand.RemoveFile,
@@ -377,7 +404,10 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 
@@ -385,9 +415,11 @@ public sealed partial class ConnectionManager : IConnectionManager
         int missingChunk,
         CancellationToken cancellationToken)
     {
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
             _log.Debug($"Repeating chunk: {missingChunk}");
 
             // Layout is one sub-command byte followed by the 4-byte chunk index from
@@ -411,7 +443,10 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 
@@ -427,9 +462,11 @@ public sealed partial class ConnectionManager : IConnectionManager
 
     public async Task<Result> Reboot(CancellationToken cancellationToken)
     {
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
             // The reboot is sent without reading any reply, so success means only that the write
             // completed.
             return await Link.WriteAsync(RebootCommand.Default, cancellationToken).ConfigureAwait(false);
@@ -440,7 +477,10 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 
@@ -478,9 +518,11 @@ public sealed partial class ConnectionManager : IConnectionManager
 
     public async Task<Result> ExitBlueNrgTranspMode(CancellationToken cancellationToken)
     {
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
             // Starts as default; the loop always runs at least once and assigns it before it is
             // read.
             Result<Response> resultRes = default;
@@ -516,7 +558,10 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 

@@ -62,9 +62,11 @@ public sealed partial class ConnectionManager : IConnectionManager
     /// </summary>
     public async Task<Result<DeviceInfo>> Connect(string portName, CancellationToken cancellationToken)
     {
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
             var result = await Link.Connect(portName, cancellationToken)
                 .OnSuccess(() => ExchangeLine(ConnectCommand.Default, "Connect command timeout", cancellationToken))
                 .OnSuccess(response => response.Text.Contains("<CFG_CONNECT>\r")
@@ -86,15 +88,20 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 
     public async Task<Result<DeviceInfo>> GetDeviceInfo(CancellationToken cancellationToken)
     {
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
             return await ReadDeviceInfo(cancellationToken).ConfigureAwait(false);
         }
         catch (TaskCanceledException ex)
@@ -103,7 +110,10 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 
@@ -113,9 +123,11 @@ public sealed partial class ConnectionManager : IConnectionManager
     /// </summary>
     public async Task<Result> Disconnect(CancellationToken cancellationToken)
     {
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
             var result = await ExchangeLine(DisconnectCommand.Default, "Disconnect command timeout", cancellationToken)
                 .ConfigureAwait(false);
             await Link.Disconnect(cancellationToken).ConfigureAwait(false);
@@ -131,7 +143,10 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 
@@ -140,9 +155,11 @@ public sealed partial class ConnectionManager : IConnectionManager
     /// </summary>
     public async Task<Result<List<ResponseValue>>> ReadConfiguration(CancellationToken cancellationToken)
     {
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
             return await Link.WriteAsync(ReadConfigurationCommand.Default, cancellationToken)
                 .OnSuccess(() => ResultTimeoutExtension
                     .ExecuteWithTimeout(token => Link.ReadAsync(token), ConfigurationTimeout, cancellationToken: cancellationToken)
@@ -156,7 +173,10 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 
@@ -166,9 +186,11 @@ public sealed partial class ConnectionManager : IConnectionManager
     /// </summary>
     public async Task<Result> StoreConfiguration(Dictionary<int, object> parameters, int timeout, CancellationToken cancellationToken)
     {
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
             foreach (var command in SetParametersCommand.Create(parameters.Select(x => new SetParameter(x.Key, x.Value))))
             {
                 var count = await ExchangeLine(command, "Set parameters timeout", cancellationToken, timeout)
@@ -193,7 +215,10 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 
@@ -202,9 +227,11 @@ public sealed partial class ConnectionManager : IConnectionManager
     /// </summary>
     public async Task<Result> ResetToDefault(CancellationToken cancellationToken)
     {
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
             var reset = await ExchangeLine(ResetToDefaultCommand.Default, "Reset to default timeout", cancellationToken, ConfigurationTimeout)
                 .ConfigureAwait(false);
             if (reset.IsFailure)
@@ -222,7 +249,10 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 
@@ -232,9 +262,11 @@ public sealed partial class ConnectionManager : IConnectionManager
     /// </summary>
     public async Task<Result<KeywordInfo>> ExecuteKeywordCommand(ICommand command, CancellationToken cancellationToken)
     {
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
             return await ExchangeLine(command, "Keyword command timeout", cancellationToken)
                 .OnSuccess(response => KeywordResponse.GetResponseValues(response).ToResult("Bad keyword response"))
                 .ConfigureAwait(false);
@@ -245,7 +277,10 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 
@@ -254,9 +289,11 @@ public sealed partial class ConnectionManager : IConnectionManager
     /// </summary>
     public async Task<Result> DisableLog(CancellationToken cancellationToken)
     {
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
             return await Link.WriteAsync(DisableLogCommand.Default, cancellationToken).ConfigureAwait(false);
         }
         catch (TaskCanceledException ex)
@@ -265,7 +302,10 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 
@@ -274,9 +314,11 @@ public sealed partial class ConnectionManager : IConnectionManager
     /// </summary>
     public async Task<Result<string>> GetUnlockCode(CancellationToken cancellationToken)
     {
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
             return await ExchangeLine(GetKeywordUnlockCommand.Default, "Unlock code timeout", cancellationToken)
                 .OnSuccess(response => response.Text.TrimEnd('\r'))
                 .ConfigureAwait(false);
@@ -287,16 +329,21 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 
     public async Task<Result<SimOperationInfo>> SimPinOperation(SimPinOperationCode operationCode, string currentPin, string newPin,
         CancellationToken cancellationToken)
     {
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
             return await ExchangeLine(new SimPinOperationCommand(operationCode, currentPin, newPin), "SIM PIN timeout", cancellationToken, 10000)
                 .OnSuccess(response => SimOperationResponse.GetResponseValues(response).ToResult("Bad SIM PIN response"))
                 .ConfigureAwait(false);
@@ -307,7 +354,10 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 
@@ -317,9 +367,11 @@ public sealed partial class ConnectionManager : IConnectionManager
     public async Task<Result<AdvancedResponse>> ExecuteAdvancedRequest(CommandId commandId, byte[] payload, int timeoutOverride,
         ResponseId? responseId, CancellationToken cancellationToken)
     {
+        bool lockTaken = false;
         try
         {
             await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+            lockTaken = true;
             return await _commandFactory.CreateCommand(commandId, payload, timeoutOverride, responseId)
                 .ToTaskResult(string.Format(ResourcesLibrary.StaticLoc.ErrorCreatingCommand, commandId))
                 .OnSuccess(command => Link.WriteAsync(command, cancellationToken)
@@ -332,7 +384,10 @@ public sealed partial class ConnectionManager : IConnectionManager
         }
         finally
         {
-            _semaphore.Release();
+            if (lockTaken)
+            {
+                _semaphore.Release();
+            }
         }
     }
 

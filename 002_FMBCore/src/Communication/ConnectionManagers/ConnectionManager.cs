@@ -17,11 +17,13 @@ namespace FMB.Core.Communication.ConnectionManagers;
 
 public sealed partial class ConnectionManager : IConnectionManager {
 	public async Task<Result<BluetoothControlInfo>> EnableDiscoverable(CancellationToken cancellationToken) {
+		var lockTaken = false;
 		try {
 			// Every exchange holds the semaphore from the wait until the reply is parsed. Without
 			// it, two callers could interleave writes and reads on the one serial link and each
 			// take the other's reply.
 			await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+			lockTaken = true;
 			// The argument travels with the command as its text parameter.
 			var command = BluetoothControlCommand.Create(BtScan.EnableDiscoverable, "255");
 
@@ -42,7 +44,9 @@ public sealed partial class ConnectionManager : IConnectionManager {
 		} finally {
 			// Runs on every exit path, including cancellation and failure, so the next command can
 			// take the link.
-			_semaphore.Release();
+			if (lockTaken) {
+				_semaphore.Release();
+			}
 		}
 	}
 	
@@ -51,8 +55,10 @@ public sealed partial class ConnectionManager : IConnectionManager {
 	/// return, parsed into BluetoothControlInfo.
 	/// </summary>
 	public async Task<Result<BluetoothControlInfo>> StartScan(CancellationToken cancellationToken) {
+		var lockTaken = false;
 		try {
 			await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+			lockTaken = true;
 			var command = BluetoothControlCommand.Create(BtScan.StartScan);
 
 			return await Link.WriteAsync(command, cancellationToken)
@@ -65,13 +71,17 @@ public sealed partial class ConnectionManager : IConnectionManager {
 		} catch (TaskCanceledException ex) {
 			return Result.Fail<BluetoothControlInfo>(ex.Message);
 		} finally {
-			_semaphore.Release();
+			if (lockTaken) {
+				_semaphore.Release();
+			}
 		}
 	}
 	
 	public async Task<Result<BluetoothControlInfo>> StopScan(CancellationToken cancellationToken) {
+		var lockTaken = false;
 		try {
 			await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+			lockTaken = true;
 			var command = BluetoothControlCommand.Create(BtScan.StopScan);
 
 			return await Link.WriteAsync(command, cancellationToken)
@@ -84,13 +94,17 @@ public sealed partial class ConnectionManager : IConnectionManager {
 		} catch (TaskCanceledException ex) {
 			return Result.Fail<BluetoothControlInfo>(ex.Message);
 		} finally {
-			_semaphore.Release();
+			if (lockTaken) {
+				_semaphore.Release();
+			}
 		}
 	}
 	
 	public async Task<Result<BluetoothControlInfo>> GetScanState(CancellationToken cancellationToken) {
+		var lockTaken = false;
 		try {
 			await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+			lockTaken = true;
 			var command = BluetoothControlCommand.Create(BtScan.GetScanState);
 
 			return await Link.WriteAsync(command, cancellationToken)
@@ -103,7 +117,9 @@ public sealed partial class ConnectionManager : IConnectionManager {
 		} catch (TaskCanceledException ex) {
 			return Result.Fail<BluetoothControlInfo>(ex.Message);
 		} finally {
-			_semaphore.Release();
+			if (lockTaken) {
+				_semaphore.Release();
+			}
 		}
 	}
 	 
@@ -112,8 +128,10 @@ public sealed partial class ConnectionManager : IConnectionManager {
 	/// entries is left to the caller.
 	/// </summary>
 	public async Task<Result<BluetoothControlInfo>> GetDiscoveredList(CancellationToken cancellationToken) {
+		var lockTaken = false;
 		try {
 			await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+			lockTaken = true;
 			var command = BluetoothControlCommand.Create(BtCtrl.GetDiscovered);
 
 			return await Link.WriteAsync(command, cancellationToken)
@@ -126,13 +144,17 @@ public sealed partial class ConnectionManager : IConnectionManager {
 		} catch (TaskCanceledException ex) {
 			return Result.Fail<BluetoothControlInfo>(ex.Message);
 		} finally {
-			_semaphore.Release();
+			if (lockTaken) {
+				_semaphore.Release();
+			}
 		}
 	}
 
 	public async Task<Result<BluetoothControlInfo>> GetPairedList(CancellationToken cancellationToken) {
+		var lockTaken = false;
 		try {
 			await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+			lockTaken = true;
 			var command = BluetoothControlCommand.Create(BtCtrl.GetPaired);
 
 			return await Link.WriteAsync(command, cancellationToken)
@@ -145,7 +167,9 @@ public sealed partial class ConnectionManager : IConnectionManager {
 		} catch (TaskCanceledException ex) {
 			return Result.Fail<BluetoothControlInfo>(ex.Message);
 		} finally {
-			_semaphore.Release();
+			if (lockTaken) {
+				_semaphore.Release();
+			}
 		}
 	}
 	
@@ -154,8 +178,10 @@ public sealed partial class ConnectionManager : IConnectionManager {
 	/// address reaches the device as it is.
 	/// </summary>
 	public async Task<Result<BluetoothControlInfo>> StartPairing(string address, CancellationToken cancellationToken) {
+		var lockTaken = false;
 		try {
 			await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+			lockTaken = true;
 			var command = BluetoothControlCommand.Create(BtPair.StartPairingByAddress, address);
 
 			return await Link.WriteAsync(command, cancellationToken)
@@ -168,13 +194,17 @@ public sealed partial class ConnectionManager : IConnectionManager {
 		} catch (TaskCanceledException ex) {
 			return Result.Fail<BluetoothControlInfo>(ex.Message);
 		} finally {
-			_semaphore.Release();
+			if (lockTaken) {
+				_semaphore.Release();
+			}
 		}
 	}
 	 
 	public async Task<Result<BluetoothControlInfo>> GetPairingStatus(CancellationToken cancellationToken) {
+		var lockTaken = false;
 		try {
 			await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+			lockTaken = true;
 			var command = BluetoothControlCommand.Create(BtPair.GetPairingStatus);
 
 			return await Link.WriteAsync(command, cancellationToken)
@@ -187,7 +217,9 @@ public sealed partial class ConnectionManager : IConnectionManager {
 		} catch (TaskCanceledException ex) {
 			return Result.Fail<BluetoothControlInfo>(ex.Message);
 		} finally {
-			_semaphore.Release();
+			if (lockTaken) {
+				_semaphore.Release();
+			}
 		}
 	}
 	
@@ -195,8 +227,10 @@ public sealed partial class ConnectionManager : IConnectionManager {
 	/// The PIN is sent as given. The reply reports only the device's answer to this one command.
 	/// </summary>
 	public async Task<Result<BluetoothControlInfo>> EnterPin(string pin, CancellationToken cancellationToken) {
+		var lockTaken = false;
 		try {
 			await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+			lockTaken = true;
 			var command = BluetoothControlCommand.Create(BtPair.EnterPin, pin);
 
 			return await Link.WriteAsync(command, cancellationToken)
@@ -209,7 +243,9 @@ public sealed partial class ConnectionManager : IConnectionManager {
 		} catch (TaskCanceledException ex) {
 			return Result.Fail<BluetoothControlInfo>(ex.Message);
 		} finally {
-			_semaphore.Release();
+			if (lockTaken) {
+				_semaphore.Release();
+			}
 		}
 	}
 	
@@ -218,8 +254,10 @@ public sealed partial class ConnectionManager : IConnectionManager {
 	/// instead.
 	/// </summary>
 	public async Task<Result<BluetoothControlInfo>> ClearAllPairedList(CancellationToken cancellationToken) {
+		var lockTaken = false;
 		try {
 			await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+			lockTaken = true;
 			var command = BluetoothControlCommand.Create(BtCtrl.ClearAllPaired);
 
 			return await Link.WriteAsync(command, cancellationToken)
@@ -232,13 +270,17 @@ public sealed partial class ConnectionManager : IConnectionManager {
 		} catch (TaskCanceledException ex) {
 			return Result.Fail<BluetoothControlInfo>(ex.Message);
 		} finally {
-			_semaphore.Release();
+			if (lockTaken) {
+				_semaphore.Release();
+			}
 		}
 	}
 	
 	public async Task<Result<BluetoothControlInfo>> ClearPairedByAddress(string address, CancellationToken cancellationToken) {
+		var lockTaken = false;
 		try {
 			await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+			lockTaken = true;
 			var command = BluetoothControlCommand.Create(BtCtrl.ClearPairedByAddress, address);
 
 			return await Link.WriteAsync(command, cancellationToken)
@@ -251,7 +293,9 @@ public sealed partial class ConnectionManager : IConnectionManager {
 		} catch (TaskCanceledException ex) {
 			return Result.Fail<BluetoothControlInfo>(ex.Message);
 		} finally {
-			_semaphore.Release();
+			if (lockTaken) {
+				_semaphore.Release();
+			}
 		}
 	}
 
@@ -260,8 +304,10 @@ public sealed partial class ConnectionManager : IConnectionManager {
 	/// several packets and is not a single line ending in a carriage return.
 	/// </summary>
 	public async Task<Result<List<ResponseValue>>> DiscoverBleDevices(CancellationToken cancellationToken) {
+		var lockTaken = false;
 		try {
 			await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+			lockTaken = true;
 
 			// The read-records timeout is built into the command itself, not the shorter Timeout
 			// used by the text commands.
@@ -303,7 +349,9 @@ public sealed partial class ConnectionManager : IConnectionManager {
 		} catch (TaskCanceledException ex) {
 			return Result.Fail<List<ResponseValue>>(ex.Message);
 		} finally {
-			_semaphore.Release();
+			if (lockTaken) {
+				_semaphore.Release();
+			}
 		}
 	}
 	
@@ -311,8 +359,10 @@ public sealed partial class ConnectionManager : IConnectionManager {
 	/// Collects the services of one low-energy device, identified by its raw address bytes.
 	/// </summary>
 	public async Task<Result<List<ResponseValue>>> GetBleServices(byte[] address, CancellationToken cancellationToken) {
+		var lockTaken = false;
 		try {
 			await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
+			lockTaken = true;
 
 			// The address bytes go into the command as given. The command factory decides whether
 			// they are valid.
@@ -348,7 +398,9 @@ public sealed partial class ConnectionManager : IConnectionManager {
 		} catch (TaskCanceledException ex) {
 			return Result.Fail<List<ResponseValue>>(ex.Message);
 		} finally {
-			_semaphore.Release();
+			if (lockTaken) {
+				_semaphore.Release();
+			}
 		}
 	}
 }
