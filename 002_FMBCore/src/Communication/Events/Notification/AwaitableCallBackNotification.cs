@@ -14,8 +14,7 @@ public class AwaitableCallBackNotification : IAwaitableCallBackNotification
     public async Task<FunctionalResult> Start(NotificationType notificationType, string message, string header, string? details = null)
     {
         var taskCompletionSource = new TaskCompletionSource<FunctionalResult>();
-        // Only YesNo sends a prompt. For any other type nothing sets the task, so the await never
-        // completes.
+        // Only YesNo sends a prompt. For any other type the task fails at once.
         if (notificationType == NotificationType.YesNo)
         {
             Messenger.Instance.Send(CallbackNotificationEventArgs.YesNo(message, header, details,
@@ -29,6 +28,10 @@ public class AwaitableCallBackNotification : IAwaitableCallBackNotification
                 {
                     taskCompletionSource.SetResult(FunctionalResult.Fail("Request was cancelled"));
                 }));
+        }
+        else
+        {
+            taskCompletionSource.SetResult(FunctionalResult.Fail("Unsupported notification type"));
         }
 
         return await taskCompletionSource.Task;
