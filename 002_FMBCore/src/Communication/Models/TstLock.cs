@@ -34,6 +34,7 @@ public class TstLock : Model
         // Subscribed before the fields are set, so outside edits to the property update Enabled
         // from the start. The handler is never detached.
         EnabledProperty.PropertyChanged += EnabledChanged;
+        _enabled = Convert.ToInt32(EnabledProperty.GetValue()) == 1;
         _selectedType = selectedType;
         _macAddress = macAddress;
         Number = number;
