@@ -27,7 +27,12 @@ namespace FMB.Core.Communication.Responses
             }
 
             int sizeIndex = responseBase.Text.LastIndexOf(':');
-            // When no colon exists, sizeIndex is -1 and the search starts at 0.
+            // When no colon exists, sizeIndex is -1 and there is no row count to read.
+            if (sizeIndex < 0)
+            {
+                return default(List<ResponseValue>);
+            }
+
             int endOfSentenceIndex = responseBase.Text.IndexOf('\r', sizeIndex);
             if (endOfSentenceIndex <= sizeIndex)
             {
