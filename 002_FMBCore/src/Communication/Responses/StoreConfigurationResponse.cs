@@ -15,8 +15,9 @@ namespace FMB.Core.Communication.Responses
             Match match = regex.Match(responseBase.Text);
             List<ResponseValue> responseValues = new List<ResponseValue>();
 
-            // Without a match the stored value is an empty string, and the Maybe still holds one
-            // entry.
+            // Without a match the Maybe holds no value.
+            if (!match.Success)
+                return (List<ResponseValue>)null;
             var value = match.Groups["value"].Value;
             responseValues.Add(new ResponseValue(0, value));
 
