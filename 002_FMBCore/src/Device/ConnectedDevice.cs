@@ -54,7 +54,10 @@ public class ConnectedDevice : DeviceBase
             SpecId = deviceInfo.SpecId,
             SupportXimMinification = deviceInfo.SupportXimMinification,
             DeviceFeatures = DeviceFeaturesFactory.Create(deviceInfo),
-            BlueFirmwareVersion = deviceInfo.BlueFirmwareVersion
+            BlueFirmwareVersion = deviceInfo.BlueFirmwareVersion,
+            LvcanIsPresent = deviceInfo.LvcanIsPresent,
+            TetraFeatures = deviceInfo.TetraFeatures,
+            ChipId = deviceInfo.ChipId
         };
         return device;
     }
