@@ -64,6 +64,10 @@ public class CurrentDeviceUpdateService
 				{
 					Log.Error(e, "OnCurrentDeviceUpdateServiceStateChanged");
 				}
+				finally
+				{
+					Interlocked.CompareExchange(ref _cancellationTokenSource, null, newCts);
+				}
 			}
 		}
 		else
