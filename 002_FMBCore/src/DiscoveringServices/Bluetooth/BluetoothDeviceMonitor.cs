@@ -28,6 +28,10 @@ public sealed class BluetoothDeviceMonitor
     private readonly Dictionary<string, DateTime> _entries = new(StringComparer.OrdinalIgnoreCase);
     private readonly Stopwatch _stopwatch = new();
     private int _state;
+    /// <summary>
+    /// 1 while an inquiry is in flight, so Resume and Completed never start a second one.
+    /// </summary>
+    private int _inquiring;
 
     public BluetoothDeviceMonitor()
     {
@@ -51,7 +55,7 @@ public sealed class BluetoothDeviceMonitor
         if (Interlocked.CompareExchange(ref _state, STATE_RUNNING, STATE_STOPPED) == STATE_STOPPED)
         {
             Log.Info("Resuming ...");
-            StartAsync();
+            if (Interlocked.CompareExchange(ref _inquiring, 1, 0) == 0) StartAsync();
         }
     }
 
@@ -165,6 +169,8 @@ public sealed class BluetoothDeviceMonitor
     {
         // Compare-and-swap with equal values is an atomic read; inquiry restarts only if still
         // running.
-        if (Interlocked.CompareExchange(ref _state, STATE_RUNNING, STATE_RUNNING) == STATE_RUNNING) StartAsync();
+        Interlocked.Exchange(ref _inquiring, 0);
+        if (Interlocked.CompareExchange(ref _state, STATE_RUNNING, STATE_RUNNING) == STATE_RUNNING
+            && Interlocked.CompareExchange(ref _inquiring, 1, 0) == 0) StartAsync();
     }
 }
