@@ -80,6 +80,7 @@ namespace FMB.Core.DiscoveringServices
                 {
                     Log.Error(ex, "OnDiscoveringServiceStateChanged(...)");
                 }
+                Interlocked.CompareExchange(ref this._cancellationTokenSource, null, cts);
                 return;
 
             case DiscoveringServiceState.Stop:
@@ -236,9 +237,8 @@ namespace FMB.Core.DiscoveringServices
                 Log.Info("Good address added: " + e.PortName);
             }
 
-            // Throws NullReferenceException when no check is in progress, since the field is null
-            // then.
-            _deviceCheckCompletionSource.TrySetResult(true);
+            // Does nothing when no check is in progress, since the field is null then.
+            _deviceCheckCompletionSource?.TrySetResult(true);
         }
 
         private void OnInvalidAddress(InvalidPortEventArgs e)
@@ -260,7 +260,7 @@ namespace FMB.Core.DiscoveringServices
                 Log.Info("Invalid address removed: " + e.PortName);
             }
 
-            _deviceCheckCompletionSource.TrySetResult(false);
+            _deviceCheckCompletionSource?.TrySetResult(false);
         }
     }
 }
