@@ -120,7 +120,7 @@ namespace FMB.Core.EventMessenger
 
             // Handlers run in subscription order; an exception from one stops the rest and reaches
             // the dispatcher.
-            foreach (var action in actions)
+            foreach (var action in actions.ToArray())
             {
                 action.Execute(args);
             }
