@@ -213,6 +213,13 @@ public sealed class PropertyVault
         _dependencies.Clear();
     }
 
+    private void AddPendingDependency(int supplierId, Action<object> dependency)
+    {
+        _dependencies[supplierId] = _dependencies.TryGetValue(supplierId, out Action<object>? existing)
+            ? existing + dependency
+            : dependency;
+    }
+
     public DynamicPropertyBase? GenerateProperty(UiControl uiControl, string parameterGroupName = "")
     {
         // An already-built property is returned as is, so each id is built once and its
@@ -530,7 +537,7 @@ public sealed class PropertyVault
             // property MinId. decimal.MinValue means no own minimum and maps to the type's lowest
             // value. For example, Min 10 with a supplier value of 20 gives a minimum of 20. The
             // casts assume the supplier's value boxes to this same type.
-            _dependencies.Add(uiControl.MinId, min2 =>
+            AddPendingDependency(uiControl.MinId, min2 =>
             {
                 byte min1 = uiControl.Min.Equals(decimal.MinValue) ?
                     byte.MinValue : (byte)uiControl.Min;
@@ -541,7 +548,7 @@ public sealed class PropertyVault
         {
             // The effective maximum is the smaller of this control's own Max and the supplier's
             // value. decimal.MaxValue means no own maximum.
-            _dependencies.Add(uiControl.MaxId, max2 =>
+            AddPendingDependency(uiControl.MaxId, max2 =>
             {
                 byte max1 = uiControl.Max.Equals(decimal.MaxValue) ?
                     byte.MaxValue : (byte)uiControl.Max;
@@ -558,7 +565,7 @@ public sealed class PropertyVault
         DynamicProperties.Add(uiControl.ParameterId, property);
         if (uiControl.MinId != 0)
         {
-            _dependencies.Add(uiControl.MinId, min2 =>
+            AddPendingDependency(uiControl.MinId, min2 =>
             {
                 short min1 = uiControl.Min.Equals(decimal.MinValue) ?
                     short.MinValue : (short)uiControl.Min;
@@ -568,7 +575,7 @@ public sealed class PropertyVault
         }
         if (uiControl.MaxId != 0)
         {
-            _dependencies.Add(uiControl.MaxId, max2 =>
+            AddPendingDependency(uiControl.MaxId, max2 =>
             {
                 short max1 = uiControl.Max.Equals(decimal.MaxValue) ?
                     short.MaxValue : (short)uiControl.Max;
@@ -585,7 +592,7 @@ public sealed class PropertyVault
         DynamicProperties.Add(uiControl.ParameterId, property);
         if (uiControl.MinId != 0)
         {
-            _dependencies.Add(uiControl.MinId, min2 =>
+            AddPendingDependency(uiControl.MinId, min2 =>
             {
                 ushort min1 = uiControl.Min.Equals(decimal.MinValue) ?
                     ushort.MinValue : (ushort)uiControl.Min;
@@ -594,7 +601,7 @@ public sealed class PropertyVault
         }
         if (uiControl.MaxId != 0)
         {
-            _dependencies.Add(uiControl.MaxId, max2 =>
+            AddPendingDependency(uiControl.MaxId, max2 =>
             {
                 ushort max1 = uiControl.Max.Equals(decimal.MaxValue) ?
                     ushort.MaxValue : (ushort)uiControl.Max;
@@ -611,7 +618,7 @@ public sealed class PropertyVault
         DynamicProperties.Add(uiControl.ParameterId, property);
         if (uiControl.MinId != 0)
         {
-            _dependencies.Add(uiControl.MinId, min2 =>
+            AddPendingDependency(uiControl.MinId, min2 =>
             {
                 int min1 = uiControl.Min.Equals(decimal.MinValue) ?
                     int.MinValue : (int)uiControl.Min;
@@ -621,7 +628,7 @@ public sealed class PropertyVault
         }
         if (uiControl.MaxId != 0)
         {
-            _dependencies.Add(uiControl.MaxId, max2 =>
+            AddPendingDependency(uiControl.MaxId, max2 =>
             {
                 int max1 = uiControl.Max.Equals(decimal.MaxValue) ?
                     int.MaxValue : (int)uiControl.Max;
@@ -638,7 +645,7 @@ public sealed class PropertyVault
         DynamicProperties.Add(uiControl.ParameterId, property);
         if (uiControl.MinId != 0)
         {
-            _dependencies.Add(uiControl.MinId, min2 =>
+            AddPendingDependency(uiControl.MinId, min2 =>
             {
                 uint min1 = uiControl.Min.Equals(decimal.MinValue) ?
                     uint.MinValue : (uint)uiControl.Min;
@@ -648,7 +655,7 @@ public sealed class PropertyVault
         }
         if (uiControl.MaxId != 0)
         {
-            _dependencies.Add(uiControl.MaxId, max2 =>
+            AddPendingDependency(uiControl.MaxId, max2 =>
             {
                 uint max1 = uiControl.Max.Equals(decimal.MaxValue) ?
                     uint.MaxValue : (uint)uiControl.Max;
@@ -665,7 +672,7 @@ public sealed class PropertyVault
         DynamicProperties.Add(uiControl.ParameterId, property);
         if (uiControl.MinId != 0)
         {
-            _dependencies.Add(uiControl.MinId, min2 =>
+            AddPendingDependency(uiControl.MinId, min2 =>
             {
                 long min1 = uiControl.Min.Equals(decimal.MinValue) ?
                     long.MinValue : (long)uiControl.Min;
@@ -675,7 +682,7 @@ public sealed class PropertyVault
         }
         if (uiControl.MaxId != 0)
         {
-            _dependencies.Add(uiControl.MaxId, max2 =>
+            AddPendingDependency(uiControl.MaxId, max2 =>
             {
                 long max1 = uiControl.Max.Equals(decimal.MaxValue) ?
                     long.MaxValue : (long)uiControl.Max;
@@ -692,7 +699,7 @@ public sealed class PropertyVault
         DynamicProperties.Add(uiControl.ParameterId, property);
         if (uiControl.MinId != 0)
         {
-            _dependencies.Add(uiControl.MinId, min2 =>
+            AddPendingDependency(uiControl.MinId, min2 =>
             {
                 ulong min1 = uiControl.Min.Equals(decimal.MinValue) ?
                     ulong.MinValue : (ulong)uiControl.Min;
@@ -701,7 +708,7 @@ public sealed class PropertyVault
         }
         if (uiControl.MaxId != 0)
         {
-            _dependencies.Add(uiControl.MaxId, max2 =>
+            AddPendingDependency(uiControl.MaxId, max2 =>
             {
                 ulong max1 = uiControl.Max.Equals(decimal.MaxValue) ?
                     ulong.MaxValue : (ulong)uiControl.Max;
@@ -718,7 +725,7 @@ public sealed class PropertyVault
         DynamicProperties.Add(uiControl.ParameterId, property);
         if (uiControl.MinId != 0)
         {
-            _dependencies.Add(uiControl.MinId, min2 =>
+            AddPendingDependency(uiControl.MinId, min2 =>
             {
                 float min1 = uiControl.Min.Equals(decimal.MinValue) ? 
                     float.MinValue : (float)uiControl.Min;
@@ -727,7 +734,7 @@ public sealed class PropertyVault
         }
         if (uiControl.MaxId != 0)
         {
-            _dependencies.Add(uiControl.MaxId, max2 =>
+            AddPendingDependency(uiControl.MaxId, max2 =>
             {
                 float max1 = uiControl.Max.Equals(decimal.MaxValue) ? 
                     float.MaxValue : (float)uiControl.Max;
@@ -744,7 +751,7 @@ public sealed class PropertyVault
         DynamicProperties.Add(uiControl.ParameterId, property);
         if (uiControl.MinId != 0)
         {
-            _dependencies.Add(uiControl.MinId, min2 =>
+            AddPendingDependency(uiControl.MinId, min2 =>
             {
                 // This double variant converts Min and Max directly, without the MinValue/MaxValue
                 // sentinel mapping used by the other types.
@@ -754,7 +761,7 @@ public sealed class PropertyVault
         }
         if (uiControl.MaxId != 0)
         {
-            _dependencies.Add(uiControl.MaxId, max2 =>
+            AddPendingDependency(uiControl.MaxId, max2 =>
             {
                 decimal max1 = uiControl.Max;
                 property.MaxValue = (double)max1 < (double)max2 ? (double)max1 : (double)max2;
