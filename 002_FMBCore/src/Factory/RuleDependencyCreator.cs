@@ -128,6 +128,9 @@ public class RuleDependencyCreator : IRuleDependencyCreator
                 }
             }, () =>
             {
+                if (dependence.NoActions == null)
+                    return;
+
                 foreach (var action in dependence.NoActions.Where(n => n != null))
                 {
                     switch (action.Type)
