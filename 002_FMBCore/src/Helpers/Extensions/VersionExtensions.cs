@@ -13,7 +13,7 @@ namespace FMB.Core.Helpers.Extensions
             if (!Version.TryParse(targetVersion, out Version? _targetVersion))
                 return false;
 
-            return _sourceVersion.ToString(3).Equals(_targetVersion.ToString(3));
+            return _sourceVersion.Major == _targetVersion.Major && _sourceVersion.Minor == _targetVersion.Minor && _sourceVersion.Build == _targetVersion.Build;
         }
 
         public static bool IsLowerOrEqualThan(string currentVersion, string checkVersion, bool checkMajor = true, bool checkMinor = true, bool checkRevision = false, bool checkBuild = false)
