@@ -28,9 +28,9 @@ namespace FMB.Core.ValidationRules
 
             long time;
             // Parsing as long lets values above uint.MaxValue be caught by the range check rather
-            // than failing the parse; a leading minus sign parses here and is not range-checked
-            // below.
-            if (!long.TryParse(input, out time))
+            // than failing the parse; a leading minus sign parses here, so negative values are
+            // rejected alongside non-numeric input.
+            if (!long.TryParse(input, out time) || time < 0)
                 return new ValidationResult(false, "Timestamp must be numeric expression");
 
             if (time > uint.MaxValue)
