@@ -120,7 +120,7 @@ namespace FMB.WpfCore.Controls.AssignableSensors
                 return;
             }
 
-            control.UpdateValue(e.NewValue.ToString(), e.OldValue.ToString());
+            control.UpdateValue(Convert.ToString(e.NewValue), Convert.ToString(e.OldValue));
         }
 
         /// <summary>
@@ -132,6 +132,10 @@ namespace FMB.WpfCore.Controls.AssignableSensors
             _localIds = newCollection;
             _localIds.CollectionChanged -= LocalIds_CollectionChanged;
             _localIds.CollectionChanged += LocalIds_CollectionChanged;
+            if (ComboBoxElement != null)
+            {
+                ComboBoxElement.ItemsSource = _localIds;
+            }
         }
 
         private void LocalIds_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
@@ -141,7 +145,7 @@ namespace FMB.WpfCore.Controls.AssignableSensors
                 case NotifyCollectionChangedAction.Add:
                     foreach (object item in e.NewItems)
                     {
-                        if (item is AssignableSensor sensor)
+                        if (item is AssignableSensor sensor && ComboBoxElement != null)
                         {
                             // A newly added sensor whose id matches the current text becomes the
                             // selection and is hidden from the list, with forceCollectionUpdate
@@ -166,7 +170,7 @@ namespace FMB.WpfCore.Controls.AssignableSensors
                     {
                         // When the selected sensor is removed, the selection falls back to index
                         // 1.
-                        if (item is AssignableSensor sensor && (string)ComboBoxElement.SelectedValue == sensor.Id)
+                        if (item is AssignableSensor sensor && ComboBoxElement != null && (string)ComboBoxElement.SelectedValue == sensor.Id)
                         {
                             ComboBoxElement.SelectedIndex = 1;
                         }
