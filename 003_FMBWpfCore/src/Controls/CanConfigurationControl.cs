@@ -126,9 +126,9 @@ namespace FMB.WpfCore.Controls
 
         private async Task EnsureStatusesReceived()
         {
-            // The wait result is ignored. After 30 seconds the method continues without owning the
-            // semaphore and still calls Release in finally, which can raise the count above one.
-            await CanSemaphore.WaitAsync(30000);
+            // After 30 seconds the method goes on without owning the semaphore, and then does not
+            // release it in finally.
+            var lockTaken = await CanSemaphore.WaitAsync(30000);
             try
             {
                 // This polls every 500 ms with no timeout while holding the semaphore, so every
@@ -146,7 +146,10 @@ namespace FMB.WpfCore.Controls
             }
             finally
             {
-                CanSemaphore.Release();
+                if (lockTaken)
+                {
+                    CanSemaphore.Release();
+                }
             }
         }
 
