@@ -25,6 +25,13 @@ namespace FMB.WpfCore.Controls
                 // to all the others.
                 CustomIoControls.Add(CustomIoScenarioControl.Create(customIoScenario, ioInfos, SourceChanged));
             }
+
+            // A scenario reports its source while it is built, before the later scenarios exist,
+            // so each source is reported again once all of them are in the list.
+            foreach (var scenario in CustomIoControls.OfType<CustomIoScenarioControl>())
+            {
+                SourceChanged(scenario.SourceControl.Property.Id, (int)scenario.SourceControl.Property.GetValue(), 0);
+            }
         }
 
         public ObservableCollection<ControlBase> CustomIoControls
