@@ -15,8 +15,8 @@ namespace FMB.WpfCore.Controls
             List<PrioritySwitchItem> list = new();
             foreach (CollectionItem customOption in uiControl.CollectionConfiguration.CollectionItems.Where(x => x.Visible))
             {
-                // Value is still 0 inside the constructor, so the item's localization key is built
-                // with [0] rather than with this option's value.
+                // Setting Value builds the item's localization key and text from this option's
+                // value.
                 list.Add(new PrioritySwitchItem(uiControl.CollectionConfiguration.Name, uiControl.ParameterId.ToString(CultureInfo.InvariantCulture))
                 {
                     CollectionName = uiControl.CollectionConfiguration.Name,

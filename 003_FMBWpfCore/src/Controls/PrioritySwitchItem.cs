@@ -5,7 +5,8 @@ using WPF.Base;
 namespace FMB.WpfCore.Controls
 {
     /// <summary>
-    /// One option in a priority list. Its text is translated once, in the constructor.
+    /// One option in a priority list. Its text is translated in the constructor and again whenever
+    /// Value is set.
     /// </summary>
     public class PrioritySwitchItem : Model, ILocalizable
     {
@@ -16,8 +17,8 @@ namespace FMB.WpfCore.Controls
         public PrioritySwitchItem(string collectionName, string propertyId)
         {
             CollectionName = collectionName;
-            // This key uses Value as it stands during construction, so setting Value afterwards
-            // does not change the key or the text.
+            // This key uses Value as it stands during construction; setting Value afterwards
+            // rebuilds the key and the text.
             LocalizationKey = $"{CollectionName}[{Value}]";
             Text =  Translator.Translate(LocalizationKey, "");
             PropertyId = propertyId;
@@ -26,7 +27,12 @@ namespace FMB.WpfCore.Controls
         public int Value
         {
             get => _value;
-            set => SetProperty(ref _value, value);
+            set
+            {
+                SetProperty(ref _value, value);
+                LocalizationKey = $"{CollectionName}[{Value}]";
+                Text = Translator.Translate(LocalizationKey, "");
+            }
         }
 
         public string CollectionName
@@ -43,7 +49,7 @@ namespace FMB.WpfCore.Controls
 
         public string PropertyId { get; }
 
-        public string LocalizationKey { get; }
+        public string LocalizationKey { get; private set; }
 
         public object[] Params { get; }
     }
