@@ -291,14 +291,15 @@ public class RangeSliderControl : ControlBase
     }
 
     /// <summary>
-    /// The range check compares absolute values, so MinValue -10 with MaxValue 5 is rejected.
+    /// The range check requires MinValue to be less than MaxValue, so MinValue -10 with MaxValue 5
+    /// is accepted.
     /// </summary>
     private void SetSliderInitialProperties(RangeSliderModel rangeSlider)
     {
         MaxValue = rangeSlider.MaxValue;
         MinValue = rangeSlider.MinValue;
 
-        if (Math.Abs(MinValue) >= Math.Abs(MaxValue))
+        if (MinValue >= MaxValue)
         {
             throw new ArgumentOutOfRangeException(MinValue.ToString(), "MaxValue value should be greater then MinValue");
         }
