@@ -53,6 +53,8 @@ namespace FMB.Configurator.Tooltip.CustomControl
 
         private HelpObject _helpObject;
 
+        private Window _keyUpWindow;
+
         public Border MainBorderElement { get; set; }
 
         public TextBlock HeaderTextBlockElement { get; set; }
@@ -127,8 +129,14 @@ namespace FMB.Configurator.Tooltip.CustomControl
             if (window != null)
             {
                 // Pressing Z while the tooltip is open sends its help object; the handler is
-                // removed again on Closed.
+                // removed again on Closed, from the window it was added to.
+                if (_keyUpWindow != null)
+                {
+                    Keyboard.RemoveKeyUpHandler(_keyUpWindow, OnKeyUp);
+                }
+
                 Keyboard.AddKeyUpHandler(window, OnKeyUp);
+                _keyUpWindow = window;
             }
         }
 
@@ -168,12 +176,11 @@ namespace FMB.Configurator.Tooltip.CustomControl
 
         private void ToolTipControl_Closed(object sender, RoutedEventArgs e)
         {
-            // Removal looks up the active window again; if another window is active now, the
-            // handler added on open stays on the first.
-            var window = Application.Current.Windows.OfType<Window>().SingleOrDefault(x => x.IsActive);
+            var window = _keyUpWindow;
             if (window != null)
             {
                 Keyboard.RemoveKeyUpHandler(window, OnKeyUp);
+                _keyUpWindow = null;
             }
         }
 

@@ -51,6 +51,8 @@ namespace FMB.WpfCore.Controls.Tooltip
 
         private HelpObject _helpObject;
 
+        private Window _keyUpWindow;
+
         public ToolTipControl() {
             DefaultStyleKey = typeof(ToolTipControl);
             Opened += ToolTipControl_Opened;
@@ -112,7 +114,11 @@ namespace FMB.WpfCore.Controls.Tooltip
             // more than one window reports active.
             Window window = Application.Current.Windows.OfType<Window>().SingleOrDefault(x => x.IsActive);
             if (window != null) {
+                if (_keyUpWindow != null) {
+                    Keyboard.RemoveKeyUpHandler(_keyUpWindow, OnKeyUp);
+                }
                 Keyboard.AddKeyUpHandler(window, OnKeyUp);
+                _keyUpWindow = window;
             }
         }
 
@@ -148,14 +154,14 @@ namespace FMB.WpfCore.Controls.Tooltip
         }
 
         /// <summary>
-        /// Detaches the Z handler from whichever window is active at close, which must be the same
-        /// window it was added to for the removal to take effect.
+        /// Detaches the Z handler from the window it was added to when the tooltip opened.
         /// </summary>
         private void ToolTipControl_Closed(object sender, RoutedEventArgs e) {
-            Window window = Application.Current.Windows.OfType<Window>().SingleOrDefault(x => x.IsActive);
+            Window window = _keyUpWindow;
 
             if (window != null) {
                 Keyboard.RemoveKeyUpHandler(window, OnKeyUp);
+                _keyUpWindow = null;
             }
         }
 
