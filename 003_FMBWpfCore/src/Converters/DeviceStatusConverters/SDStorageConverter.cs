@@ -59,9 +59,12 @@ namespace FMB.WpfCore.Converters.DeviceStatusConverters
                 return new InternalStatus(StaticLoc.ExternalStorage, StaticLoc.NotPresent);
             }
 
-            // Parse throws on non-numeric text, unlike the TryParse checks elsewhere.
-            var totalBytes = ulong.Parse(internalStatusTotalBytes.Value.ToString());
-            var freeBytes = ulong.Parse(internalStatusFreeBytes.Value.ToString());
+            // Sizes that are not plain unsigned numbers are treated as not present.
+            if (!ulong.TryParse(internalStatusTotalBytes.Value.ToString(), out var totalBytes) ||
+                !ulong.TryParse(internalStatusFreeBytes.Value.ToString(), out var freeBytes))
+            {
+                return new InternalStatus(StaticLoc.ExternalStorage, StaticLoc.NotPresent);
+            }
 
             // When free exceeds total, subtraction would underflow, so only free space is shown.
             if (totalBytes < freeBytes)
