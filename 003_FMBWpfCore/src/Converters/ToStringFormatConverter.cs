@@ -111,10 +111,16 @@ public class ToStringFormatConverter : IMultiValueConverter
                     return System.Convert.ChangeType(values[0], targetType, culture);
                 }
         // values are not null, we must have two, first must implement IFormattable, second being a string
-        if (values.Length >= 2 && values[0] is IFormattable value1)
+        if (values.Length >= 2 && values[0] is IFormattable value1 && values[1] is string formatString)
         {
+            // Composite format strings such as "0x{0:X}" are applied as-is.
+            if (formatString.Contains("{0"))
+            {
+                return string.Format(culture, formatString, value1);
+            }
+
             // Get the format string.
-            var format = ((string)values[1]).Replace("}", "").Replace("{", "");
+            var format = formatString.Replace("}", "").Replace("{", "");
                         
             // Return the result formatted in the culture requested.
             return value1.ToString(format, culture);
