@@ -60,6 +60,7 @@ public partial class MultiRowTextBox
     public MultiRowTextBox()
     {
         InitializeComponent();
+        SetCurrentValue(ValidationRulesProperty, new Collection<ValidationRule>());
         ObservableCollection = new ObservableCollection<TextWrapper>();
         ObservableCollection.CollectionChanged += OnCollectionChanged;
         Copy = new RelayCommand(OnCopy);
@@ -293,6 +294,13 @@ public partial class MultiRowTextBox
         {
             return;
         }
+
+        foreach (var oldWrapper in multiRowTextBox.ObservableCollection)
+        {
+            oldWrapper.PropertyChanged -= multiRowTextBox.newItem_PropertyChanged;
+        }
+
+        multiRowTextBox.ObservableCollection.Clear();
 
         var index = 0;
         foreach (var text in e.NewValue as ObservableCollection<string>)
