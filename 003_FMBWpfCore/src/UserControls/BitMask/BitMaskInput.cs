@@ -27,9 +27,9 @@ namespace FMB.WpfCore.UserControls.BitMask
                     BindsTwoWayByDefault = true
                 });
 
-        public static readonly DependencyProperty BitMaskProperty =
+        public static readonly DependencyProperty MaskProperty =
             DependencyProperty.Register(
-                nameof(BitMask),
+                nameof(Mask),
                 typeof(BitMask),
                 typeof(BitMaskInput),
                 new FrameworkPropertyMetadata(DefaultMask, BitMaskChanged));
@@ -57,8 +57,8 @@ namespace FMB.WpfCore.UserControls.BitMask
 
         public BitMask Mask
         {
-            get => (BitMask)GetValue(BitMaskProperty);
-            set => SetValue(BitMaskProperty, value);
+            get => (BitMask)GetValue(MaskProperty);
+            set => SetValue(MaskProperty, value);
         }
 
         public Bit[] Bits { get; }
@@ -164,6 +164,7 @@ namespace FMB.WpfCore.UserControls.BitMask
                 Visibility = BitNumber < (int)mask
                     ? Visibility.Visible
                     : Visibility.Collapsed;
+                OnPropertyChanged(nameof(Visibility));
             }
 
             public static Bit[] From(long value, BitMask bitMask)
