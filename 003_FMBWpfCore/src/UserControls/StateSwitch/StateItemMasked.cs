@@ -11,8 +11,14 @@ namespace FMB.WpfCore.UserControls.StateSwitch
         public StateItemMasked()
         {
             DefaultStyleKey = typeof(StateItemMasked);
+        }
+
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
             // Bindings inside the item's template resolve against the item itself.
-            DataContext = this;
+            if (GetTemplateChild("BorderElement") is Border border)
+                border.DataContext = this;
         }
 
         /// <summary>
