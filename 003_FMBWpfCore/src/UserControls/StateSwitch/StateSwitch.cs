@@ -479,9 +479,9 @@ namespace FMB.WpfCore.UserControls.StateSwitch
 
             var hiddenChildrenCount = Children.Count(child => child.Visibility == Visibility.Collapsed);
 
-            // Rows are visible children divided by ButtonsInRow, with one more row when all
-            // children leave a remainder, and never fewer than one. With 5 children and 2 per row:
-            // 5 / 2 = 2, 5 % 2 = 1, giving 3 rows. ButtonsInRow must be nonzero or the division
+            // Rows are visible children divided by ButtonsInRow, with one more row when the
+            // visible children leave a remainder, and never fewer than one. With 5 visible children
+            // and 2 per row: 5 / 2 = 2, 5 % 2 = 1, giving 3 rows. ButtonsInRow must be nonzero or the division
             // throws.
             var rows = (Children.Count - hiddenChildrenCount) / ButtonsInRow;
             if (rows == 0)
@@ -490,7 +490,7 @@ namespace FMB.WpfCore.UserControls.StateSwitch
             }
             else
             {
-                if (Children.Count % ButtonsInRow > 0) rows++;
+                if ((Children.Count - hiddenChildrenCount) % ButtonsInRow > 0) rows++;
             }
 
             var columnWidth = constraint.Width / ButtonsInRow;
@@ -528,7 +528,7 @@ namespace FMB.WpfCore.UserControls.StateSwitch
             }
             else
             {
-                if (Children.Count % ButtonsInRow > 0) rows++;
+                if ((Children.Count - hiddenChildrenCount) % ButtonsInRow > 0) rows++;
             }
 
             var columnWidth = arrangeBounds.Width / ButtonsInRow;
@@ -543,18 +543,17 @@ namespace FMB.WpfCore.UserControls.StateSwitch
 
             foreach (var child in Children)
             {
-                // Wrapping counts every child, collapsed ones included, but only visible children
-                // advance x. A collapsed item lets later items move left yet still uses one of its
-                // row's slots.
+                // Wrapping counts only visible children, as the row count does, so a collapsed
+                // item uses no slot in its row.
                 if (rowIndex >= ButtonsInRow)
                 {
                     y1 += rowHeight;
                     x1 = 0;
                     rowIndex = 0;
                 }
-                rowIndex++;
                 if (child.Visibility != Visibility.Collapsed)
                 {
+                    rowIndex++;
                     // These become local values on the child, fixing it to the cell size over any
                     // size the child sets itself.
                     child.Width = columnWidth;
