@@ -315,7 +315,7 @@ namespace FMB.WpfCore.UserControls.StateSwitch
                     Content = content,
                     ContentTemplate = StateSwitchMasked.ItemTemplate,
                     Style = StateSwitchMasked.ItemStyle,
-                    IsChecked = state == StateSwitchMasked.State
+                    IsChecked = ((StateSwitchMasked.State >> state) & 1) == 1
                 };
 
                 StateSwitchMasked.AddChild(stateItemMasked);
@@ -576,7 +576,7 @@ namespace FMB.WpfCore.UserControls.StateSwitch
 
             var invisibles = Children.Count(child => child.Visibility == Visibility.Collapsed);
             // ButtonsInRow must be positive, or this integer division throws. Only visible
-            // children count here, but the remainder test below counts all children. For example,
+            // children count here and in the remainder test below. For example,
             // 5 visible children with 2 per row gives 2 rows, then 3 rows.
             var rows = (Children.Count - invisibles) / ButtonsInRow;
 
@@ -589,7 +589,7 @@ namespace FMB.WpfCore.UserControls.StateSwitch
                     break;
                 default:
                     {
-                        if (Children.Count % ButtonsInRow > 0)
+                        if ((Children.Count - invisibles) % ButtonsInRow > 0)
                         {
                             ++rows;
                         }
@@ -643,7 +643,7 @@ namespace FMB.WpfCore.UserControls.StateSwitch
                     break;
                 default:
                     {
-                        if (Children.Count % ButtonsInRow > 0)
+                        if ((Children.Count - invisibles) % ButtonsInRow > 0)
                         {
                             ++rows;
                         }
@@ -664,8 +664,7 @@ namespace FMB.WpfCore.UserControls.StateSwitch
 
             foreach (var child in Children)
             {
-                // counter also counts collapsed children, so each one uses a slot in the row even
-                // though left does not advance for it.
+                // counter counts only visible children, so collapsed ones use no slot in the row.
                 if (counter >= ButtonsInRow)
                 {
                     top += childHeight;
@@ -673,10 +672,9 @@ namespace FMB.WpfCore.UserControls.StateSwitch
                     counter = 0;
                 }
 
-                ++counter;
-
                 if (child.Visibility != Visibility.Collapsed)
                 {
+                    ++counter;
                     child.Width = childWidth;
                     child.Height = childHeight;
 
