@@ -17,11 +17,11 @@ namespace FMB.Configurator
         }
 
         /// <summary>
-        /// Cancels every close request, so the close button and Alt+F4 leave the window open.
+        /// Lets every close request through: the close button and Alt+F4 close the window, and with
+        /// it the program (ShutdownMode in App.xaml).
         /// </summary>
         private void Window_Closing(object sender, CancelEventArgs e)
         {
-            e.Cancel = true;
         }
     }
 }
