@@ -22,8 +22,13 @@ public class SettingsVaultTests
         Directory.Delete(applicationData, true);
 
         var uniqueId = SettingsVault.GetUniqueId();
+        var baseSettings = SettingsVault.GetBaseSettings();
+        baseSettings.LogCaptureTime = 7;
+        SettingsVault.SaveBaseSettings(baseSettings);
 
         var nextStart = new AssemblyLoadContext("next start", isCollectible: true).LoadFromAssemblyPath(typeof(SettingsVault).Assembly.Location);
-        Assert.Equal(uniqueId, nextStart.GetType(typeof(SettingsVault).FullName).GetMethod(nameof(SettingsVault.GetUniqueId)).Invoke(null, null));
+        var vault = nextStart.GetType(typeof(SettingsVault).FullName);
+        Assert.Equal(uniqueId, vault.GetMethod(nameof(SettingsVault.GetUniqueId)).Invoke(null, null));
+        Assert.Equal(7, vault.GetProperty(nameof(SettingsVault.LogCaptureTime)).GetValue(null));
     }
 }

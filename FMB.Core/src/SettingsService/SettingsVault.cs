@@ -9,7 +9,7 @@ namespace FMB.Core.SettingsService
 {
     /// <summary>
     /// Static store for SettingsModel, persisted as JSON under the user's application data folder.
-    /// Every mutator except SaveBaseSettings writes the file at once.
+    /// Every mutator writes the file at once.
     /// </summary>
     public static class SettingsVault
     {
@@ -124,8 +124,7 @@ namespace FMB.Core.SettingsService
         }
 
         /// <summary>
-        /// Copies the values into the model but does not call SaveSettings, so they last on disk
-        /// only after a later save.
+        /// Copies the values into the model and writes the file.
         /// </summary>
         public static void SaveBaseSettings(BaseSettingsModel settings)
         {
@@ -138,6 +137,7 @@ namespace FMB.Core.SettingsService
             _settingsModel.LogCaptureTime = settings.LogCaptureTime;
             _settingsModel.DownloadedCertificatesSaveDir = settings.DownloadedCertificatesSaveDir;
             _settingsModel.PresetsDir = settings.PresetsDir;
+            SaveSettings();
         }
         
         /// <summary>
