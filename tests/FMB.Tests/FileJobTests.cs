@@ -1,6 +1,7 @@
 using System.Net;
 using System.Net.Sockets;
 using Configuration.Generator.ServiceClients;
+using FMB.Core.Communication.ConnectionManagers;
 using FMB.Core.Helpers.Enums.FileManagement;
 using FotaApi;
 using SerialPortWrapper;
@@ -25,11 +26,33 @@ public class FileJobTests : DeviceJobTests
         var listed = await Executor.ListExistingCertificateFiles(None);
         var deleted = await Executor.DeleteFilesFromDevice(["/cert/client.key"], None);
         var left = await Executor.ListExistingCertificateFiles(None);
+        var deletedAgain = await Executor.DeleteFilesFromDevice(["/cert/client.key"], None);
 
         Assert.Equal(new[] { ("/cert/root.crt", FileManagementRequestParameterDownloadValue.RootCertificate), ("/cert/client.key", FileManagementRequestParameterDownloadValue.DevicePrivateKey) },
             listed.Value.Select(x => (x.Path, x.Type)));
         Assert.True(deleted.IsSuccess);
         Assert.Equal(new[] { "/cert/root.crt" }, left.Value.Select(x => x.Path));
+        Assert.Contains("Incorrect return code value", deletedAgain.Error);
+    }
+
+    /// <summary>
+    /// Before the tracker's protocol version is known, no file-management request can be made.
+    /// </summary>
+    [Fact]
+    public async Task FileRequestsThatCannotBeMadeFail()
+    {
+        var certificate = Path.ChangeExtension(Path.GetTempFileName(), ".crt");
+        File.WriteAllText(certificate, "-----BEGIN CERTIFICATE-----\nMIIB\n-----END CERTIFICATE-----\n");
+        var manager = new ConnectionManager(Line, LogInListHandler);
+        Assert.True((await manager.Connect(Port, None)).IsSuccess);
+
+        var deleted = await manager.DeleteFilesFromDevice("/cert/client.key", None);
+        var dumps = await manager.GetDumpFilesStructure(None);
+        var certificateUpload = await manager.NotifyDeviceWithUploading(certificate, None);
+        var upload = await manager.NotifyDeviceWithUploadingFile(certificate, "/sd/user.bin", None);
+
+        Assert.Equal("InvalidCommand", deleted.Error);
+        Assert.Equal(new[] { "Invalid command", "Invalid command", "Invalid command" }, new[] { dumps.Error, certificateUpload.Error, upload.Error });
     }
 
     [Fact]

@@ -189,6 +189,10 @@ public sealed partial class ConnectionManager : IConnectionManager
                 FileManagementCommand.DownloadFile,
                 new FileManagementParameter(FileManagementRequestParameter.Download, FileManagementParameterValue<byte>.Create(1)));
             Result<AdvancedCommand> downloadCommand = _commandFactory.CreateCommand(CommandId.USER_DEFINED_DATA, downloadCaptureDumpRequest.ToBytes()).ToResult("Invalid command");
+            if (downloadCommand.IsFailure)
+            {
+                return Result.Fail<FileDumpStructure>(downloadCommand.Error);
+            }
             Result<List<AdvancedResponse>> captureDumpResponses = await GetAdditionalResponses(downloadCommand.Value, ResponseId.Ack, cancellationToken).ConfigureAwait(false);
             if (captureDumpResponses.IsFailure)
             {
@@ -294,6 +298,10 @@ public sealed partial class ConnectionManager : IConnectionManager
             }
             var commandParametersInfoValue = commandParametersInfo.Value;
             var uploadNotificationCommand = _commandFactory.CreateCommand(CommandId.USER_DEFINED_DATA, commandParametersInfoValue.CommandParameters.ToBytes()).ToResult("Invalid command");
+            if (uploadNotificationCommand.IsFailure)
+            {
+                return Result.Fail<FileUploadInfo>(uploadNotificationCommand.Error);
+            }
             _log.Info("Parsing device ACK to certificate file uploading");
             var certificateUploadingAckValue = await Link.WriteAsync(uploadNotificationCommand.Value, cancellationToken)
                 .OnSuccess(() => AdvancedReadInternal(uploadNotificationCommand.Value, ResponseId.ACC_USER_DEFINED_DATA, cancellationToken))
@@ -340,6 +348,10 @@ public sealed partial class ConnectionManager : IConnectionManager
             }
             var commandParametersInfoValue = commandParametersInfo.Value;
             var uploadNotificationCommand = _commandFactory.CreateCommand(CommandId.USER_DEFINED_DATA, commandParametersInfoValue.CommandParameters.ToBytes()).ToResult("Invalid command");
+            if (uploadNotificationCommand.IsFailure)
+            {
+                return Result.Fail<FileUploadInfo>(uploadNotificationCommand.Error);
+            }
             _log.Info("Parsing device ACK to file uploading");
             var fileUploadingAckValue = await Link.WriteAsync(uploadNotificationCommand.Value, cancellationToken)
                 .OnSuccess(() => AdvancedReadInternal(uploadNotificationCommand.Value, ResponseId.ACC_USER_DEFINED_DATA, cancellationToken))

@@ -382,14 +382,18 @@ public sealed partial class ConnectionManager : IConnectionManager
                 .CreateCommand(AdvancedCommand.CommandId.FileManagement, deleteParameters.ToBytes())
                 .ToResult("InvalidCommand");
 
+            if (deleteCommand.IsFailure)
+            {
+                return Result.Fail(deleteCommand.Error);
+            }
+
             _log.Info("Parsing ACK to delete request");
-            // deleteCommand.Value is used without checking for failure first. The parsed ACK value
-            // is discarded, so success means only that the response parsed.
-            var parsedResponse = await Link.WriteAsync(deleteCommand.Value, cancellationToken)
+            // Succeeds only when the device's ACK reports the file removed.
+            var parsedResponse = (await Link.WriteAsync(deleteCommand.Value, cancellationToken)
                 .OnSuccess(() => AdvancedReadInternal(deleteCommand.Value, AdvancedCommand.ResponseId.FileDelete,
                     cancellationToken))
-                .OnSuccess(response => { new FileDeleteAckParser(response).GetValue(); })
-                .ConfigureAwait(false);
+                .ConfigureAwait(false))
+                .OnSuccess(response => new FileDeleteAckParser(response).GetValue());
 
             if (parsedResponse.IsFailure)
             {
