@@ -5,8 +5,9 @@ using FMB.Core.Factory;
 namespace FMB.Core.Converters;
 
 /// <summary>
-/// The real logic is in ConvertBack. It returns false, meaning disabled, when any listed property
-/// currently holds one of its listed values, and true otherwise. AND and OR give the same result.
+/// The real logic is in ConvertBack. Its result is the control's Disabled value: with OR the control
+/// is enabled (false) when any listed property currently holds one of its listed values; with AND
+/// when every listed property that has a current value does.
 /// </summary>
 public class ValueControlDisabledConverter : IValueConverter
 {
@@ -55,13 +56,13 @@ public class ValueControlDisabledConverter : IValueConverter
         {
             // Properties with no current value never disable the control.
             if (currentValues.ContainsKey(item.Key)
-                && item.Value.Split(',').Contains(currentValues[item.Key].ToString()))
+                && !item.Value.Split(',').Contains(currentValues[item.Key].ToString()))
             {
-                return false;
+                return true;
             }
         }
 
-        return true;
+        return false;
     }
 
     private bool ProcessOrLogic(Dictionary<int, object> currentValues, Dictionary<int, string> configParameters)
